@@ -1,0 +1,127 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Station.Audio
+{
+	public class AnimationTimedSounds : MonoBehaviour
+	{
+		public struct DelayedSound
+		{
+			public int i;
+
+			public float delay;
+		}
+
+		[Serializable]
+		private struct SoundCueWithTime
+		{
+			public AudioSource source;
+
+			public int animationLayer;
+
+			public AnimationClip animationClip;
+
+			public float[] triggerTimes;
+
+			public SoundCue soundCue;
+		}
+
+		[SerializeField]
+		private Animator animator;
+
+		[SerializeField]
+		[HideInInspector]
+		[Obsolete("AudioSources are now unique to each SoundCueWithTime.")]
+		private AudioSource audioSource;
+
+		[SerializeField]
+		private SoundCueWithTime[] cues;
+
+		private List<DelayedSound> outsideSounds = new List<DelayedSound>(16);
+
+		public void PlayAnimationSound(int i)
+		{
+			// Out-of-range indices are ignored without error.
+			if (i < cues.Length && i >= 0)
+			{
+				cues[i].soundCue.PlayRandomClip(cues[i].source, 1f, 1f, 0f);
+			}
+		}
+
+		public void PlayDelayedAnimationSounds()
+		{
+			foreach (DelayedSound outsideSound in outsideSounds)
+			{
+				cues[outsideSound.i].soundCue.PlayRandomClip(cues[outsideSound.i].source, 1f, 1f, outsideSound.delay);
+			}
+		}
+
+		private void Awake()
+		{
+			// Cues with no source of their own fall back to the older shared audioSource.
+			if ((bool)audioSource && cues.Length >= 1)
+			{
+				for (int i = 0; i < cues.Length; i++)
+				{
+					if (cues[i].source == null)
+					{
+						cues[i].source = audioSource;
+					}
+				}
+			}
+			if (!animator)
+			{
+				animator = GetComponent<Animator>();
+			}
+			if (!animator)
+			{
+				Debug.LogError("No Animator linked to AnimationTimedSounds.", base.gameObject);
+			}
+			AnimationClip[] animationClips = animator.runtimeAnimatorController.animationClips;
+			for (int j = 0; j < cues.Length; j++)
+			{
+				AnimationClip[] array = animationClips;
+				foreach (AnimationClip animationClip in array)
+				{
+					// Only clips used by this Animator's controller can receive events.
+					if (!(animationClip == cues[j].animationClip))
+					{
+						continue;
+					}
+					// A time-0 event on the clip plays the queued sounds that lie past its end.
+					AnimationEvent animationEvent = new AnimationEvent();
+					animationEvent.functionName = "PlayDelayedAnimationSounds";
+					animationEvent.time = 0f;
+					animationClip.AddEvent(animationEvent);
+					float[] triggerTimes = cues[j].triggerTimes;
+					foreach (float num in triggerTimes)
+					{
+						// Times at or past the clip's end can never fire as events. They are
+						// queued and played at clip start, delayed by their full time. For
+						// example, a 2 s clip with a trigger at 2.5 s plays that sound 2.5 s after
+						// the clip starts.
+						if (num >= animationClip.length)
+						{
+							DelayedSound item = new DelayedSound
+							{
+								delay = num,
+								i = j
+							};
+							outsideSounds.Add(item);
+							continue;
+						}
+						animationEvent = new AnimationEvent();
+						// The cue index is passed to PlayAnimationSound.
+						animationEvent.intParameter = j;
+						animationEvent.functionName = "PlayAnimationSound";
+						animationEvent.time = num;
+						animationClip.AddEvent(animationEvent);
+					}
+					// Only the first matching clip is patched for each cue.
+					break;
+				}
+			}
+		}
+	}
+}

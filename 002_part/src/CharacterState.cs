@@ -1,0 +1,13 @@
+using UnityEngine;
+
+/// <summary>
+/// Movement states. Explicit values keep stored or animator integers stable.
+/// </summary>
+public enum CharacterState
+{
+    Idle = 0,
+    Walking = 1,
+    Trotting = 2,
+    Running = 3,
+    Jumping = 4,
+}
