@@ -65,6 +65,8 @@ namespace UnityEngine.SceneManagement
 		static readonly List<PendingLoad> pending = new List<PendingLoad>();
 		static SceneRecord active, dontDestroyOnLoad, loading;
 
+		static SceneManager() { Reset(); }
+
 		/// <summary>The scene a new GameObject belongs to: the one being built, else the active one.</summary>
 		internal static SceneRecord CreationScene { get { return loading ?? active; } }
 

@@ -24,6 +24,7 @@ namespace UnityEngine
 		static readonly List<PendingInvoke> invokes = new List<PendingInvoke>();
 		static readonly List<KeyValuePair<Object, float>> destroys = new List<KeyValuePair<Object, float>>();
 		static int deferDepth, phaseTick, fixedStepCount;
+		static readonly List<Action> resets = new List<Action>();
 
 		/// <summary>Every line written through Debug, with its type: "[Log] ...", "[Warning] ...", "[Error] ...", "[Exception] ...".</summary>
 		public static readonly List<string> Log = new List<string>();
@@ -36,7 +37,6 @@ namespace UnityEngine
 
 		public static IEnumerable<string> Errors { get { return Log.Where(l => l.StartsWith("[Error]") || l.StartsWith("[Exception]")); } }
 
-		static EngineHost() { Reset(); }
 
 		/// <summary>Drops every object, scene, timer and input, and starts again at time 0 in an empty "Untitled" scene.</summary>
 		public static void Reset()
@@ -59,11 +59,13 @@ namespace UnityEngine
 			Resources.registered.Clear();
 			PlayerPrefs.Forget();
 			SceneManager.Reset();
-			ResetParts();
+			foreach (Action reset in resets)
+				reset();
 		}
 
-		/// <summary>Hook for the rest of the stand-in (audio, physics, UI...) to clear its static state on Reset.</summary>
-		static partial void ResetParts();
+		/// <summary>For the rest of the stand-in: a part with static state registers how to clear it, from its static
+		/// constructor (a part never touched has nothing to clear).</summary>
+		internal static void OnReset(Action reset) { resets.Add(reset); }
 
 		/// <summary>Hook called before OnGUI runs each frame.</summary>
 		static partial void BeginGUIFrame();
