@@ -1,4 +1,3 @@
-using Station.Player;
 using UnityEngine;
 
 public class ARFacePlayer : MonoBehaviour {

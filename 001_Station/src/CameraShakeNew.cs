@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using UnityStandardAssets.Characters.FirstPerson;
-using UnityStandardAssets.ImageEffects;
 
 public class CameraShakeNew : MonoBehaviour 
 {

@@ -177,7 +177,7 @@ public class EngineeringCombination : MonoBehaviour
                     engine.canister1Priming = i;
                     canister1Set = true;
                     currentCanister.GetComponent<Renderer>().material.SetColor("_EmissionColor", emissiveColorGood);
-                    sc_frequencyCorrect.PlayRandomClip(as_frequencySet, priority: 1);
+                    sc_frequencyCorrect.PlayRandomClip(as_frequencySet);
                     correctFrequency = true;
                 }
                 if (currentCanister == engine.canister2)
@@ -185,7 +185,7 @@ public class EngineeringCombination : MonoBehaviour
                     engine.canister2Priming = i;
                     canister2Set = true;
                     currentCanister.GetComponent<Renderer>().material.SetColor("_EmissionColor", emissiveColorGood);
-                    sc_frequencyCorrect.PlayRandomClip(as_frequencySet, priority: 1);
+                    sc_frequencyCorrect.PlayRandomClip(as_frequencySet);
                     correctFrequency = true;
                 }
                 correctCounter = 0;
@@ -214,7 +214,7 @@ public class EngineeringCombination : MonoBehaviour
 
         // The incorrect cue plays on a match too when currentCanister is neither engine canister.
         if (!correctFrequency) {
-            sc_frequencyIncorrect.PlayRandomClip(as_frequencySet, priority: 1);
+            sc_frequencyIncorrect.PlayRandomClip(as_frequencySet);
         }
 
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Station.Interaction;
 using Station.Audio;
+using Station;
 
 /// <summary>
 /// Accepts one "MagObject" and one "GlowObject"; once both are in, it starts the animation and,

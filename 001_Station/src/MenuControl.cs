@@ -1,14 +1,11 @@
 using System.IO;
 using System;
 using System.Xml;
-using CollisionReaction.Components;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UnityEngine;
 using UnityStandardAssets.CinematicEffects;
 using UnityStandardAssets.Characters.FirstPerson;
-using UnityStandardAssets.ImageEffects;
-using Station.Gui;
 using PostProcessing = UnityEngine.PostProcessing;
 using UnityEngine.Audio;
 

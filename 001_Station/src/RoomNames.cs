@@ -1,9 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityStandardAssets.Characters.FirstPerson;
-using UnityStandardAssets.Characters.ThirdPerson;
-using UnityStandardAssets.Cameras;
-using UnityStandardAssets.SceneUtils;
 using UnityEngine.SceneManagement;
 
 /// <summary>

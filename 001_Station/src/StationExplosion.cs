@@ -2,12 +2,9 @@ using System.Collections;
 using System.Collections.Generic;
 using BeautifyEffect;
 using EZCameraShake;
-using Nova;
-using SonyPS4SavedGames;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using UnityStandardAssets.ImageEffects;
 using UnityStandardAssets.Characters.FirstPerson;
 using Station.Level.Lounge;
 using Station.Interaction;
@@ -342,7 +339,7 @@ public class StationExplosion : MonoBehaviour
     {
     	// Also turns off the camera shaker so it cannot move the camera from this position.
     	player.transform.position = new Vector3(0, -200f, 0);
-    	mainCam.GetComponent<CameraShaker>().enabled = false;
+    	mainCam.GetComponent<EZCameraShake.CameraShaker>().enabled = false;
     }
 
     public void ActivateWarp()

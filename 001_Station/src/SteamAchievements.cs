@@ -1,6 +1,4 @@
 using Steamworks;
-using SonyPS4SavedGames;
-using Microsoft.Xbox.Services.System;
 using UnityEngine;
 
 /// <summary>

@@ -4,10 +4,7 @@ using UnityEngine;
 using Station;
 using Station.Audio.Mixer;
 using System.Timers;
-using Station.Time;
 using Station.Interaction;
-using Station.WATCH_Time;
-using Station.Components;
 using UnityStandardAssets.Characters.FirstPerson;
 using UnityEngine.UI;
 

@@ -1,5 +1,4 @@
 using Station;
-using Station.Utils;
 using UnityEngine;
 using UnityEngine.EventSystems;
 

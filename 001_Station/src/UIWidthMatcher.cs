@@ -1,6 +1,5 @@
 using UnityEngine;
 using Station;
-using Station.Utilities;
 using UnityEngine.UI;
 
 /// <summary>

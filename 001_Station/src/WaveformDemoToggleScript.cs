@@ -1,8 +1,6 @@
 using UnityEngine;
 using System;
 using Station.Audio.Waveform;
-using Station.Utilities;
-using Station.Components;
 using Station.PlayerInterface;
 
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Station.Interaction;
-using Station.Inventory;
 
 namespace Station.AR {
     /// <summary>

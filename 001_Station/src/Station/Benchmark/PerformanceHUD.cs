@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Station.AR;
 using UnityStandardAssets.Characters.FirstPerson;
-using UnityStandardAssets.ImageEffects;
 
 namespace Station.Benchmark
 {

@@ -1,6 +1,5 @@
 using System.Collections;
 using Station.Interaction;
-using Station.Player;
 using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.UI;

@@ -47,6 +47,8 @@ namespace Station.Interaction
       public override void ActionKeyDown() { }
       public override void RightClickDown(RaycastHit hit) { }
       public override void LeftClickUp() { }
+      public override void StartedLookingAt(RaycastHit hit) { }
+      public override void StoppedLookingAt(RaycastHit hit) { }
       public void Start()
       {
          // Grabs the child containing the waveform animator.

@@ -1,5 +1,4 @@
 using Station.Audio;
-using Station.AR.Toasters;
 using UnityEngine;
 using Station.AR;
 using UnityEngine.Events;

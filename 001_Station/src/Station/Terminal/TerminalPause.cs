@@ -1,7 +1,5 @@
-using Station.Artifact.Data;
 using Station.UI;
 using UnityEngine;
-using UnityEngine.Playables;
 
 namespace Station.Terminal
 {

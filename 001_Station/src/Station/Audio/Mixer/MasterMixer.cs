@@ -189,7 +189,7 @@ public class MasterMixer
                 {
                     OpacityLayerReciever reciever = new OpacityLayerReciever(propertyName);
                     master.exsposedValueReciever.Add(reciever);
-                    LayeredFloatInfluencer newInfluencer = new LayeredFloatInfluencer(unused, reciever.SetValue, numLayers: 3);
+                    LayeredFloatInfluencer newInfluencer = new LayeredFloatInfluencer(unused, reciever.SetValue, initialInfluenceCapacity: 3);
 
                     master.exsposedMixerInfluencers.Add(new TitledObject<LayeredFloatInfluencer>(propertyName, newInfluencer));
                     return newInfluencer;

@@ -1,11 +1,9 @@
 using UnityEngine;
 using UnityEngine.Events;
-using ch.sycoforge.Decal;
 using System.Collections;
 using System.Linq;
 using Station.Audio.Waveform;
 using Station.Level.Lounge;
-using GraphicsQuality;
 using UnityStandardAssets.Characters.FirstPerson;
 using UnityEngine.PostProcessing;
 using UnityEngine.UI;
@@ -13,10 +11,6 @@ using System.Xml;
 using UnityEngine.Video;
 using Station.Interaction;
 using UnityEngine.UI.Extensions;
-using Overview;
-using Warp;
-using safetyTest;
-using Station.Optimization;
 
 namespace Station.Level.Intro
 {
