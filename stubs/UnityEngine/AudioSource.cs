@@ -10,7 +10,7 @@ namespace UnityEngine
 
 	public enum AudioVelocityUpdateMode { Auto = 0, Fixed = 1, Dynamic = 2 }
 
-	/// <summary>Playback position advances by Time.deltaTime × |pitch| each frame (scaled time), not while paused or while
+	/// <summary>Playback position advances by the frame's real time × |pitch| (audio ignores Time.timeScale), not while paused or while
 	/// AudioListener.pause holds it; a clip ends after its length unless it loops. One-shots are recorded, not timed.</summary>
 	public class AudioSource : Behaviour
 	{
@@ -200,7 +200,7 @@ namespace UnityEngine
 				Stop();
 				return;
 			}
-			float dt = Time.deltaTime;
+			float dt = Time.unscaledDeltaTime;
 			if (delay > 0f)
 			{
 				delay -= dt;

@@ -91,7 +91,7 @@ namespace UnityEngine
 					copy.Add(CopyValue(item, map, depth + 1));
 				return copy;
 			}
-			if (type.IsDefined(typeof(SerializableAttribute), false) && type.Assembly != typeof(Object).Assembly && !(value is Events.UnityEventBase))
+			if (type.IsDefined(typeof(SerializableAttribute), false) && !(value is Events.UnityEventBase))
 			{
 				object copy = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(value, null);
 				CopyFields(value, copy, type, map, depth + 1);
