@@ -67,6 +67,8 @@ namespace UnityEngine
 						AddComponent(needed);
 			Component c = (Component)Activator.CreateInstance(componentType);
 			c.AttachTo(this);
+			if (c is MonoBehaviour script)
+				Serializer.FillDefaults(script);
 			components.Add(c);
 			EngineHost.ComponentAdded(c);
 			return c;
