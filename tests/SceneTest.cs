@@ -1,6 +1,9 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -18,6 +21,7 @@ public abstract class SceneTest : IDisposable
 	{
 		EngineHost.EchoLog = false;
 		EngineHost.Reset();
+		GameStatics.Restore();
 		dataPath = Path.Combine(Path.GetTempPath(), "station-tests", Guid.NewGuid().ToString("N"));
 		EngineHost.PersistentDataPath = dataPath;
 	}
@@ -59,5 +63,41 @@ public abstract class SceneTest : IDisposable
 	protected static void AssertNoErrors()
 	{
 		Assert.Empty(EngineHost.Errors.ToArray());
+	}
+}
+
+/// <summary>
+/// The game keeps much of its state in static fields, which a new process starts fresh. Their values are taken the
+/// first time and put back before each test (collections as copies), so each test starts as a new game would.
+/// </summary>
+static class GameStatics
+{
+	static List<KeyValuePair<FieldInfo, object>> initial;
+
+	public static void Restore()
+	{
+		if (initial == null)
+		{
+			initial = new List<KeyValuePair<FieldInfo, object>>();
+			foreach (Type type in typeof(Station.Player).Assembly.GetTypes())
+			{
+				if (type.IsGenericTypeDefinition)
+					continue;
+				foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (!f.IsLiteral && !f.IsInitOnly)
+						initial.Add(new KeyValuePair<FieldInfo, object>(f, Copy(f.GetValue(null))));
+			}
+		}
+		foreach (KeyValuePair<FieldInfo, object> field in initial)
+			field.Key.SetValue(null, Copy(field.Value));
+	}
+
+	static object Copy(object value)
+	{
+		if (value is Array array)
+			return array.Clone();
+		if (value is IList list && value.GetType().IsGenericType)
+			return Activator.CreateInstance(value.GetType(), list);
+		return value;
 	}
 }

@@ -1,0 +1,56 @@
+using Station;
+using UnityEngine;
+using UnityStandardAssets.Characters.FirstPerson;
+
+/// <summary>The objects most scenes of the game hold, built as the game's prefabs would hold them.</summary>
+static class Rigs
+{
+	/// <summary>
+	/// The player prefab: a CharacterController with the FirstPersonController and Player scripts, its camera (tagged
+	/// MainCamera, with the AudioListener and the UI camera below it), the inspection light, and the HUD reticle.
+	/// </summary>
+	public static Player Player(Vector3 position)
+	{
+		Player player = null;
+		EngineHost.Build(() =>
+		{
+			GameObject reticle = new GameObject("Reticle") { tag = "Reticle" };
+			new GameObject("Dot").transform.SetParent(reticle.transform, false);
+			new GameObject("Ring").transform.SetParent(reticle.transform, false);
+
+			GameObject root = new GameObject("Player") { tag = "Player" };
+			root.transform.position = position;
+			root.AddComponent<CharacterController>();
+			GameObject head = new GameObject("FirstPersonCharacter") { tag = "MainCamera" };
+			head.transform.SetParent(root.transform, false);
+			head.transform.localPosition = new Vector3(0f, 0.8f, 0f);
+			head.AddComponent<Camera>();
+			head.AddComponent<AudioListener>();
+			GameObject uiCamera = new GameObject("UICamera");
+			uiCamera.transform.SetParent(head.transform, false);
+			uiCamera.AddComponent<Camera>();
+			GameObject light = new GameObject("InspectionLight");
+			light.transform.SetParent(head.transform, false);
+			light.AddComponent<Light>();
+
+			FirstPersonController controller = root.AddComponent<FirstPersonController>();
+			controller.inspectionLight = light;
+			Set(controller, "m_WalkSpeed", 300f);
+			Set(controller, "m_RunSpeed", 600f);
+			Set(controller, "m_StepInterval", 1f);
+			Set(controller, "m_BobStepInterval", 1f);
+			player = root.AddComponent<Player>();
+		});
+		return player;
+	}
+
+	/// <summary>Sets a private serialized field, as the inspector does.</summary>
+	public static void Set(object target, string field, object value)
+	{
+		System.Type t = target.GetType();
+		System.Reflection.FieldInfo f = null;
+		for (; f == null && t != null; t = t.BaseType)
+			f = t.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+		f.SetValue(target, value);
+	}
+}
