@@ -28,7 +28,10 @@ namespace Station.Audio
             if (theAudioController == null)
                 theAudioController = this;
             else
+            {
                 Destroy(this);
+                return;
+            }
 
             mixer.Awake();
         }
