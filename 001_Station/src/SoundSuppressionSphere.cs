@@ -32,7 +32,7 @@ public class SoundSuppressionSphere : MonoBehaviour
 			// On exit the curve is set to its value at 1, as if the object sat at the far edge of
 			// the fade.
 			influencers[i].volume.SetInfluence(this, volumeAdjustment.Evaluate(1));
-			influencers[i].pitch.SetInfluence(this, volumeAdjustment.Evaluate(1));
+			influencers[i].pitch.SetInfluence(this, pitchAdjustment.Evaluate(1));
 		}
 		// Remove drops one occurrence, so a collider that entered twice stays listed until it
 		// leaves twice.
@@ -52,7 +52,7 @@ public class SoundSuppressionSphere : MonoBehaviour
 			for(int r = 0; r < influencers.Length; r++)
 			{
 				influencers[r].volume.SetInfluence(this, volumeAdjustment.Evaluate(t));
-				influencers[r].pitch.SetInfluence(this, volumeAdjustment.Evaluate(t));
+				influencers[r].pitch.SetInfluence(this, pitchAdjustment.Evaluate(t));
 			}
 		}
 	}
