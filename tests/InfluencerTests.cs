@@ -13,6 +13,7 @@ public class InfluencerTests : SceneTest
 			i.transform.position = position;
 			AudioSource source = AudioRig.Source(i.gameObject);
 			source.volume = volume;
+			source.spatialBlend = 1f;
 			Rigs.Set(i, "audioSource", source);
 			Rigs.Set(i, "lowPassFilter", i.gameObject.AddComponent<AudioLowPassFilter>());
 		});
@@ -41,12 +42,11 @@ public class InfluencerTests : SceneTest
 				Rigs.Set(c, factor, 0.5f);
 		});
 		// Settings other than volume, pitch and mute change at once; those three once a frame.
-		Assert.Equal(0f, source.spatialBlend);
+		Assert.Equal(0.5f, source.spatialBlend);
 		Assert.Equal(0.8f, source.volume);
 		Frames(1);
 		Assert.Equal(0.2f, source.volume, 5);
 		Assert.Equal(0.6f, source.pitch, 5);
-		Assert.Equal(0f, source.spatialBlend);
 
 		quieter.Mute = true;
 		influencer.cutoffFrequency.SetInfluence(muffled, 0.1f);
