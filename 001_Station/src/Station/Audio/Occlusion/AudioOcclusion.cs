@@ -71,14 +71,17 @@ namespace Station.Audio.Occlusion
 		}
 		
 		/// <summary>
-		/// Loops only while the volume component exists and the stored thread is the calling
-		/// thread.
+		/// One pass over the sources, run by the updater each frame while the scene's volume
+		/// component exists.
 		/// </summary>
 		public void Process()
 		{
 			Stopwatch timer = new Stopwatch();
 
-			while (occlusionVolumes != null && thread == Thread.CurrentThread) {
+			if (occlusionVolumes == null) {
+				occlusionVolumes = Object.FindObjectOfType<AudioOcclusionVolumes>();
+			}
+			if (occlusionVolumes != null) {
 				timer.Stop();
 				int goalMs = 7;
 				long timeToWaste = timer.ElapsedMilliseconds - goalMs;

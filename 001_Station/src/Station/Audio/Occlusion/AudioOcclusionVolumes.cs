@@ -54,7 +54,7 @@ namespace Station.Audio.Occlusion
 
 		private void OnDestroy()
 		{
-			// Clearing the occlusion state here stops the pass, because it loops only while the
+			// Clearing the occlusion state here stops the pass, because it runs only while the
 			// volumes exist.
 			AudioOcclusion.OnDestroy();
 		}
