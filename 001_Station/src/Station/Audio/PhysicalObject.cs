@@ -106,7 +106,7 @@ namespace Station.Audio {
                 rollingAudio = gameObject.AddComponent<FadeableAudioSource>();
                 // The new source is given a copy of the main source's settings so that rolling
                 // sounds match its mixer routing and 3D settings.
-                if (!rollingAudio.AudioSourceAlreadyInstantiated && audioSource) {
+                if (audioSource) {
                     var src = gameObject.AddComponent<AudioSource>();
                     audioSource.CopyValuesTo(src);
                     rollingAudio.Source = src;
