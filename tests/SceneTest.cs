@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -19,6 +20,8 @@ public abstract class SceneTest : IDisposable
 
 	protected SceneTest()
 	{
+		// The game parses its XML numbers with the current culture, as on the machines it shipped for.
+		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		EngineHost.EchoLog = false;
 		EngineHost.Reset();
 		GameStatics.Restore();
