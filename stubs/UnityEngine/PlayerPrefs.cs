@@ -36,6 +36,9 @@ namespace UnityEngine
 
 		static void Set(string key, string value)
 		{
+			string old;
+			if (Values.TryGetValue(key, out old) && old == value)
+				return;
 			Values[key] = value;
 			File.WriteAllLines(FilePath, values.Select(p => p.Key + "\t" + p.Value));
 		}
