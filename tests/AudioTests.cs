@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using Station.Audio;
@@ -272,14 +273,13 @@ public class SoundCueTests : SceneTest
 	{
 		AudioRig.Pool(2);
 		AudioClip creak = AudioRig.Clip("creak", 0.2f);
-		Make<RandomTimeTriggeredSoundCue>("Pipes", r =>
+		RandomTimeTriggeredSoundCue pipes = Make<RandomTimeTriggeredSoundCue>("Pipes", r =>
 		{
 			AudioRig.Source(r.gameObject);
 			r.minTime = 1f;
 			r.maxTime = 1f;
 			r.sounds = AudioRig.Cue(creak);
 		});
-		RandomTimeTriggeredSoundCue pipes = Object.FindObjectOfType<RandomTimeTriggeredSoundCue>();
 		Seconds(0.9f);
 		Assert.Empty(AudioSource.PlayedClips);
 		Seconds(2.05f);
@@ -375,12 +375,6 @@ public class SoundCueTests : SceneTest
 
 public class TriggerSoundTests : SceneTest
 {
-	// replace with the shipped data file (001_Station/data/Localization/): the subtitles in the game's TextBox layout, two languages.
-	const string SubtitlesXml = "<Subtitles>"
-		+ "<TextBox><Index>0</Index><S>1</S><S>1</S><F>20</F><F>20</F><T>Hello.</T><T>Hola.</T></TextBox>"
-		+ "<TextBox><Index>1</Index><S>1.5</S><S>1.2</S><F>24</F><F>22</F><T>Is anyone there?</T><T>¿Hay alguien?</T></TextBox>"
-		+ "</Subtitles>";
-
 	readonly AudioClip knock = AudioRig.Clip("knock", 0.5f), hiss = AudioRig.Clip("hiss", 0.5f);
 	readonly Text subtitles;
 	readonly Collider player;
@@ -389,11 +383,15 @@ public class TriggerSoundTests : SceneTest
 	{
 		AudioRig.Pool(4);
 		player = AudioRig.PlayerCollider(Vector3.zero);
-		TextAsset asset = new TextAsset(SubtitlesXml);
 		Make<LocalizedTextBox>("Localization", l =>
 		{
-			l.mainLevelAsset = l.titleLevelAsset = l.notesAsset = l.subtitlesAsset = l.objectivesAsset = l.settingsAsset = asset;
-			l.numberOfLanguages = 2;
+			l.mainLevelAsset = Localization("MainLevel.xml");
+			l.titleLevelAsset = Localization("TitleLevel.xml");
+			l.notesAsset = Localization("Notes.xml");
+			l.subtitlesAsset = Localization("Subtitles.xml");
+			l.objectivesAsset = Localization("Objectives.xml");
+			l.settingsAsset = Localization("Settings.xml");
+			l.numberOfLanguages = 7;
 			l.languageIndex = 1;
 		});
 		subtitles = new GameObject("Subtitles").AddComponent<Text>();
@@ -419,9 +417,8 @@ public class TriggerSoundTests : SceneTest
 		Seconds(0.3f);
 		Assert.Equal("", subtitles.text);
 		Seconds(0.4f);
-		Assert.Equal("Is anyone there?", subtitles.text);
-		Assert.Equal(24, subtitles.fontSize);
-		Assert.Equal(1.5f, subtitles.lineSpacing);
+		Assert.Equal("Warning: main power offline.", subtitles.text);
+		Assert.Equal(40, subtitles.fontSize);
 		trigger.SendMessage("OnTriggerExit", player);
 		Assert.Equal(hiss, AudioSource.PlayedClips.Last());
 		Seconds(1f);
@@ -452,7 +449,7 @@ public class TriggerSoundTests : SceneTest
 		Assert.True(intro.IsPlaying);
 		reply.SendMessage("OnTriggerEnter", player);
 		Assert.Same(hiss, second.clip);
-		Assert.Equal("Hello.", subtitles.text);
+		Assert.Equal("Welcome aboard. Please proceed to the lounge.", subtitles.text);
 		Seconds(0.2f);
 		Assert.Equal(0f, second.time);
 		Seconds(0.3f);
@@ -463,6 +460,11 @@ public class TriggerSoundTests : SceneTest
 		intro.SendMessage("OnTriggerEnter", player);
 		Assert.Equal(new[] { knock, hiss }, AudioSource.PlayedClips);
 		AssertNoErrors();
+	}
+
+	static TextAsset Localization(string file)
+	{
+		return new TextAsset(File.ReadAllText(Path.Combine(System.AppContext.BaseDirectory, "data", "Localization", file)));
 	}
 
 	/// <summary>One entry of TriggerSounds' cue list (its element type is private): a cue on a source of its own.</summary>
