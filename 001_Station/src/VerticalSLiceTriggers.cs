@@ -49,11 +49,7 @@ public class VerticalSLiceTriggers : MonoBehaviour {
     private bool turbulenceOnce = true;
     private bool arOnce = true;
     private bool cardGameOnce = true;
-    /// <summary>
-    /// This flag starts false, so the flicker event cannot fire unless it is set to true somewhere
-    /// else.
-    /// </summary>
-    private bool flickerOnce = false;
+    private bool flickerOnce = true;
 
 
     /// <summary>

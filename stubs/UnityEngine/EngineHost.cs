@@ -466,6 +466,7 @@ namespace UnityEngine
 				return;
 			if (obj is GameObject go)
 			{
+				DisableTree(go);
 				foreach (Transform child in go.transform.children.ToArray())
 					DestroyNow(child.gameObject);
 				foreach (Component c in go.components.ToArray())
@@ -486,6 +487,23 @@ namespace UnityEngine
 				obj.destroyed = true;
 				obj.OnEngineDestroy();
 			}
+		}
+
+		/// <summary>The whole hierarchy is deactivated before any of it is destroyed: OnDisable runs on every live
+		/// component, parent before children, while the others are still there to be reached.</summary>
+		static void DisableTree(GameObject go)
+		{
+			foreach (Component c in go.components.ToArray())
+				if (c.live && !c.destroyed)
+				{
+					c.live = false;
+					if (c is MonoBehaviour script)
+						Call(script, "OnDisable");
+					else
+						c.EngineDisable();
+				}
+			foreach (Transform child in go.transform.children.ToArray())
+				DisableTree(child.gameObject);
 		}
 
 		static void TearDown(Component c)
