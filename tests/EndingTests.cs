@@ -190,7 +190,7 @@ public class EndingTests : SceneTest
 	}
 
 	/// <summary>The loading screen the save master keeps across loads, and the controller handler it asks about the mouse.</summary>
-	static SaveGameMaster SaveMaster()
+	internal static SaveGameMaster SaveMaster()
 	{
 		Make<ControllerUIHandler>("ControllerUI");
 		return Make<SaveGameMaster>("SaveGameMaster", s =>
@@ -320,6 +320,167 @@ public class EndingTests : SceneTest
 		Assert.Equal(new[] { 1, 0 }, scenesBuilt);
 		Assert.Equal("Title", SceneManager.GetActiveScene().name);
 		Assert.True(music.volume < 1f);
+		AssertNoErrors();
+	}
+
+	/// <summary>A planet volume with the earth, its ground, the sun light and the two act poses.</summary>
+	static PlanetPosition Planet(string name, GameObject earth, Light sun, Material unlit, bool act2, bool act3)
+	{
+		return Make<PlanetPosition>(name, p =>
+		{
+			p.earth = earth;
+			p.earthGround = earth.transform.GetChild(0).gameObject;
+			p.lightSource = sun.gameObject;
+			p.unlitEarth = unlit;
+			p.earthPositions = new[] { Pose("EarthAct2", new Vector3(0f, -500f, 0f)), Pose("EarthAct3", new Vector3(300f, -200f, 0f)) };
+			p.lightPositions = new[] { Pose("SunAct2", new Vector3(0f, 100f, 0f)), Pose("SunAct3", new Vector3(0f, 0f, 900f)) };
+			p.isAct2 = act2;
+			p.isAct3 = act3;
+		});
+	}
+
+	static GameObject Pose(string name, Vector3 position)
+	{
+		GameObject pose = new GameObject(name);
+		pose.transform.position = position;
+		pose.transform.rotation = Quaternion.Euler(0f, position.x / 10f, 0f);
+		return pose;
+	}
+
+	[Fact]
+	public void PlanetTakesEachActsPoseOnceAndAfterALoad()
+	{
+		GameObject earth = Thing("Earth", false);
+		new GameObject("Ground", typeof(MeshRenderer)).transform.SetParent(earth.transform, false);
+		Light sun = new GameObject("Sun").AddComponent<Light>();
+		sun.gameObject.SetActive(false);
+		Material unlit = new Material(Shader.Find("Unlit/Texture"));
+		PlanetPosition act2 = Planet("Act2Volume", earth, sun, unlit, true, false), act3 = Planet("Act3Volume", earth, sun, unlit, false, true);
+		Collider body = player.GetComponent<CharacterController>();
+
+		// Something other than the player entering moves nothing.
+		act2.SendMessage("OnTriggerEnter", new GameObject("Crate").AddComponent<BoxCollider>());
+		Assert.True(PlanetPosition.setAct2);
+
+		act2.SendMessage("OnTriggerEnter", body);
+		Assert.Equal(new Vector3(0f, -500f, 0f), earth.transform.position);
+		Assert.Equal(act2.lightPositions[0].transform.position, sun.transform.position);
+		Assert.True(sun.gameObject.activeSelf);
+		Assert.Equal(1.2f, sun.intensity);
+		earth.transform.position = Vector3.zero;
+		act2.SendMessage("OnTriggerEnter", body);
+		Assert.Equal(Vector3.zero, earth.transform.position);
+
+		act3.SendMessage("OnTriggerEnter", body);
+		Assert.True(earth.activeSelf);
+		Assert.Equal(new Vector3(300f, -200f, 0f), earth.transform.position);
+		Assert.Equal(act3.earthPositions[1].transform.rotation, earth.transform.rotation);
+		Assert.Same(unlit, earth.GetComponentInChildren<MeshRenderer>().sharedMaterial);
+
+		// A load puts back the latest act reached: act 3 over act 2, act 2 alone, or neither.
+		foreach (bool reachedAct3 in new[] { true, false })
+		{
+			earth.transform.position = Vector3.zero;
+			PlanetPosition.setAct2 = false;
+			PlanetPosition.setAct3 = !reachedAct3;
+			act2.ChangePlanet();
+			Assert.Equal(reachedAct3 ? new Vector3(300f, -200f, 0f) : new Vector3(0f, -500f, 0f), earth.transform.position);
+		}
+		earth.transform.position = Vector3.zero;
+		PlanetPosition.setAct2 = PlanetPosition.setAct3 = true;
+		act2.ChangePlanet();
+		Assert.Equal(Vector3.zero, earth.transform.position);
+
+		// The ending's last view: the act 3 pose under a dimmer sun.
+		StationExplosion ending = Make<StationExplosion>("StationExplosion", e => e.planetPositioner = act2);
+		earth.SetActive(false);
+		ending.PostionPlanet();
+		Assert.True(earth.activeSelf && !PlanetPosition.setAct3);
+		Assert.Equal(new Vector3(300f, -200f, 0f), earth.transform.position);
+		Assert.Equal(1.1f, sun.intensity);
+		AssertNoErrors();
+	}
+
+	[Fact]
+	public void FlashesGrowOnThePlanetThenFadeAndReset()
+	{
+		GameObject spheres = new GameObject("ExplosionLights");
+		Material[] materials = new Material[3];
+		for (int i = 0; i < 3; i++)
+		{
+			MeshRenderer sphere = new GameObject("Flash" + i).AddComponent<MeshRenderer>();
+			sphere.transform.SetParent(spheres.transform, false);
+			sphere.transform.localScale = Vector3.one;
+			sphere.sharedMaterial = new Material(Shader.Find("Unlit/Transparent")) { color = Color.white };
+			materials[i] = sphere.material;
+		}
+		PlanetaryExplosions flashes = Make<PlanetaryExplosions>("PlanetaryExplosions", p =>
+		{
+			p.explosions = spheres;
+			p.minNumberExplosions = 2;
+			p.maxNumberExplosions = 4;
+			p.smallestExplosion = 20f;
+			p.biggestExplosion = 40f;
+			p.slowestExplosion = 30f;
+			p.fastestExplosion = 60f;
+			p.frequencyMin = 3f;
+			p.frequencyMax = 4f;
+			p.explosionShrinkSpeed = 1f;
+		});
+		Assert.All(flashes.explosionLights, t => Assert.Equal(Vector3.zero, t.localScale));
+
+		// Each flash grows to within a unit of its size (20 to 40), then fades out and waits at zero scale, clear again.
+		float largest = 0f;
+		bool faded = false, reset = false;
+		float[] last = new float[3];
+		for (int i = 0; i < 300; i++)
+		{
+			Frames(1);
+			for (int f = 0; f < 3; f++)
+			{
+				float scale = flashes.explosionLights[f].localScale.x;
+				largest = Mathf.Max(largest, scale);
+				faded |= materials[f].color.a < 0.5f;
+				reset |= last[f] > 0f && scale == 0f && materials[f].color.a == 1f;
+				last[f] = scale;
+			}
+		}
+		Assert.InRange(largest, 19f, 40f);
+		Assert.True(faded && reset);
+		AssertNoErrors();
+	}
+
+	[Fact]
+	public void EjectedPieceFliesOffOnceAndParticlesRunOnRealTimeWhileSlowed()
+	{
+		GameObject pod = new GameObject("EscapePod");
+		Unparent panel = Make<Unparent>("Panel", u =>
+		{
+			u.gameObject.AddComponent<Rigidbody>();
+			u.transform.SetParent(pod.transform, false);
+			u.transform.localScale = new Vector3(0.5f, 0.5f, 0.5f);
+			u.exploForce = 400f;
+			u.localScale = 2f;
+		}, pod.transform);
+		ParticleSystem sparks = new GameObject("Sparks").AddComponent<ParticleSystem>();
+		Make<UnscaledParticle>("SparksTime", u => u.particle = sparks);
+		Frames(1);
+		Transform piece = panel.transform;
+
+		panel.EjectComponent();
+		Frames(1);
+		Assert.Null(piece.parent);
+		Assert.Equal(new Vector3(2f, 2f, 2f), piece.localScale);
+		Assert.Equal(13, piece.gameObject.layer);
+		Assert.Equal(Vector3.right * 100f * Time.fixedDeltaTime, piece.GetComponent<Rigidbody>().velocity);
+		Assert.True(panel == null);
+
+		// At full speed the sparks are left to the engine; slowed, they advance by real time.
+		Seconds(1f);
+		Assert.Equal(0f, sparks.time);
+		Time.timeScale = 0.17f;
+		Seconds(1f);
+		Assert.InRange(sparks.time, 0.99f, 1.01f);
 		AssertNoErrors();
 	}
 }

@@ -59,7 +59,7 @@ public class WarpImageSequence: MonoBehaviour
 				Resources.UnloadAsset (text);
 			}
 
-			if(counter >= arraySize)
+			if(counter >= warpImages.Length)
 			{
 				break;
 			}
