@@ -31,19 +31,14 @@ public class EndingTests : SceneTest
 	void EndingImages()
 	{
 		scenesBuilt.Add(5);
-		GameObject caller = new GameObject("EndCaller");
-		GameObject screen = new GameObject("EndWarp", typeof(MeshRenderer));
-		screen.transform.SetParent(caller.transform, false);
-		screen.GetComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Unlit/Warp"));
-		WarpImageSequence warp = screen.AddComponent<WarpImageSequence>();
-		warp.warpImages = Enumerable.Range(0, 10).Select(i => new Texture2D(4, 4) { name = "End" + i }).ToArray();
-		StreamIntroEnd end = caller.AddComponent<StreamIntroEnd>();
+		StreamIntroEnd end = new GameObject("EndCaller").AddComponent<StreamIntroEnd>();
 		end.isEndCaller = true;
-		end.endWarp = warp;
+		end.endWarp = new GameObject("EndWarp").AddComponent<WarpImageSequence>();
+		end.endWarp.transform.SetParent(end.transform, false);
 	}
 
 	/// <summary>A door as the scenes hold it: its animator and sphere trigger, with muted lock sounds.</summary>
-	static InteractiveDoor Door(string name, bool locked = false)
+	internal static InteractiveDoor Door(string name, bool locked = false)
 	{
 		InteractiveDoor door = null;
 		EngineHost.Build(() =>
@@ -56,7 +51,7 @@ public class EndingTests : SceneTest
 		return door;
 	}
 
-	static GameObject Thing(string name, bool active = true)
+	internal static GameObject Thing(string name, bool active = true)
 	{
 		GameObject go = new GameObject(name);
 		go.SetActive(active);

@@ -33,16 +33,13 @@ public class IntroTests : SceneTest
 		for (int i = 0; i < WarpFrames; i++)
 			EngineHost.RegisterResource("WarpFrames", new Texture2D(1, 1) { name = "Warp" + i });
 		EndingTests.SaveMaster();
+		// The localization object with the six shipped XML files (MainLevel.xml into mainLevelAsset, and so on).
 		Make<LocalizedTextBox>("Localization", l =>
 		{
 			l.numberOfLanguages = 7;
 			l.languageIndex = 1;
-			l.mainLevelAsset = Localization("MainLevel.xml");
-			l.titleLevelAsset = Localization("TitleLevel.xml");
-			l.notesAsset = Localization("Notes.xml");
-			l.subtitlesAsset = Localization("Subtitles.xml");
-			l.objectivesAsset = Localization("Objectives.xml");
-			l.settingsAsset = Localization("Settings.xml");
+			foreach (string part in new[] { "MainLevel", "TitleLevel", "Notes", "Subtitles", "Objectives", "Settings" })
+				typeof(LocalizedTextBox).GetField(char.ToLower(part[0]) + part.Substring(1) + "Asset").SetValue(l, Localization(part + ".xml"));
 		});
 		WaveformOptimized.voiceSubtitles = true;
 		Make<SceneCulling>("MasterCuller", c => c.isMasterSceneCuller = true);
@@ -103,16 +100,16 @@ public class IntroTests : SceneTest
 			intro.subtitlesBox = new GameObject("Subtitles").AddComponent<Text>();
 			intro.movieScreen = movieScreen.gameObject.AddComponent<Movie>();
 			intro.espialPulse = espial;
-			intro.introCinematic = Inactive("IntroCinematic");
+			intro.introCinematic = EndingTests.Thing("IntroCinematic", false);
 			intro.destroyThings = leftovers;
 			intro.entranceLights = new[] { Animated("EntranceLight0", null), Animated("EntranceLight1", null) };
 			foreach (Animator light in intro.entranceLights)
 				light.enabled = false;
 			intro.cockpitModel = Animated("SinglePlayerCockpit", null).gameObject;
 			intro.cockpitModel.SetActive(false);
-			intro.smoke = Inactive("Smoke");
-			intro.blueLights = Inactive("BlueLights");
-			intro.cockpitCollision = Inactive("CockpitCollision");
+			intro.smoke = EndingTests.Thing("Smoke", false);
+			intro.blueLights = EndingTests.Thing("BlueLights", false);
+			intro.cockpitCollision = EndingTests.Thing("CockpitCollision", false);
 			intro.loungeAudioLog = new GameObject("LoungeAudioLog");
 			intro.cockpitLight = new GameObject("CockpitLight");
 
@@ -134,13 +131,6 @@ public class IntroTests : SceneTest
 		Animator animator = new GameObject(name).AddComponent<Animator>();
 		animator.transform.SetParent(parent, false);
 		return animator;
-	}
-
-	static GameObject Inactive(string name)
-	{
-		GameObject go = new GameObject(name);
-		go.SetActive(false);
-		return go;
 	}
 
 	Animator Anim(string field)
@@ -378,26 +368,6 @@ public class EntranceTests : SceneTest
 		AudioRig.Pool(2);
 	}
 
-	static InteractiveDoor Door(string name, bool locked)
-	{
-		InteractiveDoor door = null;
-		EngineHost.Build(() =>
-		{
-			GameObject go = new GameObject(name, typeof(Animator), typeof(SphereCollider));
-			door = go.AddComponent<InteractiveDoor>();
-			door.startLocked = locked;
-			door.muteDoorSounds = true;
-		});
-		return door;
-	}
-
-	static GameObject Thing(string name, bool active)
-	{
-		GameObject go = new GameObject(name);
-		go.SetActive(active);
-		return go;
-	}
-
 	/// <summary>The fuel cell, lying in front of the player's eyes.</summary>
 	static Pickupable FuelCell()
 	{
@@ -441,13 +411,13 @@ public class EntranceTests : SceneTest
 			e.scanner = new GameObject("Scanner").AddComponent<Animator>();
 			e.scanEffect = sweep;
 			e.cameraEffect = cameraEffect;
-			e.doorToLounge = Door("LoungeDoor", true);
-			e.doorToEntrance = Door("EntranceDoor", false);
-			e.badMessage = Thing("BadMessage", true);
-			e.goodMessage = Thing("GoodMessage", false);
+			e.doorToLounge = EndingTests.Door("LoungeDoor", true);
+			e.doorToEntrance = EndingTests.Door("EntranceDoor", false);
+			e.badMessage = EndingTests.Thing("BadMessage", true);
+			e.goodMessage = EndingTests.Thing("GoodMessage", false);
 			e.tutorialTriggers = tutorial;
 			e.tutorialMessage = new GameObject("PickupPrompt").AddComponent<Animator>();
-			e.interactivePrompt = Thing("InteractivePrompt", false);
+			e.interactivePrompt = EndingTests.Thing("InteractivePrompt", false);
 			Rigs.Set(e, "as_canisterPlaced", AudioRig.Source(e.gameObject));
 			Rigs.Set(e, "sc_canisterPlaced", AudioRig.Cue(AudioRig.Clip("clunk", 0.5f)));
 		});
@@ -524,10 +494,29 @@ public class EntranceTests : SceneTest
 		AssertNoErrors();
 	}
 
+	/// <summary>A save made after the scan puts the slot back as the scan left it; one made before leaves it waiting.</summary>
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void LoadPutsBackAFinishedScan(bool finished)
+	{
+		Pickupable cell = FuelCell();
+		EntranceScan slot = Entrance(cell, Make<LoungeTutorial>("Tutorial"));
+		Frames(1);
+		slot.finishedScan = finished;
+		slot.LoadState();
+		Assert.Equal(finished ? new[] { "Pose" } : new string[0], slot.scanner.TriggersFired);
+		Assert.Equal(finished, slot.goodMessage.activeSelf);
+		Assert.Equal(!finished, slot.badMessage.activeSelf);
+		Assert.Equal(finished, cell.GetComponent<Rigidbody>().isKinematic);
+		Assert.Equal(finished ? 2 : 13, cell.gameObject.layer);
+		AssertNoErrors();
+	}
+
 	[Fact]
 	public void EachTutorialPromptShowsOnceAndWaitsItsTurn()
 	{
-		GameObject[] prompts = Enumerable.Range(0, 7).Select(i => Thing("Prompt" + i, false)).ToArray();
+		GameObject[] prompts = Enumerable.Range(0, 7).Select(i => EndingTests.Thing("Prompt" + i, false)).ToArray();
 		Animator hud = new GameObject("HUD").AddComponent<Animator>();
 		LoungeTutorial tutorial = Make<LoungeTutorial>("Tutorial", t =>
 		{

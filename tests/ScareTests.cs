@@ -67,7 +67,6 @@ public class ScareTests : SceneTest
 			q.flickerDelay = 0.5f;
 			q.flickerDuration = 3f;
 			q.lightAndEmissionContainers = group;
-			q.lightProbes = new GameObject[0];
 			q.moveObjects = true;
 			q.movingObjects = new[] { crate, barrel };
 			q.quakeVector = new Vector3(0f, 40f, 0f);
@@ -121,27 +120,11 @@ public class ScareTests : SceneTest
 		AssertNoErrors();
 	}
 
-	/// <summary>A door as the scenes hold it: its animator, a sphere trigger, unlocked, with muted lock sounds.</summary>
-	static InteractiveDoor Door(string name)
-	{
-		InteractiveDoor door = null;
-		EngineHost.Build(() =>
-		{
-			GameObject go = new GameObject(name, typeof(Animator), typeof(SphereCollider));
-			door = go.AddComponent<InteractiveDoor>();
-			door.startLocked = false;
-			door.muteDoorSounds = true;
-		});
-		return door;
-	}
-
 	[Fact]
 	public void AstronautShadowOpensLightsShowsThenClosesAndResets()
 	{
-		InteractiveDoor door = Door("HallDoor");
-		GameObject astronaut = new GameObject("Astronaut"), shafts = new GameObject("LightShafts");
-		astronaut.SetActive(false);
-		shafts.SetActive(false);
+		InteractiveDoor door = EndingTests.Door("HallDoor");
+		GameObject astronaut = EndingTests.Thing("Astronaut", false), shafts = EndingTests.Thing("LightShafts", false);
 		Light hallLight = new GameObject("HallLight").AddComponent<Light>();
 		GameObject start = new GameObject("Start"), end = new GameObject("End");
 		end.transform.position = new Vector3(0f, 0f, 8f);
@@ -198,8 +181,7 @@ public class ScareTests : SceneTest
 	[Fact]
 	public void AstronautAppearsOnceAndTheBinLidPopsOnce()
 	{
-		GameObject astronaut = new GameObject("Astronaut");
-		astronaut.SetActive(false);
+		GameObject astronaut = EndingTests.Thing("Astronaut", false);
 		AstronautAppear appear = Make<AstronautAppear>("AppearVolume", a => { a.astronaut = astronaut; a.delayBeforeDestroy = 1.5f; });
 		for (int i = 0; i < 2; i++)
 		{
@@ -304,15 +286,13 @@ public class ScareTests : SceneTest
 	{
 		Animator mug = new GameObject("Mug").AddComponent<Animator>(), cockpit = new GameObject("Cockpit").AddComponent<Animator>();
 		mug.enabled = false;
-		InteractiveDoor door1 = Door("Door1"), door2 = Door("Door2"), door3 = Door("Door3");
-		GameObject smoke = new GameObject("Smoke");
-		smoke.SetActive(false);
+		InteractiveDoor door1 = EndingTests.Door("Door1"), door2 = EndingTests.Door("Door2"), door3 = EndingTests.Door("Door3");
+		GameObject smoke = EndingTests.Thing("Smoke", false);
 		GameObject[] shelfLights = LightGroup("Shelf", Color.white), hallLights = LightGroup("Hall", Color.red);
 		Rigidbody bottle = Body("Bottle");
 		ShakeTriggerNew bottles = Make<ShakeTriggerNew>("Bottles", q =>
 		{
 			q.lightAndEmissionContainers = shelfLights;
-			q.lightProbes = new GameObject[0];
 			q.movingObjects = new[] { bottle };
 			q.quakeVector = new Vector3(4f, 0f, 0f);
 			q.flickerDuration = 2f;
@@ -320,7 +300,6 @@ public class ScareTests : SceneTest
 		ShakeTriggerNew flicker = Make<ShakeTriggerNew>("Flicker", q =>
 		{
 			q.lightAndEmissionContainers = hallLights;
-			q.lightProbes = new GameObject[0];
 			q.flickerDuration = 2f;
 		});
 		AudioRig.Pool(2);
@@ -384,7 +363,6 @@ public class ScareTests : SceneTest
 			q.gameObject.tag = "LoungeDoor";
 			q.gameObject.AddComponent<BoxCollider>().isTrigger = true;
 			q.lightAndEmissionContainers = LightGroup("Door", Color.white);
-			q.lightProbes = new GameObject[0];
 			q.emissFlickerRender = new Renderer[] { sign };
 			q.emisGoodVal = Color.cyan;
 			q.emisBadVal = Color.red;
