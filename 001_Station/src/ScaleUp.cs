@@ -32,7 +32,7 @@ public class ScaleUp : MonoBehaviour
         {
             // Growth compares only the x axis, so the scale is assumed uniform across all three
             // axes.
-            if (transform.localScale.x < scaleValue)
+            if (!scaleDown && transform.localScale.x < scaleValue)
             {
                 transform.localScale = new Vector3(transform.localScale.x + (speed * Time.deltaTime), transform.localScale.y + (speed * Time.deltaTime), transform.localScale.z + (speed * Time.deltaTime));
                 yield return new WaitForEndOfFrame();

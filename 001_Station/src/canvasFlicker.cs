@@ -29,8 +29,9 @@ public class CanvasFlicker : MonoBehaviour {
 
 
     /// <summary>
-    /// Toggles every direct child on or off each frame until flickerElapsedTime seconds have passed
-    /// since StartFlickering; children keep whatever state the last frame gave them.
+    /// Toggles every direct child on and off every flickersPerSec seconds until flickerElapsedTime
+    /// seconds have passed since StartFlickering; children keep whatever state the last frame gave
+    /// them.
     /// </summary>
     IEnumerator Flickering () {
 
@@ -38,7 +39,7 @@ public class CanvasFlicker : MonoBehaviour {
         {
             for (int i = transform.childCount - 1; i >= 0; i--)
             {
-                transform.GetChild(i).gameObject.SetActive(Time.time / flickersPerSec % 2 == 1);
+                transform.GetChild(i).gameObject.SetActive((int)(Time.time / flickersPerSec) % 2 == 1);
             }
 
             yield return new WaitForEndOfFrame();

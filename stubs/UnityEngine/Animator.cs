@@ -1,4 +1,5 @@
 // Engine stand-in: UnityEngine.Animator, AnimatorStateInfo, AnimatorUpdateMode and RuntimeAnimatorController. Parameters are kept; no state machine runs.
+// Each frame after Update, scripts beside an enabled Animator get OnAnimatorMove (the Animator moves nothing itself).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -35,7 +36,7 @@ namespace UnityEngine
 
 	/// <summary>Bool, float, int and trigger parameters by name (any name; unset reads as 0 / false). Play(state) makes that the
 	/// current state, whose time advances with the frames (× speed; unscaled in UnscaledTime mode) over its length: the length of
-	/// the controller's clip of the same name, else DefaultStateLength. No transitions, no animation events, no OnAnimatorMove.</summary>
+	/// the controller's clip of the same name, else DefaultStateLength. No transitions, no animation events, no root motion.</summary>
 	public class Animator : Behaviour
 	{
 		readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
@@ -106,6 +107,17 @@ namespace UnityEngine
 		internal override void EngineFrame()
 		{
 			stateTime += (m_UpdateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime) * m_Speed;
+		}
+	}
+
+	public static partial class EngineHost
+	{
+		/// <summary>The animation step after Update: OnAnimatorMove on the started scripts beside a live Animator.</summary>
+		static void RunAnimatorMoves()
+		{
+			foreach (Component c in LiveComponents())
+				if (c is MonoBehaviour script && c.live && script.started && c.gameObject.GetComponent<Animator>() is Animator animator && animator.live)
+					Call(script, "OnAnimatorMove");
 		}
 	}
 }

@@ -161,6 +161,7 @@ namespace UnityEngine
 			CallOnScripts("Update");
 			ResumeCoroutines(c => ReadyAfterUpdate(c));
 			RunInvokes();
+			RunAnimatorMoves();
 			CallOnScripts("LateUpdate");
 			BeginGUIFrame();
 			CallOnScripts("OnGUI");
