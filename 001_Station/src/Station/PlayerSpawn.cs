@@ -80,9 +80,9 @@ namespace Station
 			Player[] players = UnityEngine.Object.FindObjectsOfType<Player>();
 			foreach(Player p in players)
 			{
-				// Destroy is deferred to the end of the frame, so the players still exist during
-				// this frame.
-				UnityEngine.Object.Destroy(p.gameObject);
+				// Destroyed at once, so a spawn right after this makes a new player instead of moving
+				// the old one.
+				UnityEngine.Object.DestroyImmediate(p.gameObject);
 			}
 		}
 	}

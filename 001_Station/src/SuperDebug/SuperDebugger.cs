@@ -172,8 +172,7 @@ namespace SuperDebug
             {
                 if (Input.GetKeyDown(KeyCode.RightArrow))
                 {
-                    // SingleMono returns null for GetChildren, so Right on a leaf item depends on
-                    // what the item is.
+                    // A SingleMono has no children, so Right on it keeps the cursor where it is.
                     Menu[] children = selectedMenu.GetChildren();
                     if (children.Length >= 1)
                     {
@@ -247,6 +246,7 @@ namespace SuperDebug
                         if (SceneManager.sceneCount > 1 && i > 0)
                         {
                             selectedScene = SceneManager.GetSceneAt(i - 1);
+                            SetHierarchyView();
                         }
                         break;
                     }
@@ -261,6 +261,7 @@ namespace SuperDebug
                         if (SceneManager.sceneCount > 1 && i < SceneManager.sceneCount-1)
                         {
                             selectedScene = SceneManager.GetSceneAt(i + 1);
+                            SetHierarchyView();
                         }
                         break;
                     }
@@ -494,8 +495,8 @@ namespace SuperDebug
         }
 
         /// <summary>
-        /// A null list, such as a leaf's children, leaves the pane empty. The current menu is drawn
-        /// highlighted.
+        /// A null or empty list, such as a leaf's children, leaves the pane empty. The current menu is
+        /// drawn highlighted.
         /// </summary>
         private void SetMenuPane(RectTransform pane, Menu[] children)
         {
@@ -729,7 +730,7 @@ namespace SuperDebug
 
             public override Menu[] GetChildren()
             {
-                return null;
+                return new Menu[0];
             }
 
             public override Menu GetParent()
@@ -835,7 +836,7 @@ namespace SuperDebug
                     selection = singleton.selection;
                 }
 
-                if(selection == null)
+                if(singleton.selection == null)
                 {
                     // A placeholder leaf with no component is made each call while nothing is
                     // selected.
