@@ -68,9 +68,11 @@ namespace Station.Benchmark
 			{
 				loadingOperation = SceneManager.LoadSceneAsync(sceneName, LoadSceneMode.Additive);
                 loadingOperation.allowSceneActivation = false;
-				while (!loadingOperation.isDone)
+				// Held back from activation, the load stops at 0.9 and is done only once allowed.
+				while (loadingOperation.progress < 0.9f)
 					yield return new WaitForEndOfFrame();
 				loadingOperation.allowSceneActivation = true;
+				yield return loadingOperation;
 				for(int i = 0; i < SceneManager.sceneCount; i++)
 			    {
                     Scene newScene = SceneManager.GetSceneAt(i);
