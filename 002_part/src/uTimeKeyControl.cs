@@ -116,9 +116,11 @@ public class uTimeKeyControl : MonoBehaviour
         if (startCount == u && curentTimeInCounter > 0)
             curentTimeInCounter -= 1 * Time.fixedDeltaTime;
 
-        // startCount is never cleared, so once the counter reaches zero, timeScale is set to 1
-        // every frame.
+        // Once the counter reaches zero, normal speed is set once and the count ends.
         if (startCount == u && curentTimeInCounter <= 0)
+        {
             Time.timeScale = 1;
+            startCount = false;
+        }
     }
 }
