@@ -27,6 +27,13 @@ public class DebugToolTests : SceneTest
 		return go.AddComponent<RectTransform>();
 	}
 
+	/// <summary>Taps the key, then reads the row drawn highlighted in the pane.</summary>
+	static string After(KeyCode key, RectTransform pane)
+	{
+		Tap(key);
+		return Highlighted(pane);
+	}
+
 	/// <summary>The row drawn highlighted in a pane of the debugger.</summary>
 	static string Highlighted(RectTransform pane)
 	{
@@ -80,26 +87,21 @@ public class DebugToolTests : SceneTest
 	public void SuperDebuggerSelectsTheCrosshairTargetAndTogglesItsComponents()
 	{
 		var (debugger, panes, crate) = OpenDebugger();
-		Tap(KeyCode.Return);
-		Assert.Equal("Crate", Highlighted(panes[1]));
+		Assert.Equal("Crate", After(KeyCode.Return, panes[1]));
 		Assert.Equal("Lid", panes[2].GetComponentInChildren<Text>().text);
 
 		// Component view: <Components>, then its entries Transform, BoxCollider, MeshRenderer.
-		Tap(KeyCode.RightShift);
-		Assert.Equal("<Components>", Highlighted(panes[1]));
+		Assert.Equal("<Components>", After(KeyCode.RightShift, panes[1]));
 		Tap(KeyCode.RightArrow);
-		Tap(KeyCode.DownArrow);
-		Assert.Contains("BoxCollider", Highlighted(panes[1]));
-		Tap(KeyCode.Return);
-		Tap(KeyCode.DownArrow);
-		Tap(KeyCode.Return);
+		Assert.Contains("BoxCollider", After(KeyCode.DownArrow, panes[1]));
+		foreach (KeyCode key in new[] { KeyCode.Return, KeyCode.DownArrow, KeyCode.Return })
+			Tap(key);
 		Assert.False(crate.enabled);
 		Assert.False(crate.GetComponent<MeshRenderer>().enabled);
 		Assert.Equal("<color=\"red\"><</color>MeshRenderer<color=\"red\">></color>", Highlighted(panes[1]));
 
 		// Right on an entry with nothing below it keeps the cursor there.
-		Tap(KeyCode.RightArrow);
-		Assert.Contains("MeshRenderer", Highlighted(panes[1]));
+		Assert.Contains("MeshRenderer", After(KeyCode.RightArrow, panes[1]));
 		Tap(KeyCode.Return);
 		Assert.True(crate.GetComponent<MeshRenderer>().enabled);
 
@@ -117,27 +119,22 @@ public class DebugToolTests : SceneTest
 		EngineHost.RegisterScene(1, "Lab", () => new GameObject("Bench"));
 		SceneManager.LoadSceneAsync(1, LoadSceneMode.Additive);
 		var (debugger, panes, crate) = OpenDebugger();
-		Tap(KeyCode.Return);
-		Assert.Equal("Untitled", Highlighted(panes[0]));
+		Assert.Equal("Untitled", After(KeyCode.Return, panes[0]));
 		Tap(KeyCode.RightShift);
 		Tap(KeyCode.RightShift);
 
 		// Left from a root object goes to the scene list; Down moves to the next scene, and stops at the last.
-		Tap(KeyCode.LeftArrow);
-		Assert.Equal("Untitled", Highlighted(panes[1]));
-		Tap(KeyCode.DownArrow);
-		Assert.Equal("Lab", Highlighted(panes[1]));
+		Assert.Equal("Untitled", After(KeyCode.LeftArrow, panes[1]));
+		Assert.Equal("Lab", After(KeyCode.DownArrow, panes[1]));
 		Assert.Equal("Bench", panes[2].GetComponentInChildren<Text>().text);
-		Tap(KeyCode.DownArrow);
-		Assert.Equal("Lab", Highlighted(panes[1]));
+		Assert.Equal("Lab", After(KeyCode.DownArrow, panes[1]));
 
 		// With nothing selected the component view says so.
 		Tap(KeyCode.RightShift);
 		Assert.Contains("No object selected", panes[2].GetComponentInChildren<Text>().text);
 
 		Tap(KeyCode.RightShift);
-		Tap(KeyCode.RightArrow);
-		Assert.Equal("Bench", Highlighted(panes[1]));
+		Assert.Equal("Bench", After(KeyCode.RightArrow, panes[1]));
 		AssertNoErrors();
 	}
 

@@ -11,6 +11,16 @@ public class SecondPartTests : SceneTest
 		return go.AddComponent<BoxCollider>();
 	}
 
+	/// <summary>Lets go of one key and holds another (None: no key) for some frames; the time scale they leave.</summary>
+	static float Switch(KeyCode release, KeyCode hold, int frames)
+	{
+		EngineHost.SetKey(release, false);
+		if (hold != KeyCode.None)
+			EngineHost.SetKey(hold, true);
+		Frames(frames);
+		return Time.timeScale;
+	}
+
 	[Fact]
 	public void ClicksShowTheirLabelsForFiveSecondsOrPlayTheirClip()
 	{
@@ -133,21 +143,12 @@ public class SecondPartTests : SceneTest
 			k.disableAfterTime = true;
 			k.disableTime = 1f;
 		});
-		EngineHost.SetKey(KeyCode.F, true);
-		Frames(1);
-		Assert.Equal(2f, Time.timeScale);
-		EngineHost.SetKey(KeyCode.F, false);
-		EngineHost.SetKey(KeyCode.G, true);
-		Frames(1);
-		Assert.Equal(0.5f, Time.timeScale);
+		Assert.Equal(2f, Switch(KeyCode.None, KeyCode.F, 1));
+		Assert.Equal(0.5f, Switch(KeyCode.F, KeyCode.G, 1));
 
 		// The count runs 1 s of fixed steps, then normal speed is back; a later pause holds.
-		Frames(55);
-		Assert.Equal(1f, Time.timeScale);
-		EngineHost.SetKey(KeyCode.G, false);
-		EngineHost.SetKey(KeyCode.P, true);
-		Frames(3);
-		Assert.Equal(0f, Time.timeScale);
+		Assert.Equal(1f, Switch(KeyCode.None, KeyCode.G, 55));
+		Assert.Equal(0f, Switch(KeyCode.G, KeyCode.P, 3));
 		AssertNoErrors();
 	}
 
@@ -160,12 +161,8 @@ public class SecondPartTests : SceneTest
 			k.useSmoothedPause = true;
 			k.canUseSlow = false;
 		});
-		EngineHost.SetKey(KeyCode.P, true);
-		Frames(2);
-		Assert.Equal(0.81f, Time.timeScale, 4);
-		EngineHost.SetKey(KeyCode.P, false);
-		Frames(60);
-		Assert.True(Time.timeScale > 0.99f);
+		Assert.Equal(0.81f, Switch(KeyCode.None, KeyCode.P, 2), 4);
+		Assert.True(Switch(KeyCode.P, KeyCode.None, 60) > 0.99f);
 		AssertNoErrors();
 
 		keys.canUseSlow = true;

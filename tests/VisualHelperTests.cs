@@ -202,12 +202,10 @@ public class VisualHelperTests : SceneTest
 	[Fact]
 	public void ScaleUpGrowsToItsValueAndScaledDownTurnsOff()
 	{
-		ScaleUp grow = Make<ScaleUp>("Hologram", s =>
-		{
-			s.scaleValue = 1f;
-			s.speed = 1.7f;
-			s.automaticScaling = true;
-		});
+		// Scaled up on its own from its start, 1.7 units a second.
+		ScaleUp grow = Make<ScaleUp>("Hologram", s => s.automaticScaling = true);
+		grow.scaleValue = 1f;
+		grow.speed = 1.7f;
 		Frames(1);
 		Assert.True(grow.transform.localScale.x < 0.1f);
 		Seconds(1f);
