@@ -18,6 +18,11 @@ using Xunit;
 /// <summary>J37: the benchmark run and the FPS lock; J38: the Steam, Xbox and PS4 layers.</summary>
 public class PlatformTests : SceneTest
 {
+	static TextAsset Data(string file)
+	{
+		return new TextAsset(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data", "Localization", file)));
+	}
+
 	/// <summary>The settings menu as the scenes hold it, with the localized settings texts. Its own Start (the
 	/// options menu's job) isn't what these jobs run, so it is left disabled; the calls here reach it directly.</summary>
 	static MenuControl SettingsMenu()
@@ -25,14 +30,15 @@ public class PlatformTests : SceneTest
 		MenuControl menu = null;
 		EngineHost.Build(() =>
 		{
-			// replace with the shipped data file
-			TextAsset settings = new TextAsset("<Settings>" + string.Concat(Enumerable.Range(0, 26).Select(i =>
-				"<TextBox><Index>" + i + "</Index><Spacing>1</Spacing><Size>14</Size><Text>Label " + i + "</Text></TextBox>")) + "</Settings>");
 			LocalizedTextBox texts = new GameObject("Localization").AddComponent<LocalizedTextBox>();
-			texts.numberOfLanguages = 1;
+			texts.numberOfLanguages = 7;
 			texts.languageIndex = 1;
-			texts.mainLevelAsset = texts.titleLevelAsset = texts.notesAsset = settings;
-			texts.subtitlesAsset = texts.objectivesAsset = texts.settingsAsset = settings;
+			texts.mainLevelAsset = Data("MainLevel.xml");
+			texts.titleLevelAsset = Data("TitleLevel.xml");
+			texts.notesAsset = Data("Notes.xml");
+			texts.subtitlesAsset = Data("Subtitles.xml");
+			texts.objectivesAsset = Data("Objectives.xml");
+			texts.settingsAsset = Data("Settings.xml");
 
 			menu = new GameObject("Menu").AddComponent<MenuControl>();
 			menu.enabled = false;
@@ -98,7 +104,9 @@ public class PlatformTests : SceneTest
 			Assert.Equal(1, SceneManager.sceneCount);
 			Assert.Equal("Station_1.00A", SceneManager.GetSceneAt(0).name);
 			Assert.Equal(8, events);
+			// Levels 0..3 ran at qualities Low..Ultra, and the last step up wrapped back to Low.
 			Assert.Equal(1, menu.GraphicsQuality);
+			Assert.Equal("Low", menu.GraphicsText.text);
 			Assert.Equal(1f, black.color.a);
 
 			string file = Assert.Single(Directory.GetFiles(folder, "BenchResult v1.2.0 *.txt"));
