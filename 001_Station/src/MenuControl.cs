@@ -363,6 +363,9 @@ public class MenuControl : MonoBehaviour
     /// </summary>
     void InitializeWinMacLinux()
     {
+        beautifyComponent = mainCamera.GetComponent<BeautifyEffect.Beautify>();
+        ssaopro = mainCamera.GetComponent<SSAOPro>();
+
         // Initialize settings from Saved Preferences
         if (PlayerPrefs.GetInt("FirstTimeFlagger") != 0)
         {
@@ -500,9 +503,6 @@ public class MenuControl : MonoBehaviour
                 VoiceAudioSlider.value = PlayerPrefs.GetFloat("voiceAudioAmount") / 100;
                 masterAudioMixer.SetFloat("Master_VO", (voiceAudioAmount * .8f) - 80);
             }
-
-                beautifyComponent = mainCamera.GetComponent<BeautifyEffect.Beautify>();
-                ssaopro = mainCamera.GetComponent<SSAOPro>();
 
                 if (PlayerPrefs.GetFloat("BrightnessSliderAmount") != 0)
                 {
@@ -1186,7 +1186,7 @@ public class MenuControl : MonoBehaviour
     public void ScreenResolutionUp()
     {
         ScreenResolution += 1;
-        if (ScreenResolution >= 7) ScreenResolution = 1;
+        if (ScreenResolution > 13) ScreenResolution = 0;
         UpdateValues();
     }
 
@@ -1214,7 +1214,7 @@ public class MenuControl : MonoBehaviour
     public void ScreenResolutionDown()
     {
         ScreenResolution -= 1;
-        if (ScreenResolution <= 0) ScreenResolution = 6;
+        if (ScreenResolution < 0) ScreenResolution = 13;
         UpdateValues();
     }
 
@@ -1353,13 +1353,10 @@ public class MenuControl : MonoBehaviour
         restartText.SetActive(true);
     }
 
-    /// <summary>
-    /// These wrap within 1..4; the two-state AntiA handlers below wrap within 0..1.
-    /// </summary>
     public void AAUp()
     {
         AntiA += 1;
-        if (AntiA >= 5) AntiA = 1;
+        if (AntiA > 1) AntiA = 0;
         UpdateValues();
         uncommitedChanges = true;
     }
@@ -1367,7 +1364,7 @@ public class MenuControl : MonoBehaviour
     public void AADown()
     {
         AntiA -= 1;
-        if (AntiA <= 0) AntiA = 4;
+        if (AntiA < 0) AntiA = 1;
         UpdateValues();
         uncommitedChanges = true;
     }
@@ -1661,11 +1658,11 @@ public class MenuControl : MonoBehaviour
 
             if (keyboardMouseControl.activeSelf)
             {
-                data = LocalizedTextBox.instance.settingsXML.GetElementsByTagName("TextBox").Item(23);
+                data = LocalizedTextBox.instance.settingsXML.GetElementsByTagName("TextBox").Item(22);
             }
             else
             {
-                data = LocalizedTextBox.instance.settingsXML.GetElementsByTagName("TextBox").Item(22);
+                data = LocalizedTextBox.instance.settingsXML.GetElementsByTagName("TextBox").Item(23);
             }
             nodeList = data.ChildNodes;
             keyboardMouse.lineSpacing = float.Parse(nodeList[LocalizedTextBox.instance.languageIndex].InnerText);

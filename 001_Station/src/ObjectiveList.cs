@@ -349,6 +349,8 @@ public class ObjectiveList : MonoBehaviour
 		{
 			yield return waitEnd;
 		}
+		Invoke("NotRunning", 7.5f);
+		isRunning = true;
 		if (newObjective)
 		{
 			ObjectiveNotice(objectiveDescription, isNewObjective: true);
@@ -662,7 +664,7 @@ public class ObjectiveList : MonoBehaviour
 
 	/// <summary>
 	/// Replaces any label containing a known string in any language with its text in the current
-	/// language. Labels that match no entry keep their text.
+	/// language, in the label and in its stored entry. Labels that match no entry keep their text.
 	/// </summary>
 	public void LocalizeObjectiveList()
 	{
@@ -676,7 +678,7 @@ public class ObjectiveList : MonoBehaviour
 				{
 					if (completedObjectives[i].text.Contains(nodeList.Item(k).InnerText))
 					{
-						completedObjectives[i].text = nodeList.Item(LocalizedTextBox.instance.languageIndex + LocalizedTextBox.instance.numberOfLanguages * 2).InnerText;
+						completedObjectives[i].text = completedObjectiveText[i] = nodeList.Item(LocalizedTextBox.instance.languageIndex + LocalizedTextBox.instance.numberOfLanguages * 2).InnerText;
 					}
 				}
 			}
@@ -694,7 +696,7 @@ public class ObjectiveList : MonoBehaviour
 				{
 					if (activeObjectives[l].text.ToString().Contains(nodeList.Item(n).InnerText))
 					{
-						activeObjectives[l].text = nodeList.Item(LocalizedTextBox.instance.languageIndex + LocalizedTextBox.instance.numberOfLanguages * 2).InnerText;
+						activeObjectives[l].text = activeObjectiveText[l] = nodeList.Item(LocalizedTextBox.instance.languageIndex + LocalizedTextBox.instance.numberOfLanguages * 2).InnerText;
 					}
 				}
 			}
