@@ -37,7 +37,8 @@ public class NewCrouch : MonoBehaviour {
         if ((Input.GetButton("Crouch") || Input.GetAxis("Crouch") > 0.1f) && canCrouch)
         {
             h = crouchValue;
-            runState = playerScript.canRun;
+            if (!firstTime)
+                runState = playerScript.canRun;
             playerScript.canRun = false;
             firstTime = true;
             isCrouching = true;
@@ -47,7 +48,7 @@ public class NewCrouch : MonoBehaviour {
             h = charHeight;
         }
 
-        if (Input.GetButtonUp("Crouch") || (Input.GetAxis("Crouch") > 0.1f && firstTime))
+        if (Input.GetButtonUp("Crouch") || (Input.GetAxis("Crouch") <= 0.1f && !Input.GetButton("Crouch") && firstTime))
         {
             playerScript.canRun = runState;
             firstTime = false;

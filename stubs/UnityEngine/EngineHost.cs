@@ -113,6 +113,23 @@ namespace UnityEngine
 					RefreshActivation(go);
 		}
 
+		/// <summary>Makes prefabs, as the project's assets hold them: the objects build creates stay out of every scene
+		/// (they never wake, run or get found) and serve only as originals for Instantiate, whose copies wake.</summary>
+		public static void MakePrefab(Action build)
+		{
+			int before = gameObjects.Count;
+			deferDepth++;
+			try
+			{
+				build();
+			}
+			finally
+			{
+				deferDepth--;
+				gameObjects.RemoveRange(before, gameObjects.Count - before);
+			}
+		}
+
 		// Input, as the player gives it: held from the next frame until released.
 		public static void SetKey(KeyCode key, bool held) { Input.SetKey(key, held); }
 		public static void SetButton(string buttonName, bool held) { Input.SetButton(buttonName, held); }
