@@ -88,6 +88,11 @@ public class PlayerTests : SceneTest
 		EngineHost.SetButton("Run", true);
 		Assert.Equal(6f, Walk("Horizontal", 1f).x, 1);
 		EngineHost.SetButton("Run", false);
+		// Both axes full: the input is cut back to length 1, so diagonal walking is no faster.
+		EngineHost.SetAxis("Horizontal", 1f);
+		Vector3 diagonal = Walk("Vertical", 1f);
+		EngineHost.SetAxis("Horizontal", 0f);
+		Assert.Equal(3f, diagonal.magnitude, 1);
 
 		EngineHost.SetAxis("Mouse X", 0.5f);
 		Seconds(1f);
@@ -273,6 +278,27 @@ public class PlayerTests : SceneTest
 		Frames(1);
 		Assert.True(second == null);
 		Assert.Same(hud, Player.ThePlayerHUD);
+		AssertNoErrors();
+	}
+
+	[Fact]
+	public void OnALadderForwardClimbsAtHalfSpeedAndResetCameraTurnsTheView()
+	{
+		Player player = PlayRigs.Scene();
+		FirstPersonController controller = player.character;
+		controller.ladderPointer = new GameObject("Ladder").transform;
+		Frames(1);
+		controller.ClimbTheLadder();
+		Vector3 climbed = Walk("Vertical", 1f);
+		Assert.Equal(1.5f, climbed.y, 1);
+		Assert.Equal(0f, climbed.z, 3);
+		controller.GetOffLadder();
+		Assert.Equal(3f, Walk("Vertical", 1f).z, 1);
+
+		controller.ResetCamera(20f, 90f);
+		Seconds(2f);
+		Assert.Equal(90f, player.transform.eulerAngles.y, 1);
+		Assert.Equal(20f, Player.Camera.transform.localEulerAngles.x, 1);
 		AssertNoErrors();
 	}
 }

@@ -9,16 +9,17 @@ public class DoorwayGuard : MonoBehaviour {
 	public				bool pushObjects;
 	public				int parentID;
 	
+	void Start () {
+		// The force is tuned for a 0.005 physics step; any other step gets a quarter of it, once.
+		if (Time.fixedDeltaTime != 0.005f) 
+			{force /= 4;}
+	}
+
 	/// <summary>
 	/// Enables pushing for 0.2 s.
 	/// </summary>
 	public void Push () {
 		
-		// Whenever the physics step differs from 0.005, force is divided by 4 on every call, so
-		// repeated pushes keep shrinking it.
-		if (Time.fixedDeltaTime != 0.005f) 
-			{force /= 4;}
-
 		pushObjects = true;
 		Invoke ("StopPushing", 0.2f );
 	}
