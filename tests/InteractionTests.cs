@@ -296,16 +296,10 @@ public class InteractionTests : SceneTest
 		AssertNoErrors();
 	}
 
-	/// <summary>The note translations in the layout LocalizedTextBox reads: index, 7 line spacings, 7 font sizes, 7 texts.</summary>
-	static TextAsset NotesXml(params string[] english)
+	/// <summary>A localization file the game ships (data/Localization).</summary>
+	static TextAsset Localization(string file)
 	{
-		// replace with the shipped data file
-		string xml = "<Notes>";
-		for (int i = 0; i < english.Length; i++)
-			xml += "<TextBox><Index>" + i + "</Index>" + string.Concat(System.Linq.Enumerable.Repeat("<S>1.5</S>", 7))
-				+ string.Concat(System.Linq.Enumerable.Repeat("<F>20</F>", 7)) + "<T>" + english[i] + "</T>"
-				+ string.Concat(System.Linq.Enumerable.Repeat("<T>-</T>", 6)) + "</TextBox>";
-		return new TextAsset(xml + "</Notes>");
+		return new TextAsset(System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppContext.BaseDirectory, "data", "Localization", file)));
 	}
 
 	[Fact]
@@ -314,8 +308,8 @@ public class InteractionTests : SceneTest
 		PlayRigs.Scene();
 		LocalizedTextBox text = Make<LocalizedTextBox>("Localization", l =>
 		{
-			l.mainLevelAsset = l.titleLevelAsset = l.subtitlesAsset = l.objectivesAsset = l.settingsAsset = new TextAsset("<Empty/>");
-			l.notesAsset = NotesXml("First note", "Second note");
+			foreach (string file in new[] { "MainLevel", "TitleLevel", "Notes", "Subtitles", "Objectives", "Settings" })
+				Rigs.Set(l, char.ToLowerInvariant(file[0]) + file.Substring(1) + "Asset", Localization(file + ".xml"));
 			l.languageIndex = 1;
 			l.realNoteTextBox = l.gameObject.AddComponent<UnityEngine.UI.Text>();
 			l.noteObject = new GameObject("Note");
@@ -344,7 +338,7 @@ public class InteractionTests : SceneTest
 		Frames(2);
 		Assert.Equal(Player.Camera.transform.rotation, paper.transform.rotation);
 		Assert.Equal(16, paper.gameObject.layer);
-		Assert.Equal("Second note", text.realNoteTextBox.text);
+		Assert.Equal("Night shift: check the air filters before you sleep.", text.realNoteTextBox.text);
 		Assert.Equal(rustle, PlayRigs.Sound());
 		Assert.Contains("Uncrumple", sheet.TriggersFired);
 		Assert.False(Player.CanMoveCharacterPos || Player.CanRotateCamera);
