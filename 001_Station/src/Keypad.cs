@@ -451,7 +451,7 @@ public class Keypad : Interactive
 		{
 			for (int i = 0; i < connectors.Length; i++)
 			{
-				connectors [i].transform.localScale = new Vector3 (connectors [currentConnector].transform.localScale.x, connectors[currentConnector].transform.localScale.y, 7.3f);
+				connectors [i].transform.localScale = new Vector3 (connectors [i].transform.localScale.x, connectors[i].transform.localScale.y, 7.3f);
 			}
 
 			for (int i = 0; i < clicks.Length; i++)

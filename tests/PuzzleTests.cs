@@ -1,0 +1,75 @@
+using System.Linq;
+using Station.Audio;
+using Station.Interaction;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Shared rig of the puzzle tests: plain objects, pickupables and cues whose playing can be seen.</summary>
+public abstract class PuzzleTest : SceneTest
+{
+	AudioSourcePlayOneShotImprovedExtension pool;
+
+	protected static GameObject Obj(string name, Vector3 position, Transform parent = null)
+	{
+		GameObject go = new GameObject(name);
+		if (parent != null)
+			go.transform.SetParent(parent, false);
+		go.transform.position = position;
+		return go;
+	}
+
+	/// <summary>A mesh renderer with its own material, as a scene's renderers have.</summary>
+	protected static MeshRenderer Lit(GameObject go)
+	{
+		MeshRenderer renderer = go.AddComponent<MeshRenderer>();
+		renderer.sharedMaterial = new Material(Shader.Find("Standard"));
+		return renderer;
+	}
+
+	/// <summary>Gives target's SoundCue field a cue of one clip named after the field, and (for the source field named) a source.</summary>
+	protected void Cue(object target, string cueField, string sourceField = null)
+	{
+		if (!pool)
+			pool = Make<AudioSourcePlayOneShotImprovedExtension>("OneShots", p =>
+			{
+				p.audioSources = Enumerable.Range(0, 8).Select(i => Obj("OneShot" + i, Vector3.zero, p.transform).AddComponent<AudioSource>()).ToArray();
+				foreach (AudioSource a in p.audioSources)
+					a.gameObject.SetActive(false);
+			});
+		AudioClip clip = AudioClip.Create(cueField, 44100, 1, 44100, false);
+		Rigs.Set(target, cueField, new SoundCue(new[] { clip }));
+		if (sourceField != null)
+			Rigs.Set(target, sourceField, ((Component)target).gameObject.AddComponent<AudioSource>());
+	}
+
+	/// <summary>Whether the cue named after its field is playing as a one-shot (or on its own source, delayed).</summary>
+	protected bool Played(string cueField)
+	{
+		return Object.FindObjectsOfType<AudioSource>().Any(a => a.isPlaying && a.clip != null && a.clip.name == cueField);
+	}
+
+	/// <summary>A loose prop the player can carry, as the game's pickupable prefabs hold it (the player must exist).</summary>
+	protected static Pickupable Item(string name, Vector3 position, string tag = "Untagged")
+	{
+		Pickupable item = null;
+		EngineHost.Build(() =>
+		{
+			GameObject go = Obj(name, position);
+			go.tag = tag;
+			go.AddComponent<Rigidbody>();
+			go.AddComponent<BoxCollider>().size = Vector3.one * 0.2f;
+			go.AddComponent<AudioSource>();
+			go.AddComponent<PhysicalObject>();
+			item = go.AddComponent<Pickupable>();
+		});
+		return item;
+	}
+
+	/// <summary>The player takes the item in hand and keeps the interact button held.</summary>
+	protected static void Carry(Pickupable item)
+	{
+		EngineHost.SetButton(MenuControl.interactInput, true);
+		item.LeftClickDown(new RaycastHit());
+		Frames(1);
+	}
+}
