@@ -139,6 +139,7 @@ public class PuzzleEngineeringTests : PuzzleTest
 	static EngineeringPuzzle Slot(string name, Vector3 position)
 	{
 		GameObject slot = Obj(name, position);
+		slot.layer = 2;
 		slot.AddComponent<BoxCollider>().isTrigger = true;
 		return slot.AddComponent<EngineeringPuzzle>();
 	}
@@ -174,15 +175,15 @@ public class PuzzleEngineeringTests : PuzzleTest
 
 	void Enter(EngineeringPuzzle slot, Pickupable canister, Vector3 at)
 	{
-		Carry(canister);
-		canister.transform.position = at;
+		Carry(canister, at);
 		slot.SendMessage("OnTriggerEnter", canister.GetComponent<Collider>());
+		EngineHost.SetButton(MenuControl.interactInput, false);
 		Seconds(1.2f);
 	}
 
 	void TakeOut(EngineeringPuzzle slot, Pickupable canister)
 	{
-		Carry(canister);
+		Carry(canister, canister.transform.position + new Vector3(0f, 0f, -2f));
 		slot.SendMessage("OnTriggerExit", canister.GetComponent<Collider>());
 		EngineHost.SetButton(MenuControl.interactInput, false);
 		Seconds(2.5f);
@@ -266,11 +267,12 @@ public class PuzzleEngineeringTests : PuzzleTest
 		engine.ActivateSwitch3();
 		Assert.False(lamp.enabled);
 		Assert.True(engine.emergencyLights.activeSelf);
+		float away = Vector3.Distance(player.transform.position, engine.floatPlayer.transform.position);
 		engine.DisableGravity();
 		Seconds(2f);
 		FirstPersonController controller = player.GetComponent<FirstPersonController>();
 		Assert.False(controller.canMoveCharacter);
-		Assert.True(player.transform.position.y > 1f);
+		Assert.Equal(away - 2f, Vector3.Distance(player.transform.position, engine.floatPlayer.transform.position), 1);
 		Assert.True(engine.lockDoor.Locked);
 		Assert.True(crate.transform.position.y > 0.01f);
 		Assert.False(crate.GetComponent<Rigidbody>().useGravity);
@@ -297,6 +299,75 @@ public class PuzzleEngineeringTests : PuzzleTest
 		Assert.True(engine.goodParticle.activeSelf);
 		Assert.True(lamp.enabled);
 		Assert.False(engine.lockDoor.Locked);
+		AssertNoErrors();
+	}
+
+	/// <summary>The player by an anti-gravity field (autoSwitch, silent floaters) with a body inside, floating.</summary>
+	GameObject FloatingBody(bool pickupable)
+	{
+		player = Rigs.Player(Vector3.zero);
+		volume = Make<GravityVolume>("Field", v =>
+		{
+			v.autoSwitch = true;
+			v.disableSound = true;
+		});
+		GameObject body = null;
+		if (pickupable)
+			body = Item("Crate", new Vector3(0f, 0f, 1f)).gameObject;
+		else
+			EngineHost.Build(() =>
+			{
+				body = Obj("Barb", new Vector3(0f, 0f, 1f));
+				body.AddComponent<Rigidbody>();
+				body.AddComponent<BoxCollider>();
+				body.AddComponent<PhysicalObject>();
+			});
+		Frames(1);
+		volume.SendMessage("OnTriggerEnter", body.GetComponent<Collider>());
+		volume.RemoteGravityOff();
+		Seconds(1f);
+		Assert.True(body.transform.position.y > 0.01f);
+		Assert.False(body.GetComponent<Rigidbody>().useGravity);
+		Assert.False(body.GetComponent<PhysicalObject>().canMakeNoise);
+		return body;
+	}
+
+	[Theory]
+	[InlineData(true, false)]
+	[InlineData(true, true)]
+	[InlineData(false, false)]
+	public void BodiesLeavingTheFieldGetTheirGravityAndSoundBack(bool pickupable, bool carried)
+	{
+		GameObject body = FloatingBody(pickupable);
+		if (carried)
+			Carry(body.GetComponent<Pickupable>());
+		volume.SendMessage("OnTriggerExit", body.GetComponent<Collider>());
+		Frames(2);
+		Assert.Null(body.GetComponent<AntiGravityObject>());
+		Assert.Empty(volume.objectsInVolume);
+		Assert.True(body.GetComponent<PhysicalObject>().canMakeNoise);
+		// In hand the hold keeps it up; let go, it falls.
+		Assert.Equal(!carried, body.GetComponent<Rigidbody>().useGravity);
+		EngineHost.SetButton(MenuControl.interactInput, false);
+		Frames(2);
+		Assert.Null(Pickupable.CarriedObject);
+		Assert.True(body.GetComponent<Rigidbody>().useGravity);
+		AssertNoErrors();
+	}
+
+	[Fact]
+	public void AFloatingBodyThatHitsSomethingStopsBobbing()
+	{
+		GameObject body = FloatingBody(true);
+		GameObject wall = Obj("Wall", new Vector3(0f, 2f, 1f));
+		body.SendMessage("OnCollisionEnter", EngineHost.MakeCollision(wall.AddComponent<BoxCollider>()));
+		float height = body.transform.position.y;
+		Seconds(1f);
+		Assert.Equal(height, body.transform.position.y);
+		Assert.False(body.GetComponent<Rigidbody>().useGravity);
+		volume.RemoteGravityOn();
+		Frames(1);
+		Assert.True(body.GetComponent<Rigidbody>().useGravity);
 		AssertNoErrors();
 	}
 }

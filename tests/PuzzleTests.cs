@@ -65,11 +65,18 @@ public abstract class PuzzleTest : SceneTest
 		return item;
 	}
 
-	/// <summary>The player takes the item in hand and keeps the interact button held.</summary>
-	protected static void Carry(Pickupable item)
+	/// <summary>The player walks up to the item, looks at it and takes it in hand (keeping the interact button held), and brings it to the given place.</summary>
+	protected static void Carry(Pickupable item, Vector3? to = null)
 	{
+		Vector3 reach = new Vector3(0f, -0.8f, -1f);
+		Station.Player.ThePlayer.transform.position = item.transform.position + reach;
 		EngineHost.SetButton(MenuControl.interactInput, true);
-		item.LeftClickDown(new RaycastHit());
 		Frames(1);
+		Assert.Equal(item, Pickupable.CarriedObject);
+		if (to != null)
+		{
+			item.transform.position = to.Value;
+			Station.Player.ThePlayer.transform.position = to.Value + reach;
+		}
 	}
 }

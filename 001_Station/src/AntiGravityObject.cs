@@ -166,7 +166,7 @@ public class AntiGravityObject : MonoBehaviour
 		}
 	}
 
-	private void OnCollisonEnter(Collider colide)
+	private void OnCollisionEnter(Collision colide)
 	{
 		if (!isGravity)
 		{

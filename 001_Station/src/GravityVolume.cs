@@ -191,7 +191,7 @@ public class GravityVolume : MonoBehaviour
    {
       if (!noEntryOrExit)
       {
-         if (collide.gameObject.layer == originalLayerNum)
+         if (collide.gameObject.layer == originalLayerNum || collide.gameObject.layer == originalLayerNum2)
          {
             // Need to cover the for loop that is checking each time if it is null due to destroy.
             if (collide.GetComponent<AntiGravityObject>() != null)
@@ -216,9 +216,9 @@ public class GravityVolume : MonoBehaviour
                // Makes sure the barbs can make noise if they become physical.
                if (!gravityReturned && disableSound)
                {
-                  if (GetComponent<PhysicalObject>())
+                  if (collide.GetComponent<PhysicalObject>())
                   {
-                     GetComponent<PhysicalObject>().canMakeNoise = true;
+                     collide.GetComponent<PhysicalObject>().canMakeNoise = true;
                   }
                }
                // Removed from the list before Destroy, which only takes effect at the end of the
