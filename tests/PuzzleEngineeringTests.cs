@@ -43,12 +43,9 @@ public class PuzzleEngineeringTests : PuzzleTest
 			primer = Slot("Primer", new Vector3(0f, 0f, 3f));
 			engine = Slot("Engine", new Vector3(0f, 0f, 5f));
 			machine = Obj("FrequencyConsole", Vector3.zero).AddComponent<EngineeringCombination>();
-		});
-		canister1 = Item("Canister1", new Vector3(0f, 0f, 2f), "InteractiveProp");
-		canister2 = Item("Canister2", new Vector3(0.5f, 0f, 2f), "InteractiveProp");
-		crate = Item("Crate", new Vector3(0f, 0f, 8f));
-		EngineHost.Build(() =>
-		{
+			canister1 = Item("Canister1", new Vector3(0f, 0f, 2f), "InteractiveProp");
+			canister2 = Item("Canister2", new Vector3(0.5f, 0f, 2f), "InteractiveProp");
+			crate = Item("Crate", new Vector3(0f, 0f, 8f));
 			foreach (Pickupable canister in new[] { canister1, canister2 })
 				Lit(canister.gameObject);
 			primer.isPrimer = true;
@@ -177,7 +174,7 @@ public class PuzzleEngineeringTests : PuzzleTest
 	{
 		Carry(canister, at);
 		slot.SendMessage("OnTriggerEnter", canister.GetComponent<Collider>());
-		EngineHost.SetButton(MenuControl.interactInput, false);
+		LetGo();
 		Seconds(1.2f);
 	}
 
@@ -185,7 +182,7 @@ public class PuzzleEngineeringTests : PuzzleTest
 	{
 		Carry(canister, canister.transform.position + new Vector3(0f, 0f, -2f));
 		slot.SendMessage("OnTriggerExit", canister.GetComponent<Collider>());
-		EngineHost.SetButton(MenuControl.interactInput, false);
+		LetGo();
 		Seconds(2.5f);
 	}
 
@@ -348,8 +345,7 @@ public class PuzzleEngineeringTests : PuzzleTest
 		Assert.True(body.GetComponent<PhysicalObject>().canMakeNoise);
 		// In hand the hold keeps it up; let go, it falls.
 		Assert.Equal(!carried, body.GetComponent<Rigidbody>().useGravity);
-		EngineHost.SetButton(MenuControl.interactInput, false);
-		Frames(2);
+		LetGo();
 		Assert.Null(Pickupable.CarriedObject);
 		Assert.True(body.GetComponent<Rigidbody>().useGravity);
 		AssertNoErrors();
@@ -368,6 +364,50 @@ public class PuzzleEngineeringTests : PuzzleTest
 		volume.RemoteGravityOn();
 		Frames(1);
 		Assert.True(body.GetComponent<Rigidbody>().useGravity);
+		AssertNoErrors();
+	}
+
+	[Fact]
+	public void ALooseObjectInASlotKeepsTheCanisterOutUntilItLeaves()
+	{
+		Build(2, 4);
+		DetectObject detector = Make<DetectObject>("Slot1Detector", d =>
+		{
+			d.puzzler = engine;
+			d.isLeftSlot = true;
+		});
+		Pickupable wrench = Item("Wrench", new Vector3(-1f, 0f, 5f));
+		detector.SendMessage("OnTriggerEnter", wrench.GetComponent<Collider>());
+		Seconds(0.2f);
+		Assert.True(engine.slotControllerLeft);
+		Enter(engine, canister1, new Vector3(-1.2f, 0f, 5f));
+		Assert.False(engine.isInSlot1);
+
+		Carry(wrench, new Vector3(-1f, 0f, 3f));
+		detector.SendMessage("OnTriggerExit", wrench.GetComponent<Collider>());
+		LetGo();
+		Assert.False(engine.slotControllerLeft);
+		Enter(engine, canister1, new Vector3(-1.2f, 0f, 5f));
+		Assert.True(engine.isInSlot1 && engine.slot1Correct);
+		AssertNoErrors();
+	}
+
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void ALoadedGameShowsTheEngineAsSaved(bool complete)
+	{
+		Build(2, 4);
+		engine.puzzleComplete = complete;
+		engine.LoadEngineState();
+		Assert.Equal(Good, Emission(canister1));
+		Assert.Equal(Good, Emission(canister2));
+		Assert.Equal(complete, canister1.CompareTag("Ignore"));
+		Assert.Equal(complete, engine.switch2.CompareTag("Ignore"));
+		Assert.Equal(complete, engine.goodRing.activeSelf);
+		Assert.Equal(complete, Open(engine.activeScreens[2]));
+		Assert.Equal(!complete, card.silasDoor.Locked);
+		Assert.Equal(complete ? Good : Bad, Emission(engine.canisterHolders[2]));
 		AssertNoErrors();
 	}
 }

@@ -79,4 +79,11 @@ public abstract class PuzzleTest : SceneTest
 			Station.Player.ThePlayer.transform.position = to.Value + reach;
 		}
 	}
+
+	/// <summary>The player lets go of the interact button, dropping what is carried.</summary>
+	protected static void LetGo()
+	{
+		EngineHost.SetButton(MenuControl.interactInput, false);
+		Frames(1);
+	}
 }
