@@ -65,7 +65,7 @@ public class MaintenanceRobot : MonoBehaviour
         }
         else if (collide.gameObject.CompareTag("GlowObject") && glowOnce == true)
         {
-            if (Player.CarriedObject != null)
+            if (Player.CarriedObject != null && Player.CarriedObject.gameObject == collide.gameObject)
             {
                 collide.gameObject.GetComponent<Pickupable>().LeftClickDown(empty);
             }
