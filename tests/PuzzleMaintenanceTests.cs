@@ -152,4 +152,145 @@ public class PuzzleMaintenanceTests : PuzzleTest
 		Assert.True(robot.card.robotIcons[0].activeSelf);
 		AssertNoErrors();
 	}
+
+	WillCranePuzzle crane;
+	ButtonInteractive[] panel;
+	int fallingEvents;
+
+	/// <summary>
+	/// The crane (X carriage, Y carriage, head looking along -z with its beam) over a wall of holes 1 (-2,10), 2 (2,10)
+	/// and 3 (2,14); the given crates sit in the holes (their lids are SwingPulls). Panel button i calls the hole
+	/// holes[i], row i.
+	/// </summary>
+	void BuildCrane(params (int hole, string tag)[] crates)
+	{
+		Rigs.Player(Vector3.zero);
+		EngineHost.Build(() =>
+		{
+			Transform x = Obj("CraneX", new Vector3(0f, 20f, 0f)).transform;
+			Transform y = Obj("CraneY", new Vector3(0f, 20f, 0f), x).transform;
+			crane = Obj("Crane", new Vector3(0f, 20f, 0f), y).AddComponent<WillCranePuzzle>();
+			Obj("GammaBeam", new Vector3(0f, 20f, 0f), crane.transform);
+			crane.craneX = x;
+			crane.craneY = y;
+			crane.beamer1 = Obj("Tether", new Vector3(0f, 20f, 0f), y);
+			crane.crateCollision = Obj("CrateCollision", new Vector3(0f, 20f, 0f), crane.transform);
+			crane.crateOffset = new Vector3(0f, -1f, 0f);
+			crane.groundHeight = 19f;
+			crane.tetherScales = new[] { 1f, 2f, 3f, 4f, 5f };
+			crane.beamScaler = 0.1f;
+			crane.animatron = x.gameObject.AddComponent<Animator>();
+			crane.animatron.enabled = false;
+			crane.objectPusher = Obj("Pusher", new Vector3(0f, 20f, 0f), y).AddComponent<DoorwayGuard>();
+			crane.craneBlockers = new[] { Obj("Blocker", Vector3.zero) };
+			crane.MasterHole = Obj("Holes", Vector3.zero);
+			Vector3[] holes = { new Vector3(-2f, 10f, -3f), new Vector3(2f, 10f, -3f), new Vector3(2f, 14f, -3f) };
+			foreach (Vector3 hole in holes)
+				Obj("Hole", hole, crane.MasterHole.transform);
+			foreach ((int hole, string tag) in crates)
+			{
+				GameObject crate = Obj(tag + hole, holes[hole - 1] + new Vector3(0f, 0f, -0.5f));
+				crate.tag = tag;
+				crate.AddComponent<BoxCollider>();
+				Obj("Lid", crate.transform.position, crate.transform).AddComponent<SwingPull>();
+				if (tag == "FallingCrate")
+				{
+					crate.AddComponent<TriggerParent>();
+					crate.AddComponent<Animator>().enabled = false;
+				}
+			}
+			panel = new ButtonInteractive[4];
+			for (int i = 1; i < 4; i++)
+			{
+				int number = i;
+				panel[i] = Obj("Button" + i, Vector3.zero).AddComponent<ButtonInteractive>();
+				panel[i].OnClick = new UnityEvent();
+				panel[i].OnClick.AddListener(() => crane.SetRowNumber(number));
+				panel[i].OnClick.AddListener(() => crane.SetCrateNum(number));
+				panel[i].OnClick.AddListener(() => crane.SetButton(panel[number].gameObject));
+			}
+			crane.panelButtons = panel.Skip(1).ToArray();
+			UnityEvent falling = new UnityEvent();
+			falling.AddListener(() => fallingEvents++);
+			Rigs.Set(crane, "crateFallingEvent", falling);
+		});
+		Frames(1);
+	}
+
+	static void Click(ButtonInteractive button) { button.LeftClickDown(new RaycastHit()); }
+
+	[Fact]
+	public void TheCranePullsTheChosenCrateAndPutsItBackForTheNext()
+	{
+		BuildCrane((1, "Crate"), (3, "Crate"));
+		GameObject first = GameObject.Find("Crate1"), second = GameObject.Find("Crate3");
+		Click(panel[1]);
+		Seconds(1f);
+		// Busy: the panel is locked and a second press does nothing.
+		Assert.True(panel.Skip(1).All(b => b.disableInteraction));
+		Click(panel[3]);
+		Seconds(8f);
+		Assert.Equal(new Vector3(-2f, 18f, 0f), first.transform.position);
+		Assert.Equal(crane.craneY, first.transform.parent);
+		Assert.True(crane.beam.activeSelf);
+		Assert.Equal(5f, crane.beamer1.transform.localScale.x);
+		Assert.False(panel[3].disableInteraction);
+
+		Click(panel[3]);
+		Seconds(13f);
+		Assert.Equal(new Vector3(-2f, 10f, -3.5f), first.transform.position);
+		Assert.Null(first.transform.parent);
+		Assert.True(first.GetComponentInChildren<SwingPull>().dontOpen);
+		Assert.Equal(new Vector3(2f, 18f, 0f), second.transform.position);
+		Assert.Equal(crane.craneY, second.transform.parent);
+		Assert.False(panel[1].disableInteraction);
+		AssertNoErrors();
+	}
+
+	[Fact]
+	public void TheFirstFallingCrateStartsTheDropAndThePanelComesBackAfterIt()
+	{
+		BuildCrane((1, "FallingCrate"), (3, "Crate"));
+		GameObject falling = GameObject.Find("FallingCrate1");
+		Click(panel[1]);
+		Seconds(5f);
+		// Pulled toward the crane, it enters the crane's trigger.
+		crane.SendMessage("OnTriggerEnter", falling.GetComponent<Collider>());
+		Assert.Equal(1, fallingEvents);
+		Assert.True(crane.animatron.enabled);
+		Assert.True(falling.GetComponent<Animator>().enabled);
+		Seconds(0.1f);
+		Assert.Null(falling.GetComponent<TriggerParent>());
+
+		DropTrigger drop = Make<DropTrigger>("DropTrigger", d =>
+		{
+			d.crane = crane.animatron;
+			d.box = falling.GetComponent<Animator>();
+		});
+		drop.SendMessage("OnTriggerEnter", falling.GetComponent<Collider>());
+		Assert.True(crane.animatron.GetBool("Drop") && drop.box.GetBool("Drop"));
+		Seconds(4f);
+		Assert.True(crane.animatron.GetBool("Restart"));
+		Assert.False(crane.beam.activeSelf);
+		Assert.True(panel[3].disableInteraction);
+
+		// The drop animation ends: control comes back, and the next crate is fetched as usual.
+		crane.StopAnimator();
+		Frames(1);
+		Assert.False(crane.animatron.enabled);
+		Assert.False(panel[3].disableInteraction);
+		Click(panel[3]);
+		for (int i = 0; i < 8; i++)
+		{
+			Seconds(1f);
+			Assert.True(panel[3].disableInteraction);
+		}
+		Seconds(5f);
+		Assert.Equal(new Vector3(2f, 18f, 0f), GameObject.Find("Crate3").transform.position);
+		Assert.False(panel[3].disableInteraction);
+		// Later falling crates are ignored.
+		crane.SendMessage("OnTriggerEnter", falling.GetComponent<Collider>());
+		Assert.Equal(1, fallingEvents);
+		AssertNoErrors();
+	}
 }

@@ -191,6 +191,7 @@ namespace Station.Level.Maintenence.Puzzles {
         {
             animatron.enabled = false;
             dropper = false;
+            animating = false;
             haveCrate = false;
             alreadyGrabbingCrate = false;
             for (int i = 0; i < panelButtons.Length; i++)
@@ -424,7 +425,7 @@ namespace Station.Level.Maintenence.Puzzles {
 			float animTime = 0;
 
 			// While dropper is true no movement runs and animating is never cleared, so any
-			// coroutine waiting on it stalls until StopAnimator resets dropper.
+			// coroutine waiting on it stalls until StopAnimator clears it.
 			if (dropper == false) {
                 if (stretchBeam)
                 {
