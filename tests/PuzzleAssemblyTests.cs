@@ -186,4 +186,148 @@ public class PuzzleAssemblyTests : PuzzleTest
 		Assert.True(spare.GetComponent<Rigidbody>().isKinematic);
 		AssertNoErrors();
 	}
+
+	Magnet magnet;
+
+	/// <summary>
+	/// The player before a magnet (field radius 2) whose focal points are 0 (near side, -z) and 1 (far side), with the given
+	/// magnetic items (magValue each) around it, already in its field.
+	/// </summary>
+	Pickupable[] BuildMagnet(params (Vector3 at, int magValue)[] items)
+	{
+		Rigs.Player(new Vector3(0f, -0.8f, -2f));
+		Make<AudioController>("Audio", a =>
+		{
+			SurfaceCollisionSystem surfaces = new SurfaceCollisionSystem();
+			Rigs.Set(surfaces, "globalObjectCollisionVolume", AnimationCurve.Linear(0f, 0f, 2f, 2f));
+			Rigs.Set(a, "surfaceCollisionSystem", surfaces);
+		});
+		Pickupable[] found = null;
+		EngineHost.Build(() =>
+		{
+			GameObject go = Obj("Magnet", new Vector3(0f, 0f, 2f));
+			go.AddComponent<Rigidbody>();
+			go.AddComponent<BoxCollider>().size = Vector3.one * 0.4f;
+			go.AddComponent<AudioSource>();
+			go.AddComponent<PhysicalObject>();
+			SphereCollider field = go.AddComponent<SphereCollider>();
+			field.isTrigger = true;
+			field.radius = 2f;
+			magnet = go.AddComponent<Magnet>();
+			magnet.magneticPoint = field;
+			magnet.focalObject = new[] { Obj("Near", new Vector3(0f, 0f, 1.5f), go.transform), Obj("Far", new Vector3(0f, 0f, 2.5f), go.transform) };
+			found = items.Select((item, i) => Item("Bolt" + i, item.at)).ToArray();
+			for (int i = 0; i < found.Length; i++)
+			{
+				found[i].isMagnetic = true;
+				found[i].magValue = items[i].magValue;
+			}
+		});
+		Cue(magnet, "sc_MagnetEnter", "as_MagnetSounds");
+		Frames(1);
+		foreach (Pickupable item in found)
+			magnet.SendMessage("OnTriggerEnter", item.GetComponent<Collider>());
+		return found;
+	}
+
+	void Hit(Pickupable item) { magnet.SendMessage("OnCollisionEnter", EngineHost.MakeCollision(item.GetComponent<Collider>(), item.transform.position)); }
+
+	int Clanks() { return Object.FindObjectsOfType<AudioSource>().Count(a => a.isPlaying && a.clip != null && a.clip.name == "sc_MagnetEnter"); }
+
+	[Fact]
+	public void MagneticItemsArePulledToTheirPointsAndStickWithRateLimitedClanks()
+	{
+		Pickupable[] bolts = BuildMagnet((new Vector3(0f, 0f, 0.8f), 0), (new Vector3(0f, 0f, 3.2f), 1), (new Vector3(1f, 0f, 1.5f), 0));
+		Pickupable plain = Item("Cup", new Vector3(-1f, 0f, 2f));
+		magnet.SendMessage("OnTriggerEnter", plain.GetComponent<Collider>());
+		Assert.True(bolts[0].GetComponent<PhysicalObject>().mute);
+		Assert.Equal(1f, plain.GetComponent<Rigidbody>().mass);
+		Frames(1);
+		Assert.True(bolts[0].GetComponent<Rigidbody>().velocity.z > 0f);
+		Assert.True(bolts[1].GetComponent<Rigidbody>().velocity.z < 0f);
+		Assert.Equal(Vector3.zero, plain.GetComponent<Rigidbody>().velocity);
+		Seconds(0.2f);
+
+		// Two hit it in the same frame: both stick, one clank; the third, later, clanks again.
+		Hit(bolts[0]);
+		Hit(bolts[1]);
+		Assert.Equal(1, Clanks());
+		Assert.Equal(magnet.transform, bolts[0].transform.parent);
+		Assert.False(bolts[0].GetComponent<Rigidbody>().useGravity);
+		Frames(1);
+		Assert.Equal(magnet.focalObject[0].transform.position, bolts[0].transform.position);
+		Assert.Equal(magnet.focalObject[1].transform.position, bolts[1].transform.position);
+		Seconds(0.2f);
+		Hit(bolts[2]);
+		Assert.Equal(2, Clanks());
+
+		// Out of the field, a bolt is itself again.
+		magnet.SendMessage("OnTriggerExit", bolts[1].GetComponent<Collider>());
+		Assert.Null(bolts[1].transform.parent);
+		Assert.Equal(1f, bolts[1].GetComponent<Rigidbody>().mass);
+		Assert.True(bolts[1].GetComponent<Rigidbody>().useGravity);
+		Assert.False(bolts[1].GetComponent<PhysicalObject>().mute);
+		Assert.DoesNotContain(bolts[1], magnet.MagnetizedObjects);
+		AssertNoErrors();
+	}
+
+	[Fact]
+	public void TheMagnetIsDrawnToTheNearestMagPad()
+	{
+		BuildMagnet();
+		GameObject near = null, far = null;
+		EngineHost.Build(() =>
+		{
+			near = Obj("NearPad", new Vector3(0f, 0f, 3.5f));
+			far = Obj("FarPad", new Vector3(0f, 0f, 0f));
+			foreach (GameObject pad in new[] { near, far })
+			{
+				pad.tag = "MagPad";
+				pad.AddComponent<Rigidbody>().isKinematic = true;
+				pad.AddComponent<BoxCollider>();
+			}
+		});
+		magnet.SendMessage("OnTriggerEnter", far.GetComponent<Collider>());
+		magnet.SendMessage("OnTriggerEnter", near.GetComponent<Collider>());
+		Assert.Equal(new[] { far, near }, magnet.KinematicMagnetizedObjects.Take(2));
+		Frames(1);
+		Assert.True(magnet.GetComponent<Rigidbody>().velocity.z > 0f);
+		magnet.SendMessage("OnTriggerExit", near.GetComponent<Collider>());
+		magnet.GetComponent<Rigidbody>().velocity = Vector3.zero;
+		Frames(1);
+		Assert.True(magnet.GetComponent<Rigidbody>().velocity.z < 0f);
+		AssertNoErrors();
+	}
+
+	[Fact]
+	public void ABoltTakenOffTheMagnetSnapsBackOnlyWithinTheDistanceItStuckAt()
+	{
+		Pickupable[] bolts = BuildMagnet((new Vector3(0f, 0f, 1.4f), 0), (new Vector3(0f, 0f, 2.6f), 1));
+		Frames(1);
+		// The near bolt touches 0.1 from its point; the last one the magnet worked on was the far one.
+		Hit(bolts[0]);
+		Frames(1);
+		Carry(bolts[0], new Vector3(0f, 0f, 0.8f));
+		Frames(1);
+		Assert.Null(bolts[0].transform.parent);
+		// Let go 0.7 from its point, it is pulled, not slapped on.
+		LetGo();
+		Frames(1);
+		Assert.Equal(new Vector3(0f, 0f, 0.8f), bolts[0].transform.position);
+		Assert.True(bolts[0].GetComponent<Rigidbody>().velocity.z > 0f);
+		AssertNoErrors();
+	}
+
+	[Fact]
+	public void FerrousObjectsLetThePlayerThrough()
+	{
+		Player player = Rigs.Player(Vector3.zero);
+		FerrousObject plate = Make<FerrousObject>("Plate", f => f.gameObject.AddComponent<MeshCollider>());
+		Collider crate = Obj("Crate", Vector3.zero).AddComponent<BoxCollider>();
+		plate.SendMessage("OnCollisionEnter", EngineHost.MakeCollision(crate));
+		plate.SendMessage("OnCollisionEnter", EngineHost.MakeCollision(player.GetComponent<CharacterController>()));
+		Assert.True(EngineHost.CollisionIgnored(player.GetComponent<CharacterController>(), plate.GetComponent<MeshCollider>()));
+		Assert.False(EngineHost.CollisionIgnored(crate, plate.GetComponent<MeshCollider>()));
+		AssertNoErrors();
+	}
 }

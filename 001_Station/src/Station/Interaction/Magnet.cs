@@ -140,8 +140,6 @@ namespace Station.Interaction
                 {
                     if (magnetizedObjects[i])
                     {
-                        // Stored in a field because OnCollisionEnter reuses the last value to
-                        // measure magDistance.
                         indexer = magnetizedObjects[i].magValue;
 
                         if (Pickupable.CarriedObject)
@@ -295,7 +293,7 @@ namespace Station.Interaction
                         rb.velocity = Vector3.zero;
                         // Records how far from the focal point the item stuck; Update snaps the
                         // item once it lies at this distance or closer.
-                        collide.gameObject.GetComponent<Pickupable>().magDistance = Vector3.Distance(focalObject[indexer].transform.position, collide.gameObject.transform.position);
+                        collide.gameObject.GetComponent<Pickupable>().magDistance = Vector3.Distance(focalObject[collide.gameObject.GetComponent<Pickupable>().magValue].transform.position, collide.gameObject.transform.position);
                     }
                 }
                 else if (collide.gameObject.GetComponent<Pickupable>() && collide.gameObject.GetComponent<Pickupable>().isMagnetic && collide.gameObject.transform.parent != gameObject.transform)
@@ -312,7 +310,7 @@ namespace Station.Interaction
                     rb.useGravity = false;
                     rb.freezeRotation = true;
                     rb.velocity = Vector3.zero;
-                    collide.gameObject.GetComponent<Pickupable>().magDistance = Vector3.Distance(focalObject[indexer].transform.position, collide.gameObject.transform.position);
+                    collide.gameObject.GetComponent<Pickupable>().magDistance = Vector3.Distance(focalObject[collide.gameObject.GetComponent<Pickupable>().magValue].transform.position, collide.gameObject.transform.position);
                 }
             }
         }
