@@ -181,4 +181,35 @@ public class PuzzleKeypadTests : PuzzleTest
 		Assert.True(keypad.door.GetComponent<InteractiveDoor>().Locked);
 		AssertNoErrors();
 	}
+
+	[Theory]
+	[InlineData(true, false)]
+	[InlineData(false, true)]
+	[InlineData(false, false)]
+	public void EmissionChangerFlipsBetweenGoodAndBad(bool startGood, bool startBad)
+	{
+		Color good = new Color(0f, 5f, 0f, 1f), bad = new Color(5f, 0f, 0f, 1f);
+		Renderer light = null;
+		EmissionChanger changer = Make<EmissionChanger>("NodeLight", e =>
+		{
+			light = Lit(e.gameObject);
+			light.material.SetColor("_EmissionColor", Color.black);
+			e.targetRenderer = light;
+			e.goodColor = good;
+			e.badColor = bad;
+			e.startGood = startGood;
+			e.startBad = startBad;
+		});
+		Frames(1);
+		Color start = startGood ? good : startBad ? bad : Color.black;
+		Assert.Equal(start, light.material.GetColor("_EmissionColor"));
+		changer.ChangeColor();
+		Assert.Equal(startGood ? bad : startBad ? good : Color.black, light.material.GetColor("_EmissionColor"));
+		changer.SetGoodColor();
+		changer.ChangeColor();
+		Assert.Equal(bad, light.material.GetColor("_EmissionColor"));
+		changer.SetGoodColor();
+		Assert.Equal(good, light.material.GetColor("_EmissionColor"));
+		AssertNoErrors();
+	}
 }
