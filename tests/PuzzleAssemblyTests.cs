@@ -32,8 +32,8 @@ public class PuzzleAssemblyTests : PuzzleTest
 			rack = Obj("ToolRack", new Vector3(0f, 0f, 5f)).AddComponent<ToolRack>();
 			rack.gameObject.layer = 2;
 			rack.moveSpeed = 1f;
-			rack.shield = Obj("Shield", Vector3.zero);
-			rack.icons = Enumerable.Range(0, 10).Select(i => Obj("Icon" + i, Vector3.zero)).ToArray();
+			rack.shield = Obj("Shield");
+			rack.icons = Enumerable.Range(0, 10).Select(i => Obj("Icon" + i)).ToArray();
 			tools = tags.Select((tag, i) => Item(tag, new Vector3(i - 2f, 0f, 1f), tag)).ToArray();
 			for (int i = 0; i < 4; i++)
 			{
@@ -323,7 +323,7 @@ public class PuzzleAssemblyTests : PuzzleTest
 	{
 		Player player = Rigs.Player(Vector3.zero);
 		FerrousObject plate = Make<FerrousObject>("Plate", f => f.gameObject.AddComponent<MeshCollider>());
-		Collider crate = Obj("Crate", Vector3.zero).AddComponent<BoxCollider>();
+		Collider crate = Obj("Crate").AddComponent<BoxCollider>();
 		plate.SendMessage("OnCollisionEnter", EngineHost.MakeCollision(crate));
 		plate.SendMessage("OnCollisionEnter", EngineHost.MakeCollision(player.GetComponent<CharacterController>()));
 		Assert.True(EngineHost.CollisionIgnored(player.GetComponent<CharacterController>(), plate.GetComponent<MeshCollider>()));

@@ -32,9 +32,9 @@ public class PuzzleEngineeringTests : PuzzleTest
 		EngineHost.Build(() =>
 		{
 			SaveGameMaster.Instance = new GameObject("SaveGameMaster").AddComponent<SaveGameMaster>();
-			roomLights = Obj("RoomLights", Vector3.zero).AddComponent<TurnOffLights>();
+			roomLights = Obj("RoomLights").AddComponent<TurnOffLights>();
 			roomLights.isStaticSender = true;
-			roomLights.lightAndEmissionContainers = new[] { Obj("Lamps", Vector3.zero) };
+			roomLights.lightAndEmissionContainers = new[] { Obj("Lamps") };
 			lamp = Obj("Lamp", Vector3.zero, roomLights.lightAndEmissionContainers[0].transform).AddComponent<Light>();
 			card = Card();
 			volume = Obj("Field", new Vector3(0f, 0f, 8f)).AddComponent<GravityVolume>();
@@ -42,16 +42,16 @@ public class PuzzleEngineeringTests : PuzzleTest
 			volume.disableSound = true;
 			primer = Slot("Primer", new Vector3(0f, 0f, 3f));
 			engine = Slot("Engine", new Vector3(0f, 0f, 5f));
-			machine = Obj("FrequencyConsole", Vector3.zero).AddComponent<EngineeringCombination>();
+			machine = Obj("FrequencyConsole").AddComponent<EngineeringCombination>();
 			canister1 = Item("Canister1", new Vector3(0f, 0f, 2f), "InteractiveProp");
 			canister2 = Item("Canister2", new Vector3(0.5f, 0f, 2f), "InteractiveProp");
 			crate = Item("Crate", new Vector3(0f, 0f, 8f));
 			foreach (Pickupable canister in new[] { canister1, canister2 })
 				Lit(canister.gameObject);
 			primer.isPrimer = true;
-			primer.frequencyMachine = Obj("FrequencyMachine", Vector3.zero).AddComponent<Animator>();
+			primer.frequencyMachine = Obj("FrequencyMachine").AddComponent<Animator>();
 			Obj("Holder", Vector3.zero, primer.frequencyMachine.transform);
-			primer.frequencyDevice = Obj("Device", Vector3.zero).AddComponent<MeshCollider>();
+			primer.frequencyDevice = Obj("Device").AddComponent<MeshCollider>();
 			primer.combinationMachine = machine;
 			primer.startTrans1 = Obj("PrimerStart", new Vector3(0f, 0f, 3.5f)).transform;
 			primer.endTrans1 = Obj("PrimerEnd", new Vector3(0f, 0f, 3f)).transform;
@@ -65,25 +65,25 @@ public class PuzzleEngineeringTests : PuzzleTest
 			engine.endTrans1 = Obj("End1", new Vector3(-1f, 0f, 5f)).transform;
 			engine.startTrans2 = Obj("Start2", new Vector3(0.5f, 0f, 5f)).transform;
 			engine.endTrans2 = Obj("End2", new Vector3(1f, 0f, 5f)).transform;
-			engine.canisterHolders = Enumerable.Range(0, 6).Select(i => Lit(Obj("CanisterHolder" + i, Vector3.zero))).ToArray();
-			engine.engineSpinners = Obj("Spinners", Vector3.zero).AddComponent<Animator>();
+			engine.canisterHolders = Enumerable.Range(0, 6).Select(i => Lit(Obj("CanisterHolder" + i))).ToArray();
+			engine.engineSpinners = Obj("Spinners").AddComponent<Animator>();
 			engine.slowDownRate = 1f;
 			engine.floatPlayer = Obj("FloatPoint", new Vector3(0f, 2f, 0f)).AddComponent<AntiGravityPlayer>();
 			engine.floatPlayer.player = player.GetComponent<FirstPersonController>();
 			engine.floatPlayer.moveSpeed = 1f;
 			engine.antiGravObjects = volume;
-			engine.lockDoor = Obj("EngineeringDoor", Vector3.zero).AddComponent<InteractiveDoor>();
+			engine.lockDoor = Obj("EngineeringDoor").AddComponent<InteractiveDoor>();
 			engine.lockDoor.startLocked = false;
 			engine.roomLights = roomLights;
 			engine.lowPowerCard = card;
-			engine.astronaut = Obj("Astronaut", Vector3.zero).AddComponent<AstronautShadow>();
-			engine.astronaut.astronaut = Obj("Figure", Vector3.zero);
+			engine.astronaut = Obj("Astronaut").AddComponent<AstronautShadow>();
+			engine.astronaut.astronaut = Obj("Figure");
 			engine.astronaut.astronaut.SetActive(false);
-			engine.astronaut.door = Obj("AstronautDoor", Vector3.zero);
+			engine.astronaut.door = Obj("AstronautDoor");
 			engine.astronaut.door.AddComponent<Animator>();
 			engine.astronaut.door.AddComponent<InteractiveDoor>();
 			engine.astronaut.duration = 100f;
-			Image[] switches = Enumerable.Range(0, 3).Select(i => Obj("Switch" + i, Vector3.zero).AddComponent<Image>()).ToArray();
+			Image[] switches = Enumerable.Range(0, 3).Select(i => Obj("Switch" + i).AddComponent<Image>()).ToArray();
 			foreach (Image s in switches)
 				s.gameObject.AddComponent<SwingPull>();
 			engine.switch0 = switches[0];
@@ -97,10 +97,10 @@ public class PuzzleEngineeringTests : PuzzleTest
 				slot.slideSpeed = 1f;
 				slot.emissiveColorGood = Good;
 				slot.emissiveColorBad = Bad;
-				slot.activeScreens = Enumerable.Range(0, 3).Select(i => Screen(slot.name + "Screen" + i)).ToArray();
+				slot.activeScreens = Enumerable.Range(0, 3).Select(i => ArCard(slot.name + "Screen" + i)).ToArray();
 				foreach (string name in new[] { "primerText", "faceSuck", "goodParticle", "emergencyLights", "goodRing", "badRing", "objectiveCompleted" })
-					typeof(EngineeringPuzzle).GetField(name).SetValue(slot, Obj(slot.name + name, Vector3.zero));
-				Rigs.Set(slot, "as_CanisterPlace", Obj(slot.name + "PlaceSound", Vector3.zero).AddComponent<AudioSource>().gameObject.AddComponent<AudioSourceInfluencer>());
+					typeof(EngineeringPuzzle).GetField(name).SetValue(slot, Obj(slot.name + name));
+				Rigs.Set(slot, "as_CanisterPlace", Obj(slot.name + "PlaceSound").AddComponent<AudioSource>().gameObject.AddComponent<AudioSourceInfluencer>());
 			}
 			engine.objectiveCompleted.SetActive(false);
 			engine.goodRing.SetActive(false);
@@ -114,15 +114,15 @@ public class PuzzleEngineeringTests : PuzzleTest
 				typeof(EngineeringCombination).GetField("combination" + (i + 1)).SetValue(machine, combinations[i]);
 			machine.emissiveColorGood = Good;
 			machine.emissiveColorBad = Bad;
-			machine.goodIndicators = new[] { Obj("GoodLight", Vector3.zero) };
-			machine.badIndicators = new[] { Obj("BadLight", Vector3.zero) };
-			machine.middleIndicators = new[] { Obj("MiddleLight", Vector3.zero) };
+			machine.goodIndicators = new[] { Obj("GoodLight") };
+			machine.badIndicators = new[] { Obj("BadLight") };
+			machine.middleIndicators = new[] { Obj("MiddleLight") };
 		});
 		Cue(machine, "sc_frequencyCorrect", "as_frequencySet");
 		Cue(machine, "sc_frequencyIncorrect");
 		Cue(engine, "sc_enginePowerUpSuccess");
 		Cue(engine, "sc_enginePowerUpStillBroken");
-		Rigs.Set(engine, "as_enginePower", Obj("EngineSound", Vector3.zero).AddComponent<AudioSource>().gameObject.AddComponent<AudioSourceInfluencer>());
+		Rigs.Set(engine, "as_enginePower", Obj("EngineSound").AddComponent<AudioSource>().gameObject.AddComponent<AudioSourceInfluencer>());
 		if (savedPrimings.Length > 0)
 		{
 			SaveSinglePuzzleEvent saved = SaveGameMaster.Instance.SavedInfo.savedSinglePuzzleEvent;
@@ -141,32 +141,23 @@ public class PuzzleEngineeringTests : PuzzleTest
 		return slot.AddComponent<EngineeringPuzzle>();
 	}
 
-	static ArTrigger Screen(string name)
-	{
-		ArTrigger screen = Obj(name, Vector3.zero).AddComponent<ArTrigger>();
-		screen.animatedObject = screen.gameObject;
-		screen.gameObject.AddComponent<Animator>();
-		return screen;
-	}
-
 	static GameObject[] Symbols()
 	{
-		return Enumerable.Range(0, 10).Select(i => { GameObject s = Obj("Symbol" + i, Vector3.zero); s.SetActive(false); return s; }).ToArray();
+		return Enumerable.Range(0, 10).Select(i => { GameObject s = Obj("Symbol" + i); s.SetActive(false); return s; }).ToArray();
 	}
 
 	/// <summary>The AR card's objects that its SilasRoom update touches.</summary>
 	static UniqueARCardFunction Card()
 	{
-		UniqueARCardFunction card = Obj("ArCards", Vector3.zero).AddComponent<UniqueARCardFunction>();
-		card.silasRoomIcons = Enumerable.Range(0, 4).Select(i => Obj("SilasIcon" + i, Vector3.zero)).ToArray();
-		card.silasDoor = Obj("SilasDoor", Vector3.zero).AddComponent<InteractiveDoor>();
-		card.lockedSilasDoor = Obj("SilasLock", Vector3.zero).AddComponent<Image>();
-		card.labDecomtaminationTrigger = Obj("Decontamination", Vector3.zero);
-		card.silasTrigger = Obj("SilasCard", Vector3.zero).AddComponent<ArTrigger>();
-		card.doorFlicker = Obj("SilasDoorLight", Vector3.zero);
+		UniqueARCardFunction card = Obj("ArCards").AddComponent<UniqueARCardFunction>();
+		card.silasRoomIcons = Enumerable.Range(0, 4).Select(i => Obj("SilasIcon" + i)).ToArray();
+		card.silasDoor = Obj("SilasDoor").AddComponent<InteractiveDoor>();
+		card.lockedSilasDoor = Obj("SilasLock").AddComponent<Image>();
+		card.labDecomtaminationTrigger = Obj("Decontamination");
+		card.silasTrigger = Obj("SilasCard").AddComponent<ArTrigger>();
+		card.doorFlicker = Obj("SilasDoorLight");
 		card.doorFlicker.AddComponent<Light>();
-		LightFlickerPulse.silasDoorLight = card.doorFlicker;
-		card.doorFlicker.AddComponent<LightFlickerPulse>();
+		Rigs.Set(card.doorFlicker.AddComponent<LightFlickerPulse>(), "isSilasDoorLight", true);
 		return card;
 	}
 

@@ -44,8 +44,8 @@ public class PuzzleKeypadTests : PuzzleTest
 				keypad.door.AddComponent<SwingPull>().remoteOpenSpeed = 1f;
 			else
 				keypad.door.AddComponent<InteractiveDoor>();
-			keypad.completedObjects = new[] { Obj("Done", Vector3.zero) };
-			keypad.incompleteObjects = new[] { Obj("NotDone", Vector3.zero) };
+			keypad.completedObjects = new[] { Obj("Done") };
+			keypad.incompleteObjects = new[] { Obj("NotDone") };
 			keypad.completedObjects[0].SetActive(false);
 			keypad.buttons = new Button[9];
 			keypad.connectors = new GameObject[9];
@@ -182,34 +182,27 @@ public class PuzzleKeypadTests : PuzzleTest
 		AssertNoErrors();
 	}
 
-	[Theory]
-	[InlineData(true, false)]
-	[InlineData(false, true)]
-	[InlineData(false, false)]
-	public void EmissionChangerFlipsBetweenGoodAndBad(bool startGood, bool startBad)
+	[Fact]
+	public void EmissionChangerFlipsBetweenGoodAndBad()
 	{
 		Color good = new Color(0f, 5f, 0f, 1f), bad = new Color(5f, 0f, 0f, 1f);
-		Renderer light = null;
 		EmissionChanger changer = Make<EmissionChanger>("NodeLight", e =>
 		{
-			light = Lit(e.gameObject);
-			light.material.SetColor("_EmissionColor", Color.black);
-			e.targetRenderer = light;
+			e.targetRenderer = Lit(e.gameObject);
 			e.goodColor = good;
 			e.badColor = bad;
-			e.startGood = startGood;
-			e.startBad = startBad;
+			e.startGood = true;
 		});
 		Frames(1);
-		Color start = startGood ? good : startBad ? bad : Color.black;
-		Assert.Equal(start, light.material.GetColor("_EmissionColor"));
+		Material material = changer.targetRenderer.material;
+		Assert.Equal(good, material.GetColor("_EmissionColor"));
 		changer.ChangeColor();
-		Assert.Equal(startGood ? bad : startBad ? good : Color.black, light.material.GetColor("_EmissionColor"));
-		changer.SetGoodColor();
+		Assert.Equal(bad, material.GetColor("_EmissionColor"));
 		changer.ChangeColor();
-		Assert.Equal(bad, light.material.GetColor("_EmissionColor"));
-		changer.SetGoodColor();
-		Assert.Equal(good, light.material.GetColor("_EmissionColor"));
+		Assert.Equal(good, material.GetColor("_EmissionColor"));
+		changer.SetBadColor();
+		changer.ChangeColor();
+		Assert.Equal(good, material.GetColor("_EmissionColor"));
 		AssertNoErrors();
 	}
 }

@@ -23,20 +23,20 @@ public class PuzzleMaintenanceTests : PuzzleTest
 		EngineHost.Build(() =>
 		{
 			// English reads no text from these: replace with the shipped data files.
-			LocalizedTextBox texts = Obj("LocalizedText", Vector3.zero).AddComponent<LocalizedTextBox>();
+			LocalizedTextBox texts = Obj("LocalizedText").AddComponent<LocalizedTextBox>();
 			foreach (string asset in new[] { "mainLevelAsset", "titleLevelAsset", "notesAsset", "subtitlesAsset", "objectivesAsset", "settingsAsset" })
 				typeof(LocalizedTextBox).GetField(asset).SetValue(texts, new TextAsset("<TextBoxes/>"));
 			texts.languageIndex = 1;
-			objectives = Obj("Objectives", Vector3.zero).AddComponent<ObjectiveList>();
+			objectives = Obj("Objectives").AddComponent<ObjectiveList>();
 			foreach (string panel in new[] { "CurrentObjectivesPanel", "currentButtonDown", "currentButtonUp", "CompletedObjectivesPanel", "completedButtonDown", "completedButtonUp" })
-				typeof(ObjectiveList).GetField(panel).SetValue(objectives, Obj(panel, Vector3.zero));
+				typeof(ObjectiveList).GetField(panel).SetValue(objectives, Obj(panel));
 			objectives.isObjectiveActive = new bool[1];
 			objectives.isObjectiveCompleted = new bool[1];
 			objectives.completedObjectiveText = new string[1];
-			objectives.completedObjectives = new[] { Obj("Completed", Vector3.zero).AddComponent<Text>() };
+			objectives.completedObjectives = new[] { Obj("Completed").AddComponent<Text>() };
 			objectives.newObjectiveAnimation = objectives.gameObject.AddComponent<Animator>();
 
-			GameObject bay = Obj("RobotBay", Vector3.zero);
+			GameObject bay = Obj("RobotBay");
 			robot = Obj("Robot", new Vector3(0f, 0f, 2f), bay.transform).AddComponent<MaintenanceRobot>();
 			robot.gameObject.layer = 2;
 			robot.gameObject.AddComponent<BoxCollider>().isTrigger = true;
@@ -55,20 +55,18 @@ public class PuzzleMaintenanceTests : PuzzleTest
 			robot.liftOff = Obj("LiftOff", new Vector3(0f, 5f, 2f)).transform;
 			robot.lookSpeed = 5f;
 			robot.lifeSupportDelay = 2f;
-			robot.lifeSupportObjective = Obj("LifeSupportObjective", Vector3.zero).AddComponent<ItemPickup>();
+			robot.lifeSupportObjective = Obj("LifeSupportObjective").AddComponent<ItemPickup>();
 			robot.lifeSupportObjective.isNested = true;
 			robot.lifeSupportObjective.isLifeSupport = true;
 			robot.lifeSupportObjective.objectives = objectives;
-			robot.incorrectPart = Obj("IncorrectPartCard", Vector3.zero).AddComponent<ArTrigger>();
-			robot.incorrectPart.animatedObject = robot.incorrectPart.gameObject;
-			robot.incorrectPart.gameObject.AddComponent<Animator>();
-			robot.card = Obj("ArCards", Vector3.zero).AddComponent<UniqueARCardFunction>();
-			robot.card.robotIcons = Enumerable.Range(0, 12).Select(i => Obj("RobotIcon" + i, Vector3.zero)).ToArray();
-			robot.card.bridgeIcons = Enumerable.Range(0, 6).Select(i => Obj("BridgeIcon" + i, Vector3.zero)).ToArray();
+			robot.incorrectPart = ArCard("IncorrectPartCard");
+			robot.card = Obj("ArCards").AddComponent<UniqueARCardFunction>();
+			robot.card.robotIcons = Enumerable.Range(0, 12).Select(i => Obj("RobotIcon" + i)).ToArray();
+			robot.card.bridgeIcons = Enumerable.Range(0, 6).Select(i => Obj("BridgeIcon" + i)).ToArray();
 			foreach (string name in new[] { "robotObjective", "goodEspialPiece", "badEspialPiece" })
-				typeof(UniqueARCardFunction).GetField(name).SetValue(robot.card, Obj(name, Vector3.zero));
-			robot.card.robotTrigger = Obj("RobotCard", Vector3.zero).AddComponent<ArTrigger>();
-			robot.card.bridgeTrigger = Obj("BridgeCard", Vector3.zero).AddComponent<ArTrigger>();
+				typeof(UniqueARCardFunction).GetField(name).SetValue(robot.card, Obj(name));
+			robot.card.robotTrigger = Obj("RobotCard").AddComponent<ArTrigger>();
+			robot.card.bridgeTrigger = Obj("BridgeCard").AddComponent<ArTrigger>();
 		});
 		Cue(robot, "sc_MagObjectInsert", "as_ObjectInsert");
 		Cue(robot, "sc_GlowObject");
@@ -182,8 +180,8 @@ public class PuzzleMaintenanceTests : PuzzleTest
 			crane.animatron = x.gameObject.AddComponent<Animator>();
 			crane.animatron.enabled = false;
 			crane.objectPusher = Obj("Pusher", new Vector3(0f, 20f, 0f), y).AddComponent<DoorwayGuard>();
-			crane.craneBlockers = new[] { Obj("Blocker", Vector3.zero) };
-			crane.MasterHole = Obj("Holes", Vector3.zero);
+			crane.craneBlockers = new[] { Obj("Blocker") };
+			crane.MasterHole = Obj("Holes");
 			Vector3[] holes = { new Vector3(-2f, 10f, -3f), new Vector3(2f, 10f, -3f), new Vector3(2f, 14f, -3f) };
 			foreach (Vector3 hole in holes)
 				Obj("Hole", hole, crane.MasterHole.transform);
@@ -203,7 +201,7 @@ public class PuzzleMaintenanceTests : PuzzleTest
 			for (int i = 1; i < 4; i++)
 			{
 				int number = i;
-				panel[i] = Obj("Button" + i, Vector3.zero).AddComponent<ButtonInteractive>();
+				panel[i] = Obj("Button" + i).AddComponent<ButtonInteractive>();
 				panel[i].OnClick = new UnityEvent();
 				panel[i].OnClick.AddListener(() => crane.SetRowNumber(number));
 				panel[i].OnClick.AddListener(() => crane.SetCrateNum(number));

@@ -9,13 +9,22 @@ public abstract class PuzzleTest : SceneTest
 {
 	AudioSourcePlayOneShotImprovedExtension pool;
 
-	protected static GameObject Obj(string name, Vector3 position, Transform parent = null)
+	protected static GameObject Obj(string name, Vector3 position = default, Transform parent = null)
 	{
 		GameObject go = new GameObject(name);
 		if (parent != null)
 			go.transform.SetParent(parent, false);
 		go.transform.position = position;
 		return go;
+	}
+
+	/// <summary>An AR card that opens by its Animator's "Open" bool.</summary>
+	protected static ArTrigger ArCard(string name)
+	{
+		ArTrigger card = Obj(name).AddComponent<ArTrigger>();
+		card.animatedObject = card.gameObject;
+		card.gameObject.AddComponent<Animator>();
+		return card;
 	}
 
 	/// <summary>A mesh renderer with its own material, as a scene's renderers have.</summary>
