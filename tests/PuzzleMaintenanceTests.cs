@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using Station;
 using Station.Interaction;
@@ -22,10 +24,10 @@ public class PuzzleMaintenanceTests : PuzzleTest
 		Rigs.Player(Vector3.zero);
 		EngineHost.Build(() =>
 		{
-			// English reads no text from these: replace with the shipped data files.
 			LocalizedTextBox texts = Obj("LocalizedText").AddComponent<LocalizedTextBox>();
-			foreach (string asset in new[] { "mainLevelAsset", "titleLevelAsset", "notesAsset", "subtitlesAsset", "objectivesAsset", "settingsAsset" })
-				typeof(LocalizedTextBox).GetField(asset).SetValue(texts, new TextAsset("<TextBoxes/>"));
+			foreach (string asset in new[] { "MainLevel", "TitleLevel", "Notes", "Subtitles", "Objectives", "Settings" })
+				typeof(LocalizedTextBox).GetField(char.ToLower(asset[0]) + asset.Substring(1) + "Asset").SetValue(texts,
+					new TextAsset(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data", "Localization", asset + ".xml"))));
 			texts.languageIndex = 1;
 			objectives = Obj("Objectives").AddComponent<ObjectiveList>();
 			foreach (string panel in new[] { "CurrentObjectivesPanel", "currentButtonDown", "currentButtonUp", "CompletedObjectivesPanel", "completedButtonDown", "completedButtonUp" })
