@@ -85,7 +85,7 @@ public class PuzzleKeypadTests : PuzzleTest
 		keypad.buttons[node].onClick.Invoke();
 		Frames(14);
 		foreach (ScalingLine trigger in crossed)
-			trigger.SendMessage("OnTriggerEnter", keypad.connectors[0].GetComponent<Collider>());
+			trigger.SendMessage("OnTriggerEnter", keypad.connectors[keypad.currentConnector].GetComponent<Collider>());
 		Seconds(1f);
 	}
 
