@@ -221,6 +221,7 @@ namespace Station.Level.Lounge
             }
 
             turnOn = false;
+            lightIntensity = 1f;
 
             if (lightProbes != null)
             {
@@ -365,8 +366,8 @@ namespace Station.Level.Lounge
                         if (!turnOn || !a.CompareTag("IgnoreOn"))
                         {
                             a.enabled = turnOn;
-                            // Intensity is scaled on every call, including turn-off, so the
-                            // multiplier builds up unless it is 1.
+                            // Intensity is scaled on every call; turn-off sets the multiplier
+                            // to 1 first.
                             a.intensity *= lightIntensity;
                         }
                         //if the lightup component is attached, deactivate its object
@@ -517,12 +518,11 @@ namespace Station.Level.Lounge
                     }
                 }
 
-                // Compares the container index with the count of lights in that container, so a
-                // sound only plays when the container has more lights than its index.
-                if (audioSourceToCopy != null && ls != null && ls.Length > 0 && lIndexer < ls.Length)
+                // The step's sound plays at the first light of its container.
+                if (audioSourceToCopy != null && ls != null && ls.Length > 0)
                 {
                     ParticleSoundEmitter emitter = null;
-                    emitter = SoundCue.SpawnEmitter(ls[lIndexer].transform.position, audioSourceToCopy);
+                    emitter = SoundCue.SpawnEmitter(ls[0].transform.position, audioSourceToCopy);
 
                     if (emitter != null)
                     {
