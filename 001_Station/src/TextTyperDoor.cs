@@ -87,6 +87,11 @@ public class TextTyperDoor : MonoBehaviour
     public IEnumerator Typer()
     {
         int charactersShown = 0;
+        if (underscore)
+        {
+            // Each letter replaces the cursor before it, so typing starts from the cursor alone.
+            textComponent.text = "_";
+        }
         foreach (char letter in message.ToCharArray())
         {
             if (charactersShown == triggerSoundOnChar)
@@ -101,8 +106,6 @@ public class TextTyperDoor : MonoBehaviour
             {
                 if (underscore)
                 {
-                    // An empty text makes Substring(0, -1) throw, so the cursor form needs at
-                    // least one character already shown.
                     textComponent.text = textComponent.text.Substring(0, textComponent.text.Length - 1) + letter + '_';
                 }
                 else
