@@ -203,7 +203,7 @@ public class ArCardTests : SceneTest
 		Assert.EndsWith("_", shown.text);
 		Seconds(3f);
 		Assert.Equal(unlocked ? "Scanning bracelet\n\nAccess granted_" : "Scanning bracelet\nAccess denied._", shown.text);
-		Assert.Equal(!unlocked, ((GameObject)typeof(TextTyperDoor).GetField("lockedIcon", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(trigger.animatedObject.GetComponent<TextTyperDoor>())).activeSelf);
+		Assert.Equal(!unlocked, GameObject.Find("Locked") != null);
 		Assert.Equal(!unlocked, door.Locked);
 		Assert.False(Open(trigger.animatedObject));
 		AssertNoErrors();
@@ -282,6 +282,7 @@ public class ArCardTests : SceneTest
 	public void TheDoorDisplayShowsItsPowerAsBlocksAndAPercentageAndFollowsTheComponentOnAndOff()
 	{
 		Image[] blocks = new Image[5];
+		Text percent = new GameObject("Percent").AddComponent<Text>(), title = new GameObject("Title").AddComponent<Text>();
 		Canvas[] displays = { new GameObject("Front").AddComponent<Canvas>(), null, new GameObject("Back").AddComponent<Canvas>() };
 		DoorPowerLevel level = Make<DoorPowerLevel>("Power level", p =>
 		{
@@ -292,8 +293,8 @@ public class ArCardTests : SceneTest
 				blocks[i] = new GameObject("Block" + i).AddComponent<Image>();
 			bar.blocks = blocks;
 			Rigs.Set(p, "bar", bar);
-			Rigs.Set(p, "percentageText", new GameObject("Percent").AddComponent<Text>());
-			Rigs.Set(p, "titleText", new GameObject("Title").AddComponent<Text>());
+			Rigs.Set(p, "percentageText", percent);
+			Rigs.Set(p, "titleText", title);
 			Rigs.Set(p, "lowTitle", "LOW POWER");
 			Rigs.Set(p, "fullTitle", "FULL POWER");
 		});
@@ -304,8 +305,6 @@ public class ArCardTests : SceneTest
 			Rigs.Set(d, "startingPower", 0.5f);
 			Rigs.Set(d, "powerLevelObject", level);
 		});
-		Text percent = (Text)typeof(DoorPowerLevel).GetField("percentageText", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(level);
-		Text title = (Text)typeof(DoorPowerLevel).GetField("titleText", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(level);
 		Assert.Equal(new[] { Color.cyan, Color.cyan, Color.cyan, Color.grey, Color.grey }, blocks.Select(b => b.color));
 		Assert.Equal("50%", percent.text);
 		Assert.Equal("LOW POWER", title.text);
@@ -366,6 +365,7 @@ public class ArCardTests : SceneTest
 
 	static UniqueARCardFunction Cards()
 	{
+		Rigs.Player(Vector3.zero);
 		Make<SinglePuzzleEvent>("Puzzles", p => p.milaDeath = p.gameObject.AddComponent<MilaDeathSequence>());
 		return Make<UniqueARCardFunction>("AR cards", c =>
 		{
@@ -455,16 +455,17 @@ public class ArCardTests : SceneTest
 			c.lockedLowerLab = Lock("Lower lab lock");
 			c.lockedStairwell1 = Lock("Stairwell lock 1");
 			c.lockedStairwell2 = Lock("Stairwell lock 2");
-			Rigs.Set(c, "lockdownEnabledEvent", new UnityEngine.Events.UnityEvent());
-			Rigs.Set(c, "lockdownDisabledEvent", new UnityEngine.Events.UnityEvent());
-			Rigs.Set(c, "airlockEnabledEvent", new UnityEngine.Events.UnityEvent());
-			Rigs.Set(c, "airlockDisabledEvent", new UnityEngine.Events.UnityEvent());
 		});
 	}
 
-	static UnityEngine.Events.UnityEvent Event(UniqueARCardFunction cards, string name)
+	/// <summary>How many times the cards' event of that name has fired since.</summary>
+	static int[] Count(UniqueARCardFunction cards, string name)
 	{
-		return (UnityEngine.Events.UnityEvent)typeof(UniqueARCardFunction).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(cards);
+		int[] count = new int[1];
+		UnityEngine.Events.UnityEvent fired = new UnityEngine.Events.UnityEvent();
+		fired.AddListener(() => count[0]++);
+		Rigs.Set(cards, name, fired);
+		return count;
 	}
 
 	static bool[] Shown(GameObject[] icons) { return icons.Select(i => i.activeSelf).ToArray(); }
@@ -488,7 +489,6 @@ public class ArCardTests : SceneTest
 	[Fact]
 	public void TheBridgeOpensOnceMilasBraceletIsTakenAndTheRepairedRobotBringsBackLifeSupport()
 	{
-		Rigs.Player(Vector3.zero);
 		UniqueARCardFunction cards = Cards();
 		Pickupable bracelet = KeyItem(cards, d => d.isMila = true);
 		Pickupable magnet = KeyItem(cards, d => { }, "MagObject"), glow = KeyItem(cards, d => { }, "GlowObject");
@@ -529,7 +529,6 @@ public class ArCardTests : SceneTest
 	[Fact]
 	public void KeyItemsUnlockTheOfficeTheLabsAndTheScienceWingButNotInTheirFirstTwoSeconds()
 	{
-		Rigs.Player(Vector3.zero);
 		UniqueARCardFunction cards = Cards();
 		Pickupable early = KeyItem(cards, d => d.isAiden = true);
 		Pickupable aiden = KeyItem(cards, d => d.isAiden = true);
@@ -566,11 +565,8 @@ public class ArCardTests : SceneTest
 	[Fact]
 	public void BothHangarDialsRaiseTheShieldAndOpenTheHangarReleasingThemRelocksItAndTheGravitySwitchUnlocksEngineering()
 	{
-		Rigs.Player(Vector3.zero);
 		UniqueARCardFunction cards = Cards();
-		int opened = 0, closed = 0;
-		Event(cards, "airlockEnabledEvent").AddListener(() => opened++);
-		Event(cards, "airlockDisabledEvent").AddListener(() => closed++);
+		int[] opened = Count(cards, "airlockEnabledEvent"), closed = Count(cards, "airlockDisabledEvent");
 		Frames(1);
 		cards.playerGuy.canMoveCharacter = false;
 
@@ -585,7 +581,7 @@ public class ArCardTests : SceneTest
 		Assert.False(cards.lockedHangar.enabled || cards.lockedHangar2.enabled);
 		Assert.True(cards.pressureSpinner.activeSelf);
 		Assert.False(cards.nobsAndSliders.activeSelf);
-		Assert.Equal(1, opened);
+		Assert.Equal(1, opened[0]);
 		Seconds(0.3f);
 		Assert.True(cards.playerGuy.canMoveCharacter);
 		Seconds(3f);
@@ -604,7 +600,7 @@ public class ArCardTests : SceneTest
 		Assert.Equal(new[] { true, true, false, false }, Shown(cards.HangarIcons));
 		Assert.True(cards.hangarDoor.Locked && cards.engineeringDoor.Locked);
 		Assert.True(cards.lockedHangar.enabled && cards.lockedHangar2.enabled);
-		Assert.Equal(1, closed);
+		Assert.Equal(1, closed[0]);
 		Assert.True(cards.hangarShield.activeSelf);
 		Seconds(2.1f);
 		Assert.False(cards.hangarShield.activeSelf);
@@ -624,11 +620,8 @@ public class ArCardTests : SceneTest
 	[Fact]
 	public void BothBridgeShuttersLightTheBridgeAndFireTheLockdownOnceAndClosingBothPutsItOut()
 	{
-		Rigs.Player(Vector3.zero);
 		UniqueARCardFunction cards = Cards();
-		int locked = 0, released = 0;
-		Event(cards, "lockdownEnabledEvent").AddListener(() => locked++);
-		Event(cards, "lockdownDisabledEvent").AddListener(() => released++);
+		int[] locked = Count(cards, "lockdownEnabledEvent"), released = Count(cards, "lockdownDisabledEvent");
 		Frames(2);
 		Light lamp = cards.bridgeLights.lightAndEmissionContainers[0].GetComponent<Light>();
 		Assert.False(lamp.enabled);
@@ -645,7 +638,7 @@ public class ArCardTests : SceneTest
 		Assert.False(cards.disabledGradient.activeSelf);
 		Assert.True(cards.bridgeShake.flicker);
 		Assert.False(cards.lowerBridgeDoor.Locked);
-		Assert.Equal(1, locked);
+		Assert.Equal(1, locked[0]);
 
 		cards.BridgeShutters(3);
 		Assert.False(cards.bridgeShutters1.GetBool("Open1"));
@@ -654,7 +647,7 @@ public class ArCardTests : SceneTest
 		Assert.False(lamp.enabled);
 		Assert.True(cards.disabledGradient.activeSelf);
 		Assert.False(cards.bridgeShake.flicker);
-		Assert.Equal(1, released);
+		Assert.Equal(1, released[0]);
 		AssertNoErrors();
 	}
 
@@ -678,7 +671,6 @@ public class ArCardTests : SceneTest
 	[Fact]
 	public void PowerBackInSilasRoomUnlocksItsDoorAndStopsTheDoorLightsPulsing()
 	{
-		Rigs.Player(Vector3.zero);
 		UniqueARCardFunction cards = Cards();
 		Light doorLight = SilasDoorLights(cards);
 		Seconds(0.25f);
@@ -701,7 +693,6 @@ public class ArCardTests : SceneTest
 	[Fact]
 	public void EmergencyAirShowsTheVentsASecondApartAndStoppingItHidesThem()
 	{
-		Rigs.Player(Vector3.zero);
 		UniqueARCardFunction cards = Cards();
 		Frames(1);
 
@@ -727,10 +718,8 @@ public class ArCardTests : SceneTest
 	[Fact]
 	public void LoadingReplaysTheSavedProgressWithoutFiringTheAirlockAgain()
 	{
-		Rigs.Player(Vector3.zero);
 		UniqueARCardFunction cards = Cards();
-		int opened = 0;
-		Event(cards, "airlockEnabledEvent").AddListener(() => opened++);
+		int[] opened = Count(cards, "airlockEnabledEvent");
 		Frames(2);
 		cards.haveBraceletMila = cards.lifeSupport = cards.haveBraceletAiden = true;
 		cards.hasSilasBracelet = cards.hasScienceWingKey = cards.isPowerRestored = true;
@@ -750,7 +739,7 @@ public class ArCardTests : SceneTest
 		Assert.True(cards.hangarMoment.GetComponent<Station.Audio.Mixer.Moment>().BeenTriggered);
 		Assert.Equal(Color.cyan, cards.dialTwoHangar.color);
 		Assert.False(cards.lockedLowerLab.enabled || cards.lockedMilaRoom.enabled || cards.lockedStairwell1.enabled);
-		Assert.Equal(0, opened);
+		Assert.Equal(0, opened[0]);
 		Seconds(1.1f);
 		Assert.Equal(1f, cards.bridgeShutters2.speed);
 		AssertNoErrors();

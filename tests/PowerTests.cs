@@ -184,26 +184,19 @@ public class PowerTests : SceneTest
 		card.loungeTrigger.firstTime = false;
 		Assert.True(door.Locked);
 
-		DragBreaker(true);
-		Assert.False(door.Locked);
-		Assert.False(door.GetComponent<ShakeTriggerNew>().canFlicker);
-		Assert.True(room.loungeDoorLight.activeSelf);
-		Assert.True(room.loungeAstroTrigger.activeSelf);
-		Assert.False(card.loungeIcon1.activeSelf);
-		Assert.True(card.loungeIcon2.activeSelf);
-		Assert.False(card.lockedLounge.enabled);
+		foreach (bool off in new[] { true, false })
+		{
+			DragBreaker(off);
+			Assert.Equal(!off, door.Locked);
+			Assert.Equal(!off, door.GetComponent<ShakeTriggerNew>().canFlicker);
+			Assert.Equal(off, room.loungeDoorLight.activeSelf);
+			Assert.Equal(off, room.loungeAstroTrigger.activeSelf);
+			Assert.Equal(!off, card.loungeIcon1.activeSelf);
+			Assert.Equal(off, card.loungeIcon2.activeSelf);
+			Assert.Equal(!off, card.lockedLounge.enabled);
+			Assert.Equal(off, astronaut.isReady);
+		}
 		Assert.True(card.loungeTrigger.firstTime);
-		Assert.True(astronaut.isReady);
-
-		DragBreaker(false);
-		Assert.True(door.Locked);
-		Assert.True(door.GetComponent<ShakeTriggerNew>().canFlicker);
-		Assert.False(room.loungeDoorLight.activeSelf);
-		Assert.False(room.loungeAstroTrigger.activeSelf);
-		Assert.True(card.loungeIcon1.activeSelf);
-		Assert.False(card.loungeIcon2.activeSelf);
-		Assert.True(card.lockedLounge.enabled);
-		Assert.False(astronaut.isReady);
 		AssertNoErrors();
 	}
 

@@ -84,30 +84,14 @@ public class ARUITrigger : MonoBehaviour {
 	void OnTriggerExit(Collider col)
 	{
         // Leaving closes the panel and clears triggerActivated, so the player must re-enter before
-        // E works again.
-        if (ARUIConditionObject.GetComponent<InteractiveDoor>())
+        // E works again; the door's state matters only for entering.
+        if (col.gameObject.tag.Equals("Player"))
         {
-            if (ARUIConditionObject.GetComponent<InteractiveDoor>().Condition == true)
-            {
-                if (col.gameObject.tag.Equals("Player"))
-                {
-                    myAnimator.SetBool("UIActive", false);
 
-                    triggerActivated = false;
-                    uiActivated = false;
-                }
-            }
-        }
-        else
-        {
-            if (col.gameObject.tag.Equals("Player"))
-            {
+            myAnimator.SetBool("UIActive", false);
 
-                myAnimator.SetBool("UIActive", false);
-
-                triggerActivated = false;
-                uiActivated = false;
-            }
+            triggerActivated = false;
+            uiActivated = false;
         }
 	}
 
