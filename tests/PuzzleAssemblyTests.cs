@@ -45,10 +45,20 @@ public class PuzzleAssemblyTests : PuzzleTest
 		});
 		Frames(1);
 
+		Pickupable wrench = Item("Wrench", new Vector3(0f, 0f, 1f));
 		for (int i = 0; i < 4; i++)
 		{
-			// The last one is thrown in rather than carried.
-			Bring(tools[i], rack, i < 3);
+			// The last one is thrown in rather than carried, while the player holds something else.
+			if (i == 3)
+			{
+				Carry(wrench);
+				tools[i].transform.position = rack.transform.position;
+				rack.SendMessage("OnTriggerEnter", tools[i].GetComponent<Collider>());
+				Assert.Equal(wrench, Pickupable.CarriedObject);
+				LetGo();
+			}
+			else
+				Bring(tools[i], rack);
 			Assert.Null(Pickupable.CarriedObject);
 			Assert.Equal("Ignore", tools[i].tag);
 			Assert.True(tools[i].GetComponent<Rigidbody>().isKinematic);

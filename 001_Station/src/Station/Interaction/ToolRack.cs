@@ -142,7 +142,8 @@ namespace Station.Interaction
     private void OnTriggerEnter(Collider collide) {
       if (collide.gameObject.CompareTag("Rivet")) {
         //drop rivet
-        collide.gameObject.GetComponent<Pickupable>().LeftClickDown(empty);
+        if (Player.CarriedObject == collide.gameObject.GetComponent<Pickupable>())
+          collide.gameObject.GetComponent<Pickupable>().LeftClickDown(empty);
         collide.transform.position = rivetStart.position;
         collide.transform.rotation = rivetStart.rotation;
         // Physics settings are applied to the slot object rather than the collider, so each tagged
@@ -155,7 +156,8 @@ namespace Station.Interaction
       }
       if (collide.gameObject.CompareTag("Saw")) {
         //drop saw
-        collide.gameObject.GetComponent<Pickupable>().LeftClickDown(empty);
+        if (Player.CarriedObject == collide.gameObject.GetComponent<Pickupable>())
+          collide.gameObject.GetComponent<Pickupable>().LeftClickDown(empty);
         collide.transform.position = sawStart.position;
         collide.transform.rotation = sawStart.rotation;
         sawSlot.GetComponent<Rigidbody>().isKinematic = true;
@@ -165,7 +167,8 @@ namespace Station.Interaction
       }
       if (collide.gameObject.CompareTag("Welding")) {
         //drop welding
-        collide.gameObject.GetComponent<Pickupable>().LeftClickDown(empty);
+        if (Player.CarriedObject == collide.gameObject.GetComponent<Pickupable>())
+          collide.gameObject.GetComponent<Pickupable>().LeftClickDown(empty);
         collide.transform.position = weldingStart.position;
         collide.transform.rotation = weldingStart.rotation;
         weldingSlot.GetComponent<Rigidbody>().isKinematic = true;
@@ -176,7 +179,8 @@ namespace Station.Interaction
       }
       if (collide.gameObject.CompareTag("Laser")) {
         //drop laser
-        collide.gameObject.GetComponent<Pickupable>().LeftClickDown(empty);
+        if (Player.CarriedObject == collide.gameObject.GetComponent<Pickupable>())
+          collide.gameObject.GetComponent<Pickupable>().LeftClickDown(empty);
         collide.transform.position = laserStart.position;
         collide.transform.rotation = laserStart.rotation;
         laserSlot.GetComponent<Rigidbody>().isKinematic = true;
