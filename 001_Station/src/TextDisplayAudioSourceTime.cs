@@ -17,7 +17,7 @@ public class TextDisplayAudioSourceTime : MonoBehaviour
         int hours = (int)(time / 60) / 60 % 60;
 
         text.text = string.Format ("{0}{1}{2}{3}{4}{5}",
-                        hours < 10 ? '0' : '\0', hours,
+                        hours < 10 ? "0" : "", hours,
             minutes < 10 ? ":0" : ":", minutes,
             seconds < 10 ? ":0" : ":", seconds);
     }

@@ -28,6 +28,7 @@ namespace Station.Character {
         public float waveformAlphaMin = 0.2f;
         public float waveformAlphaSpike = 0.8f;
         private bool currentlyPlaying;
+        private string shownTitle;
         public GameObject go;
         public float startMinX;
         public float startMaxX;
@@ -74,7 +75,8 @@ namespace Station.Character {
         /// </summary>
         IEnumerator StartNewLog(string title, string author, AudioClip ac, Sprite s, float waveformSize, float offsetWave, float volume) {
             var waitEnd = new WaitForEndOfFrame();
-                if (!title.Equals(titleObject.text)) {
+                if (!title.Equals(shownTitle)) {
+                    shownTitle = title;
                     var targetMinX = startMinX - startMaxX;
                     var targetMaxX = startMinX;
 
@@ -181,7 +183,7 @@ namespace Station.Character {
                     currentlyPlaying = false;
                     // Only a natural finish closes the panel here; a log stopped through
                     // logPlaying is closed by DoubleClickEnd instead.
-                    if (percentage > 0.97f) {
+                    if (percentage >= 0.97f) {
                         animator.SetBool("Open", false);
                         if (waveformObject != null) {
                             // Hiding waits one second for the close animation. DeactivateWaveform
@@ -207,6 +209,7 @@ namespace Station.Character {
                 waveformObject.SetActive(false);
                 subtitlesBox.text = " ";
                 titleObject.text = string.Empty;
+                shownTitle = string.Empty;
             }
         }
 
@@ -229,6 +232,7 @@ namespace Station.Character {
             animator.SetBool("Open", false);
             audioSource.Stop();
             titleObject.text = string.Empty;
+            shownTitle = string.Empty;
         }
     }
 }

@@ -9,12 +9,8 @@ namespace Station.Terminal
     /// <summary>
     /// A structure representing a tab bar and the collection of nodes it's in charge of
     /// </summary>
-    public struct Conversation
+    public class Conversation
     {
-        /// <summary>
-        /// Conversation is a value type, so a copy taken from the list or from a foreach has its
-        /// own unread flag, separate from the stored element.
-        /// </summary>
         public bool unread;
         public TerminalNode tab;
         public List<TerminalNode> messages;

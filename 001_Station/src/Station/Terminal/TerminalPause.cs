@@ -398,6 +398,7 @@ namespace Station.Terminal
             {
                 closeEvent.Invoke();
             }
+            terminalRunning = false;
 
             Animator anim = GetComponent<Animator>();
             // Home is forced on the animator directly, because SwitchToPageAndThread runs no

@@ -129,9 +129,9 @@ namespace Station.Audio.Waveform
             texture = new Texture2D(texturePixelSize.x, texturePixelSize.y);
             Color t = new Color(1, 1, 1, 0f);
 
-            for (int x = 0; x < textureArraySize.x; x++)
+            for (int x = 0; x <= textureArraySize.x; x++)
             {
-                for (int y = 0; y < textureArraySize.y; y++)
+                for (int y = 0; y <= textureArraySize.y; y++)
                 {
                     texture.SetPixel(x, y, t);
                 }
