@@ -228,9 +228,7 @@ public class SaveSinglePuzzleEvent {
 		positionZ = thisInstance.player.transform.position.z;
 
 		rotationY = thisInstance.player.transform.eulerAngles.y;
-		// rotationX stores the x component of the camera's local quaternion, not an Euler angle.
-		// Whatever reads rotationX back must treat it the same way.
-		rotationX = thisInstance.playerCamera.transform.localRotation.x;
+		rotationX = thisInstance.playerCamera.transform.localEulerAngles.x;
 
 		robotArmTriggered = thisInstance.robotArmActivated;
 

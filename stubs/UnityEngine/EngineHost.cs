@@ -466,6 +466,7 @@ namespace UnityEngine
 				return;
 			if (obj is GameObject go)
 			{
+				DisableTree(go);
 				foreach (Transform child in go.transform.children.ToArray())
 					DestroyNow(child.gameObject);
 				foreach (Component c in go.components.ToArray())
@@ -486,6 +487,23 @@ namespace UnityEngine
 				obj.destroyed = true;
 				obj.OnEngineDestroy();
 			}
+		}
+
+		/// <summary>A hierarchy being destroyed is first disabled whole, parents first, as in the engine: OnDisable still
+		/// finds the children.</summary>
+		static void DisableTree(GameObject go)
+		{
+			foreach (Component c in go.components.ToArray())
+				if (c.live && !c.destroyed)
+				{
+					c.live = false;
+					if (c is MonoBehaviour script)
+						Call(script, "OnDisable");
+					else
+						c.EngineDisable();
+				}
+			foreach (Transform child in go.transform.children.ToArray())
+				DisableTree(child.gameObject);
 		}
 
 		static void TearDown(Component c)
