@@ -5,6 +5,7 @@ using System.Reflection;
 using System.Runtime.Serialization.Formatters.Binary;
 using Station;
 using Station.Audio;
+using Station.Audio.Mixer;
 using Station.Interaction;
 using Station.Level.Lounge;
 using Station.Level.Maintenence.Puzzles;
@@ -44,7 +45,7 @@ public class SaveLoadTests : SceneTest
 
 	public SaveLoadTests()
 	{
-		savePath = Path.Combine(dataPath, "StationSaveData");
+		savePath = Path.Combine(Application.persistentDataPath, "StationSaveData");
 		master = Master();
 		Title();
 		EngineHost.RegisterScene(0, "Title", Title);
@@ -79,6 +80,7 @@ public class SaveLoadTests : SceneTest
 			foreach (Transform part in master.transform.Cast<Transform>().ToArray())
 				part.SetParent(screen.transform, false);
 			master.corruptionWindow.SetActive(false);
+			master.loadingBackground.color = master.savingBackground.color = master.savingText.color = new Color(0f, 0f, 0f, 0f);
 		});
 		return master;
 	}
@@ -86,7 +88,12 @@ public class SaveLoadTests : SceneTest
 	/// <summary>The title scene's menu: its controller handler.</summary>
 	static void Title()
 	{
-		EngineHost.Build(() => new GameObject("TitleMenu").AddComponent<ControllerUIHandler>().isMouse = true);
+		EngineHost.Build(() =>
+		{
+			GameObject menu = new GameObject("TitleMenu");
+			menu.AddComponent<ControllerUIHandler>().isMouse = true;
+			menu.AddComponent<UnityEngine.EventSystems.EventSystem>();
+		});
 	}
 
 	/// <summary>The station: the player, the story hub with the puzzles it reads, the room culling, the UI singletons the
@@ -133,10 +140,11 @@ public class SaveLoadTests : SceneTest
 			hub.planetPlacer.earthGround.AddComponent<MeshRenderer>();
 			hub.colBuddy = Part<CollisionBuddy>("Buddy");
 			Furnish(hub);
-			s.freeRoamOn = hub.enableObjects;
-			s.freeRoamOff = hub.disableObjects;
-			hub.enableObjects = new GameObject[12];
-			hub.disableObjects = new GameObject[12];
+			FreeExploreHelper freeExplore = new GameObject("FreeExplore").AddComponent<FreeExploreHelper>();
+			freeExplore.enableObjects = s.freeRoamOn = new[] { Inactive("SecretPassage"), Inactive("FinalLog") };
+			freeExplore.disableObjects = s.freeRoamOff = new[] { new GameObject("EscapePod"), new GameObject("Credits") };
+			hub.enableObjects = new GameObject[2];
+			hub.disableObjects = new GameObject[2];
 
 			s.items = new[] { Item("Wrench", 5), Item("Canister", 6) };
 			s.drawer = Part<SwingPull>("Drawer");
@@ -158,6 +166,9 @@ public class SaveLoadTests : SceneTest
 			s.lights.saveID = 60;
 			s.debris = new GameObject("Debris").AddComponent<TurbulenceObject>();
 			s.debris.saveID = 70;
+			hub.inventoryObjects = s.items;
+			hub.keypadPuzzles = new[] { s.keypad };
+			hub.audioLogs = new[] { s.log };
 			s.lightSwitch = new GameObject("Breaker").AddComponent<LightSwitch>();
 			s.lightSwitch.glowingObjects = new[] { ((Renderer)Piece(s.lightSwitch, "Glow", typeof(Renderer))).gameObject };
 			Furnish(s.lightSwitch);
@@ -168,6 +179,7 @@ public class SaveLoadTests : SceneTest
 			new GameObject("CullingMaster").AddComponent<SceneCulling>().isMasterSceneCuller = true;
 			new GameObject("CullingHelper").AddComponent<SceneCulling>().isHelperCuller = true;
 			AudioController audio = new GameObject("Audio").AddComponent<AudioController>();
+			Rigs.Set(audio.TheMixer, "mixer", new UnityEngine.Audio.AudioMixer("Master"));
 			Rigs.Set(audio.Ambience, "zoneTracks", Enumerable.Range(0, 4).Select(i => AudioClip.Create("Ambience" + i, 44100, 1, 44100, false)).ToArray());
 			LocalizedTextBox text = new GameObject("Localization").AddComponent<LocalizedTextBox>();
 			text.languageIndex = 1;
@@ -280,13 +292,19 @@ public class SaveLoadTests : SceneTest
 		return new TextAsset(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data", "Localization", name + ".xml")));
 	}
 
-	/// <summary>Clicks the new-game button of the title menu and waits until the station is in.</summary>
-	void NewGame()
+	/// <summary>Clicks a title-menu button (made with its SaveButtonHelper flag) and waits until the loading is over.</summary>
+	void ClickTitleButton(Action<SaveButtonHelper> flag)
 	{
-		Button button = MenuButton("NewGame", h => h.newButton = true);
+		Button button = null;
+		EngineHost.Build(() => button = MenuButton("TitleButton", flag));
 		Frames(1);
 		button.onClick.Invoke();
 		RunUntil(() => !master.isLoading, 20f);
+	}
+
+	void NewGame()
+	{
+		ClickTitleButton(h => h.newButton = true);
 	}
 
 	static void RunUntil(Func<bool> done, float seconds)
@@ -326,15 +344,19 @@ public class SaveLoadTests : SceneTest
 		station.items[0].transform.position = new Vector3(1f, 0.5f, 2f);
 		station.doors[0].Locked = false;
 		station.keypad.unlocked = true;
+		master.savingText.color = new Color(0.9f, 0.6f, 0.2f, 0f);
 
 		station.save.onClick.Invoke();
-		Frames(1);
 		Assert.Equal("Saving...", master.savingText.text);
+		Assert.Equal(new Color(0.9f, 0.6f, 0.2f), new Color(master.savingText.color.r, master.savingText.color.g, master.savingText.color.b));
+		Frames(1);
+		station.save.onClick.Invoke();
 		Assert.True(master.loadingScreen.activeSelf);
 		Assert.True(station.player.GetComponent<FirstPersonController>().disableFunction);
 		RunUntil(() => !master.loadingScreen.activeSelf, 10f);
 
 		Assert.Equal("Game Saved", master.savingText.text);
+		Assert.Equal(new Color(0.9f, 0.6f, 0.2f), new Color(master.savingText.color.r, master.savingText.color.g, master.savingText.color.b));
 		Assert.False(station.player.GetComponent<FirstPersonController>().disableFunction);
 		Assert.True(station.load.interactable);
 		AllSavedInfo saved = Read(savePath);
@@ -343,9 +365,9 @@ public class SaveLoadTests : SceneTest
 		Assert.Equal(new[] { 5, 6 }, saved.savedPickupableKeys.OrderBy(k => k));
 		Assert.Equal(1f, saved.savedPickupable[saved.savedPickupableKeys.IndexOf(5)].positionX, 3);
 		Assert.Equal(new[] { false, true }, new[] { 20, 21 }.Select(k => saved.savedInteractiveDoor[saved.savedInteractiveDoorKeys.IndexOf(k)].isLocked));
-		Assert.True(saved.savedKeypad.Single().isLocked);
+		Assert.True(saved.savedKeypad[saved.savedKeypadKeys.IndexOf(30)].isLocked);
 		Assert.Equal(new[] { 10, 30, 40, 50, 60, 70, 80 }, new[] { saved.savedSwingPullKeys, saved.savedKeypadKeys, saved.savedShakeTriggerNewKeys,
-			saved.savedAudioLogTransitionKeys, saved.savedTurnOffLightsKeys, saved.savedTurbulenceObjectKeys, saved.savedLightSwitchKeys }.Select(k => k.Single()));
+			saved.savedAudioLogTransitionKeys, saved.savedTurnOffLightsKeys, saved.savedTurbulenceObjectKeys, saved.savedLightSwitchKeys }.Select(k => k.Distinct().Single()));
 		AssertNoErrors();
 	}
 
@@ -360,12 +382,16 @@ public class SaveLoadTests : SceneTest
 		StationScene before = station;
 		station.player.transform.position = Vector3.zero;
 
+		int loads = 0;
+		SceneManager.sceneLoaded += (scene, mode) => loads++;
 		station.load.onClick.Invoke();
 		Frames(1);
 		Assert.True(master.loadingScreen.activeSelf);
+		station.load.onClick.Invoke();
 		RunUntil(() => !master.isLoading, 20f);
 
 		Assert.NotSame(before, station);
+		Assert.Equal(2, loads);
 		Assert.True(SceneManager.GetSceneByBuildIndex(3).isLoaded);
 		Assert.False(master.loadingScreen.activeSelf);
 		Assert.Equal(new Vector3(4f, 1f, -2f), station.player.transform.position);
@@ -438,6 +464,118 @@ public class SaveLoadTests : SceneTest
 		Assert.True(ObjectiveList.isCrew && RoomNames.namedLounge);
 		Assert.False(SceneCulling.cullLounge || PlanetPosition.setAct3);
 		Assert.Equal(2, AudioController.TheAudioController.Ambience.CurrentlyPlayingTrack);
+		AssertNoErrors();
+	}
+
+	[Fact]
+	public void NewGameButton_LoadsTheStationTheIntroAndTheLowerDeck()
+	{
+		var loaded = new System.Collections.Generic.List<string>();
+		SceneManager.sceneLoaded += (scene, mode) => loaded.Add(scene.name);
+
+		NewGame();
+
+		Assert.Equal(new[] { "Station", "IntroImages", "StationLower" }, loaded);
+		Assert.True(SceneDisabler.codeEnabled);
+		Assert.True(GameObject.Find("LowerDeck").activeSelf && GameObject.Find("Hangar").activeSelf);
+		Assert.False(master.loadingScreen.activeSelf || master.isNewGame || SaveGameMaster.loadingSavedGame);
+		Assert.Equal(0f, master.loadingBackground.color.a);
+		float ambience;
+		Assert.True(MasterMixer.theAudioMixer.GetFloat("Ambience", out ambience));
+		Assert.Equal(-3.51f, ambience);
+		AssertNoErrors();
+	}
+
+	[Fact]
+	public void TitleButton_GoesThroughScene1BackToTheTitle()
+	{
+		NewGame();
+		var loaded = new System.Collections.Generic.List<int>();
+		SceneManager.sceneLoaded += (scene, mode) => loaded.Add(scene.buildIndex);
+		Button title = null;
+		EngineHost.Build(() => title = MenuButton("QuitToTitle", h => h.titleButton = true));
+		Frames(1);
+
+		title.onClick.Invoke();
+		RunUntil(() => !master.isLoading, 20f);
+
+		Assert.Equal(new[] { 1, 0 }, loaded);
+		Assert.NotNull(GameObject.Find("TitleMenu"));
+		Assert.Null(GameObject.Find("SinglePuzzleEvent"));
+		Assert.False(master.isMainMenu);
+		Assert.Same(master, SaveGameMaster.Instance);
+		AssertNoErrors();
+	}
+
+	[Fact]
+	public void LoadButton_WithAWrongMarker_ShowsTheCorruptionWindow()
+	{
+		AllSavedInfo info = (AllSavedInfo)new BinaryFormatter().Deserialize(new MemoryStream(File.ReadAllBytes(FreeExploreSave)));
+		info.savedSinglePuzzleEvent.saveCorruptionCheck = 1001;
+		using (FileStream file = File.Create(savePath))
+			new BinaryFormatter().Serialize(file, info);
+
+		ClickTitleButton(h => h.loadButton = true);
+		Frames(2);
+
+		Assert.True(master.corruptionWindow.activeSelf);
+		Assert.True(master.isMainMenu);
+		Assert.False(SceneManager.GetSceneByBuildIndex(2).isLoaded);
+		Assert.Same(master.corruptionButton, UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject);
+		AssertNoErrors();
+	}
+
+	static string FreeExploreSave { get { return Path.Combine(AppContext.BaseDirectory, "data", "Saves", "FreeExplore.bytes"); } }
+
+	[Fact]
+	public void FreeExploreButton_LoadsTheShippedSaveAndOpensTheStation()
+	{
+		master.freeExploreSave = EngineHost.BytesAsset(File.ReadAllBytes(FreeExploreSave));
+
+		ClickTitleButton(h => h.freeExploreButton = true);
+		Frames(2);
+
+		Assert.True(station.hub.freeRoam);
+		Assert.False(master.isFreeExplore);
+		Assert.True(station.freeRoamOn.All(o => o.activeSelf));
+		Assert.DoesNotContain(station.freeRoamOff, o => o.activeSelf);
+		Assert.DoesNotContain(station.doors, d => d.Locked);
+		Assert.False(station.save.interactable);
+		Assert.True(station.hub.secretDoor.enabled);
+		Assert.False(File.Exists(savePath));
+		AssertNoErrors();
+	}
+
+	[Fact]
+	public void GameComplete_WritesTheEmptyCompletionFile()
+	{
+		StationExplosion explosion = Make<StationExplosion>("StationExplosion");
+		Frames(1);
+
+		explosion.GameComplete();
+
+		Assert.Equal(0, new FileInfo(Path.Combine(dataPath, "StationComplete")).Length);
+	}
+
+	[Fact]
+	public void SaveAfterLoad_KeepsTheTakenItemTheSolvedKeypadAndThePlayedLogHidden()
+	{
+		NewGame();
+		station.items[1].DestroyThis();
+		station.keypad.unlocked = true;
+		station.log.isDestroyed = true;
+		Save();
+		Load();
+		Assert.False(station.items[1].gameObject.activeSelf || station.keypad.gameObject.activeSelf || station.log.gameObject.activeSelf);
+
+		Save();
+		Load();
+
+		Assert.False(station.items[1].gameObject.activeSelf || station.keypad.gameObject.activeSelf || station.log.gameObject.activeSelf);
+		Assert.True(station.items[0].gameObject.activeSelf);
+		Assert.True(station.keypad.completedPuzzle.activeSelf);
+		AllSavedInfo saved = Read(savePath);
+		Assert.Equal(new[] { 5, 6 }, saved.savedPickupableKeys.OrderBy(k => k));
 		AssertNoErrors();
 	}
 }

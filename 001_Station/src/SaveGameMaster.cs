@@ -129,15 +129,15 @@ public class SaveGameMaster : MonoBehaviour
 		CollisionBuddy.isOne = true;
 
 		loadingScreen.SetActive(true);
-		loadingText.color = new Color(loadingText.color.r, loadingText.color.b, loadingText.color.g, 0);
+		loadingText.color = new Color(loadingText.color.r, loadingText.color.g, loadingText.color.b, 0);
 		loadingText.enabled = true;
 		loadingFrame.SetActive(true);
 		while (loadingBackground.color.a < 1)
 		{
-			loadingBackground.color = new Color(loadingBackground.color.r, loadingBackground.color.b,
-				loadingBackground.color.g, loadingBackground.color.a + alphaSpeed * Time.unscaledDeltaTime);
-			loadingText.color = new Color(loadingText.color.r, loadingText.color.b,
-				loadingText.color.g, loadingText.color.a + alphaSpeed * Time.unscaledDeltaTime);
+			loadingBackground.color = new Color(loadingBackground.color.r, loadingBackground.color.g,
+				loadingBackground.color.b, loadingBackground.color.a + alphaSpeed * Time.unscaledDeltaTime);
+			loadingText.color = new Color(loadingText.color.r, loadingText.color.g,
+				loadingText.color.b, loadingText.color.a + alphaSpeed * Time.unscaledDeltaTime);
 			yield return waitEnd;
 		}
 
@@ -238,13 +238,13 @@ public class SaveGameMaster : MonoBehaviour
 		yield return waitEnd;
 		while (loadingBackground.color.a > 0)
 		{
-			loadingBackground.color = new Color(loadingBackground.color.r, loadingBackground.color.b,
-				loadingBackground.color.g, loadingBackground.color.a - alphaSpeed * Time.unscaledDeltaTime);
+			loadingBackground.color = new Color(loadingBackground.color.r, loadingBackground.color.g,
+				loadingBackground.color.b, loadingBackground.color.a - alphaSpeed * Time.unscaledDeltaTime);
 			yield return waitEnd;
 		}
 
-		loadingBackground.color = new Color(loadingBackground.color.r, loadingBackground.color.b,
-			loadingBackground.color.g, 0);
+		loadingBackground.color = new Color(loadingBackground.color.r, loadingBackground.color.g,
+			loadingBackground.color.b, 0);
 		if (!isMainMenu)
 		{
 			loadingScreen.SetActive(false);
@@ -326,11 +326,11 @@ public class SaveGameMaster : MonoBehaviour
 		
 		while (savingBackground.color.a < 1)
 		{
-			savingBackground.color = new Color(savingBackground.color.r, savingBackground.color.b,
-				savingBackground.color.g, savingBackground.color.a + alphaSpeed * Time.unscaledDeltaTime);
+			savingBackground.color = new Color(savingBackground.color.r, savingBackground.color.g,
+				savingBackground.color.b, savingBackground.color.a + alphaSpeed * Time.unscaledDeltaTime);
 
-			savingText.color = new Color(savingText.color.r, savingText.color.b,
-				savingText.color.g, savingText.color.a + alphaSpeed * Time.unscaledDeltaTime);
+			savingText.color = new Color(savingText.color.r, savingText.color.g,
+				savingText.color.b, savingText.color.a + alphaSpeed * Time.unscaledDeltaTime);
 			yield return waitEnd;
 		}
 
@@ -349,10 +349,10 @@ public class SaveGameMaster : MonoBehaviour
 		
 		while (savingBackground.color.a > 0)
 		{
-			savingBackground.color = new Color(savingBackground.color.r, savingBackground.color.b,
-				savingBackground.color.g, savingBackground.color.a - alphaSpeed * Time.unscaledDeltaTime);
-			savingText.color = new Color(savingText.color.r, savingText.color.b,
-				savingText.color.g, savingText.color.a - alphaSpeed * Time.unscaledDeltaTime);
+			savingBackground.color = new Color(savingBackground.color.r, savingBackground.color.g,
+				savingBackground.color.b, savingBackground.color.a - alphaSpeed * Time.unscaledDeltaTime);
+			savingText.color = new Color(savingText.color.r, savingText.color.g,
+				savingText.color.b, savingText.color.a - alphaSpeed * Time.unscaledDeltaTime);
 			yield return waitEnd;
 		}
 

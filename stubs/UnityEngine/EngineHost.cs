@@ -95,6 +95,9 @@ namespace UnityEngine
 			assets.Add(asset);
 		}
 
+		/// <summary>A text asset holding raw bytes, as the engine imports a .bytes file.</summary>
+		public static TextAsset BytesAsset(byte[] bytes) { return new TextAsset(bytes); }
+
 		/// <summary>Runs build as a scene load does: the objects it creates wake (Awake, OnEnable) together when it returns,
 		/// after their fields are set.</summary>
 		public static void Build(Action build)
