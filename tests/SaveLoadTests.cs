@@ -48,7 +48,11 @@ public class SaveLoadTests : SceneTest
 		savePath = Path.Combine(Application.persistentDataPath, "StationSaveData");
 		master = Master();
 		Title();
-		EngineHost.RegisterScene(0, "Title", Title);
+		EngineHost.RegisterScene(0, "Title", () =>
+		{
+			Master();
+			Title();
+		});
 		EngineHost.RegisterScene(1, "Loading", null);
 		EngineHost.RegisterScene(2, "Station", () => station = Station());
 		EngineHost.RegisterScene(-1, "IntroImages", () => new GameObject("IntroImages"));
@@ -85,7 +89,7 @@ public class SaveLoadTests : SceneTest
 		return master;
 	}
 
-	/// <summary>The title scene's menu: its controller handler.</summary>
+	/// <summary>The title scene's menu: its controller handler and event system.</summary>
 	static void Title()
 	{
 		EngineHost.Build(() =>
@@ -151,6 +155,9 @@ public class SaveLoadTests : SceneTest
 			s.drawer.saveID = 10;
 			s.doors = new[] { Door("LoungeDoor", 20), Door("BridgeDoor", 21) };
 			hub.unlockDoors = s.doors;
+			hub.milaDeath.lockDoor = s.doors[0];
+			hub.milaDeath.bridgeDoor = s.doors[1];
+			hub.playerEndPosition.transform.position = new Vector3(-5f, 1f, 8f);
 			s.keypad = Part<Keypad>("Keypad");
 			s.keypad.saveID = 30;
 			s.shake = Part<ShakeTriggerNew>("Quake");
@@ -164,6 +171,7 @@ public class SaveLoadTests : SceneTest
 			s.lights = Part<TurnOffLights>("LoungeLights");
 			s.lights.isStaticSender = true;
 			s.lights.saveID = 60;
+			hub.milaDeath.turnLightsOut = s.lights;
 			s.debris = new GameObject("Debris").AddComponent<TurbulenceObject>();
 			s.debris.saveID = 70;
 			hub.inventoryObjects = s.items;
@@ -472,6 +480,8 @@ public class SaveLoadTests : SceneTest
 	{
 		var loaded = new System.Collections.Generic.List<string>();
 		SceneManager.sceneLoaded += (scene, mode) => loaded.Add(scene.name);
+		Frames(1);
+		Assert.True(master.loadingScreen.GetComponent<AudioListener>().enabled);
 
 		NewGame();
 
@@ -480,6 +490,8 @@ public class SaveLoadTests : SceneTest
 		Assert.True(GameObject.Find("LowerDeck").activeSelf && GameObject.Find("Hangar").activeSelf);
 		Assert.False(master.loadingScreen.activeSelf || master.isNewGame || SaveGameMaster.loadingSavedGame);
 		Assert.Equal(0f, master.loadingBackground.color.a);
+		Assert.False(master.loadingScreen.GetComponent<AudioListener>().enabled);
+		Assert.True(station.player.GetComponentInChildren<AudioListener>().enabled);
 		float ambience;
 		Assert.True(MasterMixer.theAudioMixer.GetFloat("Ambience", out ambience));
 		Assert.Equal(-3.51f, ambience);
@@ -499,11 +511,14 @@ public class SaveLoadTests : SceneTest
 		title.onClick.Invoke();
 		RunUntil(() => !master.isLoading, 20f);
 
+		Frames(1);
+
 		Assert.Equal(new[] { 1, 0 }, loaded);
 		Assert.NotNull(GameObject.Find("TitleMenu"));
 		Assert.Null(GameObject.Find("SinglePuzzleEvent"));
 		Assert.False(master.isMainMenu);
-		Assert.Same(master, SaveGameMaster.Instance);
+		Assert.Same(master, Assert.Single(UnityEngine.Object.FindObjectsOfType<SaveGameMaster>()));
+		Assert.Same(master.loadingScreen, Assert.Single(UnityEngine.Object.FindObjectsOfType<LoadingScreenSingleton>()).gameObject);
 		AssertNoErrors();
 	}
 
@@ -576,6 +591,25 @@ public class SaveLoadTests : SceneTest
 		Assert.True(station.keypad.completedPuzzle.activeSelf);
 		AllSavedInfo saved = Read(savePath);
 		Assert.Equal(new[] { 5, 6 }, saved.savedPickupableKeys.OrderBy(k => k));
+		AssertNoErrors();
+	}
+
+	[Fact]
+	public void SaveAfterMilasDeath_LoadsIntoTheDeathSceneAtTheEndPosition()
+	{
+		NewGame();
+		station.hub.milaDeath.scene2Enabled = true;
+		Save();
+
+		Load();
+
+		MilaDeathSequence death = station.hub.milaDeath;
+		Assert.True(death.scene1Enabled && death.scene2Enabled);
+		Assert.True(station.doors[0].Locked);
+		Assert.False(station.doors[1].Locked);
+		Assert.Equal(new Vector3(-5f, 1f, 8f), station.player.transform.position);
+		Assert.False(SceneCulling.cullConferenceRoom);
+		Assert.True(SceneCulling.cullEscapePod);
 		AssertNoErrors();
 	}
 }
