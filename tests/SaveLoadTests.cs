@@ -191,12 +191,8 @@ public class SaveLoadTests : SceneTest
 			Rigs.Set(audio.Ambience, "zoneTracks", Enumerable.Range(0, 4).Select(i => AudioClip.Create("Ambience" + i, 44100, 1, 44100, false)).ToArray());
 			LocalizedTextBox text = new GameObject("Localization").AddComponent<LocalizedTextBox>();
 			text.languageIndex = 1;
-			text.mainLevelAsset = Xml("MainLevel");
-			text.titleLevelAsset = Xml("TitleLevel");
-			text.notesAsset = Xml("Notes");
-			text.subtitlesAsset = Xml("Subtitles");
-			text.objectivesAsset = Xml("Objectives");
-			text.settingsAsset = Xml("Settings");
+			foreach (string file in new[] { "MainLevel", "TitleLevel", "Notes", "Subtitles", "Objectives", "Settings" })
+				Rigs.Set(text, char.ToLower(file[0]) + file.Substring(1) + "Asset", Xml(file));
 			new GameObject("UIHandler").AddComponent<ControllerUIHandler>().isMouse = true;
 			// The pause menu's own start is the menus' job; here the save reads its instance, file name and load button.
 			MenuControl menu = new GameObject("Menu").AddComponent<MenuControl>();
