@@ -223,6 +223,7 @@ public static class TitleScene
 		saveGame.savingText = savingText;
 		saveGame.alphaSpeed = 2f;
 		saveGame.completedGameFile = "StationCompleted";
+		saveGame.freeExploreSave = EngineHost.BytesAsset(File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "data", "Saves", "FreeExplore.bytes")));
 		saveGame.loadingAnimation = loadingAnimation;
 		saveGame.loadingBar = loadingBar;
 		saveGame.loadingFrame = loadingFrame;
