@@ -95,6 +95,9 @@ namespace UnityEngine
 			assets.Add(asset);
 		}
 
+		/// <summary>A text asset holding raw bytes, as the engine imports a .bytes file.</summary>
+		public static TextAsset BytesAsset(byte[] bytes) { return new TextAsset(bytes); }
+
 		/// <summary>Runs build as a scene load does: the objects it creates wake (Awake, OnEnable) together when it returns,
 		/// after their fields are set.</summary>
 		public static void Build(Action build)
@@ -111,6 +114,23 @@ namespace UnityEngine
 			if (deferDepth == 0)
 				foreach (GameObject go in LiveGameObjects().Where(g => g.transform.parent == null).ToArray())
 					RefreshActivation(go);
+		}
+
+		/// <summary>Makes prefabs, as the project's assets hold them: the objects build creates stay out of every scene
+		/// (they never wake, run or get found) and serve only as originals for Instantiate, whose copies wake.</summary>
+		public static void MakePrefab(Action build)
+		{
+			int before = gameObjects.Count;
+			deferDepth++;
+			try
+			{
+				build();
+			}
+			finally
+			{
+				deferDepth--;
+				gameObjects.RemoveRange(before, gameObjects.Count - before);
+			}
 		}
 
 		// Input, as the player gives it: held from the next frame until released.
@@ -161,6 +181,7 @@ namespace UnityEngine
 			CallOnScripts("Update");
 			ResumeCoroutines(c => ReadyAfterUpdate(c));
 			RunInvokes();
+			RunAnimatorMoves();
 			CallOnScripts("LateUpdate");
 			BeginGUIFrame();
 			CallOnScripts("OnGUI");
@@ -489,8 +510,8 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>The whole hierarchy is deactivated before any of it is destroyed: OnDisable runs on every live
-		/// component, parent before children, while the others are still there to be reached.</summary>
+		/// <summary>A hierarchy being destroyed is first disabled whole, parents first, as in the engine: OnDisable still
+		/// finds the children.</summary>
 		static void DisableTree(GameObject go)
 		{
 			foreach (Component c in go.components.ToArray())
