@@ -12,26 +12,6 @@ using Object = UnityEngine.Object;
 
 public class ArCardTests : SceneTest
 {
-	static TextAsset Data(string path)
-	{
-		return new TextAsset(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data", path)));
-	}
-
-	/// <summary>The scene's LocalizedTextBox with the shipped XML, set to a language (1 English, 2 Spanish, 3 French...).</summary>
-	static void Localization(int language)
-	{
-		Make<LocalizedTextBox>("Localization", l =>
-		{
-			l.mainLevelAsset = Data("Localization/MainLevel.xml");
-			l.titleLevelAsset = Data("Localization/TitleLevel.xml");
-			l.notesAsset = Data("Localization/Notes.xml");
-			l.subtitlesAsset = Data("Localization/Subtitles.xml");
-			l.objectivesAsset = Data("Localization/Objectives.xml");
-			l.settingsAsset = Data("Localization/Settings.xml");
-			l.languageIndex = language;
-		});
-	}
-
 	static SoundCue Cue(string name)
 	{
 		return new SoundCue(new[] { AudioClip.Create(name, 44100, 1, 44100, false) });
@@ -119,7 +99,7 @@ public class ArCardTests : SceneTest
 	public void ATypedCardTypesItsMessageInTheLanguageWithACursorAndAPauseAtEachLine(int language, string line1, string line2)
 	{
 		Collider player = Rigs.Player(Vector3.zero).GetComponent<CharacterController>();
-		Localization(language);
+		Rigs.Localization(language);
 		TextTyper typer = null;
 		ArTrigger trigger = Card(t =>
 		{
@@ -241,7 +221,7 @@ public class ArCardTests : SceneTest
 	public void EachRoomsNameIsTypedOnTheHudInTheLanguageOnlyTheFirstTimeAnyOfItsTriggersIsEntered()
 	{
 		Collider player = Rigs.Player(Vector3.zero).GetComponent<CharacterController>();
-		Localization(2);
+		Rigs.Localization(2);
 		GameObject hud = new GameObject("Room name");
 		hud.SetActive(false);
 		TextTyper typer = Make<TextTyper>("HUD typer", t =>
@@ -300,7 +280,7 @@ public class ArCardTests : SceneTest
 		});
 		InteractiveDoorPowerAndLog power = Make<InteractiveDoorPowerAndLog>("Lounge door display", d =>
 		{
-			Rigs.Set(d, "conversationData", Data("Doors/LoungeDoor.xml"));
+			Rigs.Set(d, "conversationData", Rigs.Data("Doors/LoungeDoor.xml"));
 			Rigs.Set(d, "displays", displays);
 			Rigs.Set(d, "startingPower", 0.5f);
 			Rigs.Set(d, "powerLevelObject", level);

@@ -54,11 +54,7 @@ public class AudioLogTests : SceneTest
 		WaveformOptimized.voiceSubtitles = true;
 		EngineHost.Build(() =>
 		{
-			LocalizedTextBox localization = new GameObject("Localization").AddComponent<LocalizedTextBox>();
-			localization.languageIndex = language;
-			foreach (string file in new[] { "MainLevel", "TitleLevel", "Notes", "Subtitles", "Objectives", "Settings" })
-				typeof(LocalizedTextBox).GetField(char.ToLower(file[0]) + file.Substring(1) + "Asset")
-					.SetValue(localization, new TextAsset(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data", "Localization", file + ".xml"))));
+			Rigs.Localization(language);
 			AudioSourcePlayOneShotImprovedExtension oneShots = new GameObject("OneShots").AddComponent<AudioSourcePlayOneShotImprovedExtension>();
 			oneShots.audioSources = Enumerable.Range(0, 2).Select(i => Label("OneShot", oneShots.transform).gameObject.AddComponent<AudioSource>()).ToArray();
 			Array.ForEach(oneShots.audioSources, s => s.gameObject.SetActive(false));
@@ -104,7 +100,7 @@ public class AudioLogTests : SceneTest
 			WaveformOptimized wave = rig.wave = waveform.AddComponent<WaveformOptimized>();
 			Rigs.Set(wave, "texturePixelSize", new IntVector2(64, 32));
 			Rigs.Set(wave, "secondsToDraw", new Vector2(-0.5f, 0.5f));
-			wave.xml = new TextAsset(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data", "AudioLogs", "LifeSupportFault.xml")));
+			wave.xml = Rigs.Data("AudioLogs/LifeSupportFault.xml");
 			wave.subtitlesBox = gui.subtitlesBox;
 			wave.startSubtitles = 0;
 			wave.endSubtitles = 4;

@@ -383,17 +383,7 @@ public class TriggerSoundTests : SceneTest
 	{
 		AudioRig.Pool(4);
 		player = AudioRig.PlayerCollider(Vector3.zero);
-		Make<LocalizedTextBox>("Localization", l =>
-		{
-			l.mainLevelAsset = Localization("MainLevel.xml");
-			l.titleLevelAsset = Localization("TitleLevel.xml");
-			l.notesAsset = Localization("Notes.xml");
-			l.subtitlesAsset = Localization("Subtitles.xml");
-			l.objectivesAsset = Localization("Objectives.xml");
-			l.settingsAsset = Localization("Settings.xml");
-			l.numberOfLanguages = 7;
-			l.languageIndex = 1;
-		});
+		Rigs.Localization();
 		subtitles = new GameObject("Subtitles").AddComponent<Text>();
 		Frames(1);
 	}
@@ -460,11 +450,6 @@ public class TriggerSoundTests : SceneTest
 		intro.SendMessage("OnTriggerEnter", player);
 		Assert.Equal(new[] { knock, hiss }, AudioSource.PlayedClips);
 		AssertNoErrors();
-	}
-
-	static TextAsset Localization(string file)
-	{
-		return new TextAsset(File.ReadAllText(Path.Combine(System.AppContext.BaseDirectory, "data", "Localization", file)));
 	}
 
 	/// <summary>One entry of TriggerSounds' cue list (its element type is private): a cue on a source of its own.</summary>

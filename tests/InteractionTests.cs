@@ -296,21 +296,12 @@ public class InteractionTests : SceneTest
 		AssertNoErrors();
 	}
 
-	/// <summary>A localization file the game ships (data/Localization).</summary>
-	static TextAsset Localization(string file)
-	{
-		return new TextAsset(System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppContext.BaseDirectory, "data", "Localization", file)));
-	}
-
 	[Fact]
 	public void APaperFacesTheCameraShowsItsTranslationAndGlidesBackWhenDropped()
 	{
 		PlayRigs.Scene();
-		LocalizedTextBox text = Make<LocalizedTextBox>("Localization", l =>
+		LocalizedTextBox text = Rigs.Localization(1, l =>
 		{
-			foreach (string file in new[] { "MainLevel", "TitleLevel", "Notes", "Subtitles", "Objectives", "Settings" })
-				Rigs.Set(l, char.ToLowerInvariant(file[0]) + file.Substring(1) + "Asset", Localization(file + ".xml"));
-			l.languageIndex = 1;
 			l.realNoteTextBox = l.gameObject.AddComponent<UnityEngine.UI.Text>();
 			l.noteObject = new GameObject("Note");
 			l.inspectPrompt = new GameObject("Prompt");

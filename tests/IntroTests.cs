@@ -33,22 +33,10 @@ public class IntroTests : SceneTest
 		for (int i = 0; i < WarpFrames; i++)
 			EngineHost.RegisterResource("WarpFrames", new Texture2D(1, 1) { name = "Warp" + i });
 		EndingTests.SaveMaster();
-		// The localization object with the six shipped XML files (MainLevel.xml into mainLevelAsset, and so on).
-		Make<LocalizedTextBox>("Localization", l =>
-		{
-			l.numberOfLanguages = 7;
-			l.languageIndex = 1;
-			foreach (string part in new[] { "MainLevel", "TitleLevel", "Notes", "Subtitles", "Objectives", "Settings" })
-				typeof(LocalizedTextBox).GetField(char.ToLower(part[0]) + part.Substring(1) + "Asset").SetValue(l, Localization(part + ".xml"));
-		});
+		Rigs.Localization();
 		WaveformOptimized.voiceSubtitles = true;
 		Make<SceneCulling>("MasterCuller", c => c.isMasterSceneCuller = true);
 		Frames(1);
-	}
-
-	static TextAsset Localization(string file)
-	{
-		return new TextAsset(File.ReadAllText(Path.Combine(System.AppContext.BaseDirectory, "data", "Localization", file)));
 	}
 
 	/// <summary>The intro images scene: the warp caller with its warp screen, whose frames load one a frame; then the

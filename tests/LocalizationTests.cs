@@ -65,9 +65,9 @@ public class LocalizationTests : SceneTest
 	[Fact]
 	public void NotesShowWhileExamineIsHeldAndSubtitlesComeAndGo()
 	{
-		LocalizedTextBox text = MenuRig.Localization(t =>
+		LocalizedTextBox text = Rigs.Localization(3, t =>
 		{
-			t.languageIndex = 3;
+			t.isMainGame = true;
 			t.noteObject = new GameObject("Note");
 			t.noteObject.SetActive(false);
 			t.realNoteTextBox = t.noteObject.AddComponent<Text>();
@@ -80,7 +80,7 @@ public class LocalizationTests : SceneTest
 		Text title = Make<Text>("Title", t =>
 		{
 			XMLTextBox box = t.gameObject.AddComponent<XMLTextBox>();
-			box.xml = MenuRig.Data("TitleLevel.xml");
+			box.xml = Rigs.Data("Localization/TitleLevel.xml");
 			box.nodeTitle = "Text";
 		});
 		Frames(1);

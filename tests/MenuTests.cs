@@ -12,31 +12,6 @@ using Xunit;
 /// <summary>The menu objects of the main level, as its scene holds them (shared by the menu, map, objective, localization and controller tests).</summary>
 static class MenuRig
 {
-	public static TextAsset Data(string file)
-	{
-		return new TextAsset(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data", "Localization", file)));
-	}
-
-	/// <summary>LocalizedTextBox with the six shipped XML files, English chosen in the inspector.</summary>
-	public static LocalizedTextBox Localization(Action<LocalizedTextBox> setup = null)
-	{
-		LocalizedTextBox text = null;
-		EngineHost.Build(() =>
-		{
-			text = new GameObject("Localization").AddComponent<LocalizedTextBox>();
-			text.isMainGame = true;
-			text.languageIndex = 1;
-			text.mainLevelAsset = Data("MainLevel.xml");
-			text.titleLevelAsset = Data("TitleLevel.xml");
-			text.notesAsset = Data("Notes.xml");
-			text.subtitlesAsset = Data("Subtitles.xml");
-			text.objectivesAsset = Data("Objectives.xml");
-			text.settingsAsset = Data("Settings.xml");
-			setup?.Invoke(text);
-		});
-		return text;
-	}
-
 	/// <summary>Gives every unset Text, Image, Slider and GameObject field of the script its own object below it, as the inspector does.</summary>
 	public static void Fill(MonoBehaviour script)
 	{
@@ -87,7 +62,7 @@ static class MenuRig
 	/// </summary>
 	public static MenuHold EscMenu(out MenuControl settings, Action<LocalizedTextBox> localize = null)
 	{
-		Localization(localize);
+		Rigs.Localization(1, t => { t.isMainGame = true; localize?.Invoke(t); });
 		Controller();
 		Player player = Rigs.Player(Vector3.zero);
 		Camera camera = Camera.main;

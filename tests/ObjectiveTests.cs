@@ -27,7 +27,7 @@ public class ObjectiveTests : SceneTest
 	[Fact]
 	public void PickupsMoveObjectivesAlongWithTheirBanners()
 	{
-		MenuRig.Localization();
+		Rigs.Localization(1, t => t.isMainGame = true);
 		MenuRig.Controller();
 		Player player = Rigs.Player(Vector3.zero);
 		ObjectiveList list = MenuRig.Objectives(TopLevel + "Enter the Station");
@@ -86,7 +86,7 @@ public class ObjectiveTests : SceneTest
 	[Fact]
 	public void BannersThatArriveTogetherAllShowInTurn()
 	{
-		MenuRig.Localization();
+		Rigs.Localization(1, t => t.isMainGame = true);
 		ObjectiveList list = MenuRig.Objectives(" ");
 		Frames(2);
 		string[] news = { "Explore the Crew Quarters", "Repair the Maintenance Robot", "Raise the Hangar Shield" };

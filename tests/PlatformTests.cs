@@ -18,11 +18,6 @@ using Xunit;
 /// <summary>J37: the benchmark run and the FPS lock; J38: the Steam, Xbox and PS4 layers.</summary>
 public class PlatformTests : SceneTest
 {
-	static TextAsset Data(string file)
-	{
-		return new TextAsset(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data", "Localization", file)));
-	}
-
 	/// <summary>The settings menu as the scenes hold it, with the localized settings texts. Its own Start (the
 	/// options menu's job) isn't what these jobs run, so it is left disabled; the calls here reach it directly.</summary>
 	static MenuControl SettingsMenu()
@@ -30,15 +25,7 @@ public class PlatformTests : SceneTest
 		MenuControl menu = null;
 		EngineHost.Build(() =>
 		{
-			LocalizedTextBox texts = new GameObject("Localization").AddComponent<LocalizedTextBox>();
-			texts.numberOfLanguages = 7;
-			texts.languageIndex = 1;
-			texts.mainLevelAsset = Data("MainLevel.xml");
-			texts.titleLevelAsset = Data("TitleLevel.xml");
-			texts.notesAsset = Data("Notes.xml");
-			texts.subtitlesAsset = Data("Subtitles.xml");
-			texts.objectivesAsset = Data("Objectives.xml");
-			texts.settingsAsset = Data("Settings.xml");
+			Rigs.Localization();
 
 			menu = new GameObject("Menu").AddComponent<MenuControl>();
 			menu.enabled = false;

@@ -24,11 +24,7 @@ public class PuzzleMaintenanceTests : PuzzleTest
 		Rigs.Player(Vector3.zero);
 		EngineHost.Build(() =>
 		{
-			LocalizedTextBox texts = Obj("LocalizedText").AddComponent<LocalizedTextBox>();
-			foreach (string asset in new[] { "MainLevel", "TitleLevel", "Notes", "Subtitles", "Objectives", "Settings" })
-				typeof(LocalizedTextBox).GetField(char.ToLower(asset[0]) + asset.Substring(1) + "Asset").SetValue(texts,
-					new TextAsset(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data", "Localization", asset + ".xml"))));
-			texts.languageIndex = 1;
+			Rigs.Localization();
 			objectives = Obj("Objectives").AddComponent<ObjectiveList>();
 			foreach (string panel in new[] { "CurrentObjectivesPanel", "currentButtonDown", "currentButtonUp", "CompletedObjectivesPanel", "completedButtonDown", "completedButtonUp" })
 				typeof(ObjectiveList).GetField(panel).SetValue(objectives, Obj(panel));

@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using Station;
 using UnityEngine;
 using UnityStandardAssets.Characters.FirstPerson;
@@ -42,6 +44,28 @@ static class Rigs
 			player = root.AddComponent<Player>();
 		});
 		return player;
+	}
+
+	/// <summary>A text asset shipped in the game's data folder (copied beside the tests as data/).</summary>
+	public static TextAsset Data(string path)
+	{
+		return new TextAsset(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data", path)));
+	}
+
+	/// <summary>The scene's LocalizedTextBox with the six shipped XML files, in the given language (1 English,
+	/// 2 Spanish, 3 French ...); setup sets its other fields before it wakes.</summary>
+	public static LocalizedTextBox Localization(int language = 1, Action<LocalizedTextBox> setup = null)
+	{
+		LocalizedTextBox text = null;
+		EngineHost.Build(() =>
+		{
+			text = new GameObject("Localization").AddComponent<LocalizedTextBox>();
+			text.languageIndex = language;
+			foreach (string file in new[] { "MainLevel", "TitleLevel", "Notes", "Subtitles", "Objectives", "Settings" })
+				Set(text, char.ToLowerInvariant(file[0]) + file.Substring(1) + "Asset", Data("Localization/" + file + ".xml"));
+			setup?.Invoke(text);
+		});
+		return text;
 	}
 
 	/// <summary>Sets a private serialized field, as the inspector does.</summary>

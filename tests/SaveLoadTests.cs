@@ -189,10 +189,7 @@ public class SaveLoadTests : SceneTest
 			AudioController audio = new GameObject("Audio").AddComponent<AudioController>();
 			Rigs.Set(audio.TheMixer, "mixer", new UnityEngine.Audio.AudioMixer("Master"));
 			Rigs.Set(audio.Ambience, "zoneTracks", Enumerable.Range(0, 4).Select(i => AudioClip.Create("Ambience" + i, 44100, 1, 44100, false)).ToArray());
-			LocalizedTextBox text = new GameObject("Localization").AddComponent<LocalizedTextBox>();
-			text.languageIndex = 1;
-			foreach (string file in new[] { "MainLevel", "TitleLevel", "Notes", "Subtitles", "Objectives", "Settings" })
-				Rigs.Set(text, char.ToLower(file[0]) + file.Substring(1) + "Asset", Xml(file));
+			Rigs.Localization();
 			new GameObject("UIHandler").AddComponent<ControllerUIHandler>().isMouse = true;
 			// The pause menu's own start is the menus' job; here the save reads its instance, file name and load button.
 			MenuControl menu = new GameObject("Menu").AddComponent<MenuControl>();
@@ -289,11 +286,6 @@ public class SaveLoadTests : SceneTest
 			return renderer;
 		}
 		return go.AddComponent(type == typeof(Collider) ? typeof(BoxCollider) : type);
-	}
-
-	static TextAsset Xml(string name)
-	{
-		return new TextAsset(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data", "Localization", name + ".xml")));
 	}
 
 	/// <summary>Clicks a title-menu button (made with its SaveButtonHelper flag) and waits until the loading is over.</summary>

@@ -9,7 +9,7 @@ public class TabMenuTests : SceneTest
 {
 	PlayerMenu Scene(out Player player, int audioLogs = 2)
 	{
-		MenuRig.Localization();
+		Rigs.Localization(1, t => t.isMainGame = true);
 		MenuRig.Controller();
 		player = Rigs.Player(Vector3.zero);
 		return MenuRig.TabMenu(player, audioLogs);

@@ -35,11 +35,6 @@ public class TerminalTests : SceneTest
 	static readonly string[] Translations = { "english", "spanish", "french", "italian", "german", "russian", "portuguese" };
 	static readonly string[] Codes = { "en", "es", "fr", "it", "de", "ru", "pt" };
 
-	static TextAsset Data(string folder, string file)
-	{
-		return new TextAsset(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data", folder, file)));
-	}
-
 	static GameObject UI(string name, Transform parent, bool active = true)
 	{
 		GameObject go = new GameObject(name, typeof(RectTransform));
@@ -124,10 +119,7 @@ public class TerminalTests : SceneTest
 		rig.player = Rigs.Player(Vector3.zero);
 		EngineHost.Build(() =>
 		{
-			LocalizedTextBox localization = new GameObject("Localization").AddComponent<LocalizedTextBox>();
-			localization.languageIndex = language;
-			foreach (string file in new[] { "MainLevel", "TitleLevel", "Notes", "Subtitles", "Objectives", "Settings" })
-				typeof(LocalizedTextBox).GetField(char.ToLower(file[0]) + file.Substring(1) + "Asset").SetValue(localization, Data("Localization", file + ".xml"));
+			LocalizedTextBox localization = Rigs.Localization(language);
 
 			AudioController audio = new GameObject("AudioController").AddComponent<AudioController>();
 			rig.mixer = new AudioMixer("Master");
@@ -211,9 +203,9 @@ public class TerminalTests : SceneTest
 			circle.alignPlayer = align;
 			circle.killChildren = hud.GetComponentsInChildren<Transform>().Where(t => t.name.Contains("Container")).ToArray();
 			Rigs.Set(circle, "circleAnimator", rig.orb);
-			Rigs.Set(circle, "xml", Data("Terminals", "MilaTerminal.xml"));
+			Rigs.Set(circle, "xml", Rigs.Data("Terminals/MilaTerminal.xml"));
 			for (int i = 0; i < Translations.Length; i++)
-				Rigs.Set(circle, Translations[i] + "Translation", Data("Terminals", "MilaTerminal_" + Codes[i] + ".xml"));
+				Rigs.Set(circle, Translations[i] + "Translation", Rigs.Data("Terminals/MilaTerminal_" + Codes[i] + ".xml"));
 			Rigs.Set(circle, "source", speaker);
 			Rigs.Set(circle, "openSound", beep);
 			Rigs.Set(circle, "closeSound", beep);
