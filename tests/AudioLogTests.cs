@@ -55,9 +55,7 @@ public class AudioLogTests : SceneTest
 		EngineHost.Build(() =>
 		{
 			Rigs.Localization(language);
-			AudioSourcePlayOneShotImprovedExtension oneShots = new GameObject("OneShots").AddComponent<AudioSourcePlayOneShotImprovedExtension>();
-			oneShots.audioSources = Enumerable.Range(0, 2).Select(i => Label("OneShot", oneShots.transform).gameObject.AddComponent<AudioSource>()).ToArray();
-			Array.ForEach(oneShots.audioSources, s => s.gameObject.SetActive(false));
+			Rigs.OneShotPool(2);
 
 			// The Tab menu's audio-log list, out of the player's sight.
 			PlayerMenu menu = rig.menu = new GameObject("PlayerMenu", typeof(RectTransform)).AddComponent<PlayerMenu>();

@@ -36,25 +36,6 @@ static class AudioRig
 		return new SoundCue(clips);
 	}
 
-	/// <summary>The one-shot pool prefab: the extension with inactive child sources.</summary>
-	public static AudioSource[] Pool(int size)
-	{
-		AudioSource[] sources = new AudioSource[size];
-		EngineHost.Build(() =>
-		{
-			GameObject go = new GameObject("OneShotPool");
-			for (int i = 0; i < size; i++)
-			{
-				GameObject child = new GameObject("Pooled" + i);
-				child.transform.SetParent(go.transform, false);
-				sources[i] = child.AddComponent<AudioSource>();
-				child.SetActive(false);
-			}
-			go.AddComponent<AudioSourcePlayOneShotImprovedExtension>().audioSources = sources;
-		});
-		return sources;
-	}
-
 	/// <summary>An object with an AudioSource at a position.</summary>
 	public static AudioSource Source(string name, Vector3 position = default(Vector3))
 	{
@@ -84,7 +65,7 @@ public class SoundCueTests : SceneTest
 	public void CueComponentPlaysItsWeightedClipThroughThePoolOrDelayedOnItsSource()
 	{
 		Random.InitState(7);
-		AudioSource[] pool = AudioRig.Pool(2);
+		AudioSource[] pool = Rigs.OneShotPool(2);
 		AudioClip never = AudioRig.Clip("never", 1f), knock = AudioRig.Clip("knock", 0.5f);
 		SoundCue cue = AudioRig.Cue(0.8f, 1.5f, new CueClip(never, 0f), new CueClip(knock, 2f, 0.5f));
 		SoundCueComponent component = Make<SoundCueComponent>("Door", c => c.soundCue = cue);
@@ -115,7 +96,7 @@ public class SoundCueTests : SceneTest
 	public void CuePicksClipsByWeightAndACueWithoutWeightPlaysNothing()
 	{
 		Random.InitState(3);
-		AudioSource[] pool = AudioRig.Pool(1);
+		AudioSource[] pool = Rigs.OneShotPool(1);
 		AudioClip rare = AudioRig.Clip("rare", 0.2f), common = AudioRig.Clip("common", 0.2f);
 		AudioSource source = AudioRig.Source("Speaker");
 		SoundCue cue = AudioRig.Cue(1f, 1f, new CueClip(rare, 1f), new CueClip(common, 3f));
@@ -134,7 +115,7 @@ public class SoundCueTests : SceneTest
 	[Fact]
 	public void PoolDropsAOneShotWhileEverySourceIsBusy()
 	{
-		AudioSource[] pool = AudioRig.Pool(1);
+		AudioSource[] pool = Rigs.OneShotPool(1);
 		AudioClip first = AudioRig.Clip("first", 0.5f), second = AudioRig.Clip("second", 0.5f);
 		AudioSource source = AudioRig.Source("Speaker");
 		AudioRig.Cue(first).PlayRandomClip(source);
@@ -239,7 +220,7 @@ public class SoundCueTests : SceneTest
 	[Fact]
 	public void ButtonsClickWithTheirSoundsOncePerCooldownAndMassSoundsReachChildButtons()
 	{
-		AudioRig.Pool(4);
+		Rigs.OneShotPool(4);
 		AudioClip hover = AudioRig.Clip("hover", 0.1f), press = AudioRig.Clip("press", 0.1f);
 		SoundCueComponent enter = Make<SoundCueComponent>("Enter", c => { c.soundCue = AudioRig.Cue(hover); c.audioSource = AudioRig.Source(c.gameObject); });
 		SoundCueComponent down = Make<SoundCueComponent>("Down", c => { c.soundCue = AudioRig.Cue(press); c.audioSource = AudioRig.Source(c.gameObject); });
@@ -271,7 +252,7 @@ public class SoundCueTests : SceneTest
 	[Fact]
 	public void RandomTimedCueRepeatsUntilStopped()
 	{
-		AudioRig.Pool(2);
+		Rigs.OneShotPool(2);
 		AudioClip creak = AudioRig.Clip("creak", 0.2f);
 		RandomTimeTriggeredSoundCue pipes = Make<RandomTimeTriggeredSoundCue>("Pipes", r =>
 		{
@@ -292,7 +273,7 @@ public class SoundCueTests : SceneTest
 	[Fact]
 	public void AnimationTimedSoundsAddsEventsThatPlayTheCueAtTheirTimes()
 	{
-		AudioRig.Pool(2);
+		Rigs.OneShotPool(2);
 		AudioClip clunk = AudioRig.Clip("clunk", 0.3f);
 		AnimationClip open = new AnimationClip("Open", 2f);
 		AudioSource late = null;
@@ -342,7 +323,7 @@ public class SoundCueTests : SceneTest
 	[Fact]
 	public void SwingPullSoundsPlayEachOfTheirFourCues()
 	{
-		AudioRig.Pool(4);
+		Rigs.OneShotPool(4);
 		string[] cues = { "sound_startToOpen", "sound_finishOpening", "sound_startToClose", "sound_finishClosing" };
 		AudioClip[] clips = cues.Select(c => AudioRig.Clip(c, 0.1f)).ToArray();
 		AdditionalSwingPullSounds sounds = Make<AdditionalSwingPullSounds>("Locker", s =>
@@ -381,7 +362,7 @@ public class TriggerSoundTests : SceneTest
 
 	public TriggerSoundTests()
 	{
-		AudioRig.Pool(4);
+		Rigs.OneShotPool(4);
 		player = AudioRig.PlayerCollider(Vector3.zero);
 		Rigs.Localization();
 		subtitles = new GameObject("Subtitles").AddComponent<Text>();

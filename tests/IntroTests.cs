@@ -353,7 +353,7 @@ public class EntranceTests : SceneTest
 	public EntranceTests()
 	{
 		player = Rigs.Player(Vector3.zero);
-		AudioRig.Pool(2);
+		Rigs.OneShotPool(2);
 	}
 
 	/// <summary>The fuel cell, lying in front of the player's eyes.</summary>

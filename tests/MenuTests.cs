@@ -35,12 +35,7 @@ static class MenuRig
 	{
 		EngineHost.Build(() =>
 		{
-			GameObject pool = new GameObject("OneShots");
-			GameObject shot = new GameObject("Shot");
-			shot.transform.SetParent(pool.transform, false);
-			shot.AddComponent<AudioSource>();
-			shot.SetActive(false);
-			pool.AddComponent<AudioSourcePlayOneShotImprovedExtension>().audioSources = new[] { shot.GetComponent<AudioSource>() };
+			Rigs.OneShotPool(1);
 			GameObject events = new GameObject("EventSystem");
 			events.AddComponent<EventSystem>();
 			events.AddComponent<StandaloneInputModule>();

@@ -28,7 +28,7 @@ public class PhysicalSoundTests : SceneTest
 		Rigs.Set(surfaces, "objectToSurfaceCollisionSounds", new[] { Surface(carpet, Cues(metal, "Metal on Carpet", null)), Surface(grate, Cues(metal, "Metal on Grate", null)) });
 		Rigs.Set(surfaces, "globalObjectCollisionVolume", AnimationCurve.Linear(0f, 0f, 1f, 1f));
 		Make<AudioController>("AudioController", c => Rigs.Set(c, "surfaceCollisionSystem", surfaces));
-		AudioRig.Pool(2);
+		Rigs.OneShotPool(2);
 		floor = new GameObject("Floor").AddComponent<BoxCollider>();
 		floor.sharedMaterial = carpet;
 	}

@@ -17,15 +17,7 @@ static class PlayRigs
 		EngineHost.Build(() =>
 		{
 			new GameObject("UI").AddComponent<ControllerUIHandler>().isMouse = true;
-			AudioSourcePlayOneShotImprovedExtension pool = new GameObject("AudioPool").AddComponent<AudioSourcePlayOneShotImprovedExtension>();
-			pool.audioSources = new AudioSource[2];
-			for (int i = 0; i < 2; i++)
-			{
-				GameObject source = new GameObject("Source" + i);
-				source.transform.SetParent(pool.transform, false);
-				pool.audioSources[i] = source.AddComponent<AudioSource>();
-				source.SetActive(false);
-			}
+			Rigs.OneShotPool(2);
 		});
 		return Rigs.Player(Vector3.zero);
 	}

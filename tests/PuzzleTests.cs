@@ -7,7 +7,7 @@ using Xunit;
 /// <summary>Shared rig of the puzzle tests: plain objects, pickupables and cues whose playing can be seen.</summary>
 public abstract class PuzzleTest : SceneTest
 {
-	AudioSourcePlayOneShotImprovedExtension pool;
+	AudioSource[] pool;
 
 	protected static GameObject Obj(string name, Vector3 position = default, Transform parent = null)
 	{
@@ -38,13 +38,8 @@ public abstract class PuzzleTest : SceneTest
 	/// <summary>Gives target's SoundCue field a cue of one clip named after the field, and (for the source field named) a source.</summary>
 	protected void Cue(object target, string cueField, string sourceField = null)
 	{
-		if (!pool)
-			pool = Make<AudioSourcePlayOneShotImprovedExtension>("OneShots", p =>
-			{
-				p.audioSources = Enumerable.Range(0, 8).Select(i => Obj("OneShot" + i, Vector3.zero, p.transform).AddComponent<AudioSource>()).ToArray();
-				foreach (AudioSource a in p.audioSources)
-					a.gameObject.SetActive(false);
-			});
+		if (pool == null)
+			pool = Rigs.OneShotPool(8);
 		AudioClip clip = AudioClip.Create(cueField, 44100, 1, 44100, false);
 		Rigs.Set(target, cueField, new SoundCue(new[] { clip }));
 		if (sourceField != null)

@@ -46,6 +46,25 @@ static class Rigs
 		return player;
 	}
 
+	/// <summary>The one-shot pool prefab that plays the sound cues: the extension with inactive child sources.</summary>
+	public static AudioSource[] OneShotPool(int size)
+	{
+		AudioSource[] sources = new AudioSource[size];
+		EngineHost.Build(() =>
+		{
+			GameObject go = new GameObject("OneShotPool");
+			for (int i = 0; i < size; i++)
+			{
+				GameObject child = new GameObject("Pooled" + i);
+				child.transform.SetParent(go.transform, false);
+				sources[i] = child.AddComponent<AudioSource>();
+				child.SetActive(false);
+			}
+			go.AddComponent<AudioSourcePlayOneShotImprovedExtension>().audioSources = sources;
+		});
+		return sources;
+	}
+
 	/// <summary>A text asset shipped in the game's data folder (copied beside the tests as data/).</summary>
 	public static TextAsset Data(string path)
 	{

@@ -54,7 +54,7 @@ public class ScareTests : SceneTest
 	[Fact]
 	public void QuakeTriggerShakesFlickersPushesAndSwitchesOff()
 	{
-		AudioSource[] pool = AudioRig.Pool(1);
+		AudioSource[] pool = Rigs.OneShotPool(1);
 		AudioClip rumble = AudioRig.Clip("rumble", 1f);
 		GameObject[] group = LightGroup("Hall", Color.white);
 		Rigidbody crate = Body("Crate"), barrel = Body("Barrel");
@@ -302,7 +302,7 @@ public class ScareTests : SceneTest
 			q.lightAndEmissionContainers = hallLights;
 			q.flickerDuration = 2f;
 		});
-		AudioRig.Pool(2);
+		Rigs.OneShotPool(2);
 		Animator card = new GameObject("Card").AddComponent<Animator>();
 		ArTrigger cardGame = Make<ArTrigger>("CardGame", a =>
 		{

@@ -133,8 +133,7 @@ public class TerminalTests : SceneTest
 			events.AddComponent<StandaloneInputModule>();
 			new GameObject("GameCanvas").AddComponent<GameCanvas>();
 			AudioSource speaker = new GameObject("Speaker").AddComponent<AudioSource>();
-			AudioSourcePlayOneShotImprovedExtension oneShots = new GameObject("OneShots").AddComponent<AudioSourcePlayOneShotImprovedExtension>();
-			oneShots.audioSources = new[] { UI("OneShot", oneShots.transform, false).AddComponent<AudioSource>() };
+			Rigs.OneShotPool(1);
 			SoundCue beep = new SoundCue(new[] { AudioClip.Create("Beep", 4410, 1, 44100, false) });
 
 			// The terminal GUI, on the player's HUD (active as the scene starts, so the orb's Start fills its pages).
