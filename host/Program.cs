@@ -1,5 +1,6 @@
 // Start program: does the engine's part and no more. It opens the title screen (build index 0) and runs the frame
-// loop; each line of standard input is a title-screen button to click, or a key or input button to hold for a frame.
+// loop; each line of standard input is a title-screen button to click, a dropdown option to choose, a slider row and
+// its value, or a key or input button to hold for a frame.
 using System;
 using System.Globalization;
 using System.IO;
@@ -43,7 +44,8 @@ static class Program
 			Console.WriteLine("The game quit (Application.Quit).");
 	}
 
-	/// <summary>Clicks the title-screen button of that name; otherwise holds the key or input button for a frame.</summary>
+	/// <summary>Clicks the title-screen button of that name, chooses a dropdown's option of that name or moves the slider
+	/// of a row named before a number; otherwise holds the key or input button for a frame.</summary>
 	static string Give(string command)
 	{
 		Button button = TitleScene.FindButton(command);
@@ -53,6 +55,22 @@ static class Program
 				return "clicked " + button.name + ", which is not interactable: nothing happens";
 			button.OnPointerClick(new PointerEventData(EventSystem.current));
 			return "clicked " + button.name;
+		}
+		int option;
+		Dropdown dropdown = TitleScene.FindDropdown(command, out option);
+		if (dropdown != null)
+		{
+			dropdown.value = option;
+			return "chose " + dropdown.options[option].text + " in " + dropdown.name;
+		}
+		int space = command.LastIndexOf(' ');
+		float number;
+		Slider slider;
+		if (space > 0 && float.TryParse(command.Substring(space + 1), NumberStyles.Float, CultureInfo.InvariantCulture, out number)
+			&& (slider = TitleScene.FindSlider(command.Substring(0, space))) != null)
+		{
+			slider.value = number;
+			return "moved the " + slider.transform.parent.name + " slider to " + slider.value.ToString(CultureInfo.InvariantCulture);
 		}
 		KeyCode key;
 		if (char.IsLetter(command[0]) && Enum.TryParse(command, true, out key))

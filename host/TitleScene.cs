@@ -278,8 +278,27 @@ public static class TitleScene
 	public static Button FindButton(string name)
 	{
 		string key = Key(name);
-		return Object.FindObjectsOfType<Button>().Reverse().FirstOrDefault(b => b.isActiveAndEnabled
+		return Object.FindObjectsOfType<Button>().Reverse().FirstOrDefault(b => Showing(b)
 			&& (Key(b.name) == key || b.GetComponentsInChildren<Text>().Any(t => Key(t.text) == key)));
+	}
+
+	/// <summary>The showing dropdown that has an option named name, and that option's index; null if none.</summary>
+	public static Dropdown FindDropdown(string name, out int option)
+	{
+		string key = Key(name);
+		option = -1;
+		foreach (Dropdown dropdown in Object.FindObjectsOfType<Dropdown>().Where(Showing))
+			if ((option = dropdown.options.FindIndex(o => Key(o.text) == key)) >= 0)
+				return dropdown;
+		return null;
+	}
+
+	/// <summary>The slider of the showing row named name (its object's name or its label); null if none.</summary>
+	public static Slider FindSlider(string name)
+	{
+		string key = Key(name);
+		return Object.FindObjectsOfType<Slider>().FirstOrDefault(s => Showing(s) && (Key(s.transform.parent.name) == key
+			|| s.transform.parent.GetComponentsInChildren<Text>().Any(t => Key(t.text) == key)));
 	}
 
 	/// <summary>The texts that are showing: on active objects, enabled, not transparent, not on a closed card. A
@@ -287,12 +306,15 @@ public static class TitleScene
 	public static IEnumerable<string> VisibleTexts()
 	{
 		foreach (Text text in Object.FindObjectsOfType<Text>())
-			if (text.isActiveAndEnabled && text.text.Length > 0 && text.color.a > 0f && text.transform.lossyScale != Vector3.zero)
+			if (Showing(text) && text.text.Length > 0 && text.color.a > 0f)
 			{
 				Button button = text.GetComponentInParent<Button>();
 				yield return button != null && !button.interactable ? text.text + " (disabled)" : text.text;
 			}
 	}
+
+	/// <summary>On an active object, enabled, and not on a closed card.</summary>
+	static bool Showing(Behaviour behaviour) { return behaviour.isActiveAndEnabled && behaviour.transform.lossyScale != Vector3.zero; }
 
 	static string Key(string s) { return s.Replace(" ", "").ToLowerInvariant(); }
 

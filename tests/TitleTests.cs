@@ -45,6 +45,16 @@ public class TitleTests : SceneTest
 		Assert.True(title.pcSettings.activeInHierarchy);
 		Assert.Contains("Graphics", TitleScene.VisibleTexts());
 
+		// The start program chooses a showing dropdown's option and drags a showing row's slider.
+		int option;
+		TitleScene.FindDropdown("Deutsch", out option).value = option;
+		Assert.Contains("Einstellungen", TitleScene.VisibleTexts());
+		Assert.Null(TitleScene.FindSlider("master volume"));
+		Click("Audio");
+		TitleScene.FindSlider("Gesamtlautstärke").value = 0.5f;
+		Frames(1);
+		Assert.Equal("50", Object.FindObjectOfType<MenuControl>().MasterAudioText.text);
+
 		// Application.Quit asks the host's loop to end; the scene itself runs on.
 		Click("Quit");
 		Assert.True(EngineHost.QuitRequested);
@@ -84,6 +94,7 @@ public class TitleTests : SceneTest
 	public void CreditsOpenOnTheCardTurnWithinThreePagesAndCloseWithExamine()
 	{
 		TitleMenuButtons title = OpenTitle();
+		Assert.Null(TitleScene.FindButton("Next"));
 		Click("Credits");
 		Animator card = title.creditsCard.animatedObject.GetComponent<Animator>();
 		Assert.True(card.GetBool("Open"));
