@@ -63,9 +63,11 @@ public static class TitleScene
 
 		GameObject music = new GameObject("Music");
 		AudioSource musicSource = music.AddComponent<AudioSource>();
+		musicSource.clip = Clip("TitleMusic");
 		musicSource.loop = true;
+		// New Game fades the music out as the loading screen fades in (1 / SaveGameMaster.alphaSpeed).
 		FadeFilter musicFade = music.AddComponent<FadeFilter>();
-		musicFade.defaultTime = 2f;
+		musicFade.defaultTime = 0.5f;
 
 		GameObject eventSystem = new GameObject("EventSystem");
 		eventSystem.AddComponent<EventSystem>();

@@ -1,5 +1,7 @@
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using Station.Audio.Filters;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -59,8 +61,15 @@ public class TitleTests : SceneTest
 		Click("Quit");
 		Assert.True(EngineHost.QuitRequested);
 
+		// The music fades out on the audio thread as the loading screen fades in.
+		FadeFilter musicFade = Object.FindObjectOfType<FadeFilter>();
+		FieldInfo gain = typeof(FadeFilter).GetField("percent", BindingFlags.Instance | BindingFlags.NonPublic);
 		Click("New Game");
-		Seconds(1.5f);
+		Seconds(0.25f);
+		Assert.InRange((float)gain.GetValue(musicFade), 0.4f, 0.6f);
+		Seconds(0.2f);
+		Assert.InRange((float)gain.GetValue(musicFade), 0f, 0.15f);
+		Seconds(1f);
 		Assert.Equal(new[] { "Station 2", "IntroImages 4", "StationPart2 3" }, LoadedScenes());
 		Assert.True(title == null);
 		AssertNoErrors();

@@ -1,6 +1,7 @@
 // Engine stand-in only (no such class in the engine): the host's handle on the engine. The start program and the
 // tests use it to build scenes, run frames with a given delta time, and set the input; the engine's own frame order
-// lives here: scene loads, Start, FixedUpdate, Update, coroutines and Invoke, LateUpdate, OnGUI, end of frame, Destroy.
+// lives here: scene loads, Start, FixedUpdate, Update, coroutines and Invoke, LateUpdate, the audio filters, OnGUI, end
+// of frame, Destroy.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -183,6 +184,7 @@ namespace UnityEngine
 			RunInvokes();
 			RunAnimatorMoves();
 			CallOnScripts("LateUpdate");
+			RunAudioFilters(deltaTime);
 			BeginGUIFrame();
 			CallOnScripts("OnGUI");
 			phaseTick++;
