@@ -228,6 +228,35 @@ public class AudioLogTests : SceneTest
 		AssertNoErrors();
 	}
 
+	/// <summary>Starting another log hides the first one's waveform, and the first one's subtitle line goes with it.</summary>
+	[Fact]
+	public void StartingAnotherLogClearsTheFirstLogsSubtitle()
+	{
+		Rig rig = Scene(1);
+		// Mila's six-second log, with no lines of its own, waits behind the player.
+		AudioLogSphere second = UnityEngine.Object.Instantiate(rig.log, new Vector3(0f, 0.8f, -5f), Quaternion.identity);
+		second.title = "Arrival Checklist";
+		second.author = "Mila Lexa";
+		second.ac = Clip(6f);
+		second.GetComponentInChildren<WaveformOptimized>(true).subtitlePauses = new float[0];
+		Press(MenuControl.interactInput);
+		Seconds(2.5f);
+		Assert.Equal("Silas Haze, life support log.", rig.gui.subtitlesBox.text);
+
+		// The two logs change places and the player clicks the second.
+		second.transform.position = rig.log.transform.position;
+		rig.log.transform.position = new Vector3(0f, 0.8f, -5f);
+		Frames(1);
+		Press(MenuControl.interactInput);
+		Assert.False(rig.wave.gameObject.activeSelf);
+		Assert.Equal(" ", rig.gui.subtitlesBox.text);
+		Seconds(3f);
+		Assert.Same(second.ac, rig.gui.audioSource.clip);
+		Assert.True(rig.gui.audioSource.isPlaying);
+		Assert.Equal(" ", rig.gui.subtitlesBox.text);
+		AssertNoErrors();
+	}
+
 	[Fact]
 	public void ASceneLogSoundsOpensItsEventPlaysAndShrinksAway()
 	{

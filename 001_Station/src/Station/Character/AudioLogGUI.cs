@@ -77,6 +77,7 @@ namespace Station.Character {
             var waitEnd = new WaitForEndOfFrame();
                 if (!title.Equals(shownTitle)) {
                     shownTitle = title;
+                    subtitlesBox.text = " ";
                     var targetMinX = startMinX - startMaxX;
                     var targetMaxX = startMinX;
 
