@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -54,10 +55,13 @@ public class PlatformTests : SceneTest
 			player.gameObject.AddComponent<Rigidbody>();
 			player.gameObject.AddComponent<SmoothZoom>().mainCam = player.GetComponentInChildren<Camera>();
 			MenuControl menu = SettingsMenu();
+			// The stored quality is Low with reflections switched on, as the menu's Start loads it.
+			menu.GraphicsQuality = MenuControl.currentQuality = 1;
+			menu.isCustom = menu.SSR = 1;
 			EngineHost.RegisterScene(1, "Station_1.00A", () => new GameObject("Lounge"));
-			int events = 0;
+			List<string> measured = new List<string>();
 			UnityEvent onRun = new UnityEvent();
-			onRun.AddListener(() => events++);
+			onRun.AddListener(() => measured.Add(menu.GraphicsText.text + " SSR " + menu.SSR));
 			BenchmarkRun[] runs = { new BenchmarkRun(), new BenchmarkRun() };
 			string[] states = { "Lounge path", "Hallway path" };
 			for (int i = 0; i < 2; i++)
@@ -90,8 +94,8 @@ public class PlatformTests : SceneTest
 			Assert.Equal("BENCHMARK ANIMATOR", player.transform.parent.name);
 			Assert.Equal(1, SceneManager.sceneCount);
 			Assert.Equal("Station_1.00A", SceneManager.GetSceneAt(0).name);
-			Assert.Equal(8, events);
-			// Levels 0..3 ran at qualities Low..Ultra, and the last step up wrapped back to Low.
+			// Levels 0..3 ran at the presets Low..Ultra, and the last step up wrapped back to Low.
+			Assert.Equal(new[] { "Low SSR 0", "Low SSR 0", "Medium SSR 0", "Medium SSR 0", "High SSR 0", "High SSR 0", "Ultra SSR 1", "Ultra SSR 1" }, measured);
 			Assert.Equal(1, menu.GraphicsQuality);
 			Assert.Equal("Low", menu.GraphicsText.text);
 			Assert.Equal(1f, black.color.a);

@@ -169,13 +169,9 @@ namespace Station.Benchmark
 			writer.WriteAttributeString("displayHeight", string.Format("{0}", Screen.currentResolution.height));
 			writer.WriteAttributeString("dpi", string.Format("{0}", Screen.dpi));
 
-			// Five steps down to reach the lowest preset before the loop steps back up.
+			// Down to the lowest preset, stepping at least once so its toggles are applied.
 			MenuControl menuControl = FindObjectOfType<MenuControl>();
-			menuControl.GraphicsDown();
-			menuControl.GraphicsDown();
-			menuControl.GraphicsDown();
-			menuControl.GraphicsDown();
-			menuControl.GraphicsDown();
+			do menuControl.GraphicsDown(); while(menuControl.GraphicsQuality != 1);
 
 			// Levels 0 to 3: every camera run plays once per level, with graphics raised after
 			// each pass.
