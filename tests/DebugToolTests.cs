@@ -105,6 +105,15 @@ public class DebugToolTests : SceneTest
 		Tap(KeyCode.Return);
 		Assert.True(crate.GetComponent<MeshRenderer>().enabled);
 
+		// With the crate's collider off the crosshair reaches a shelf behind it; Return on <Components> switches the shelf off.
+		BoxCollider shelf = Make<BoxCollider>("Shelf", s => s.transform.position = new Vector3(0f, 0.8f, 8f));
+		Tap(KeyCode.RightShift);
+		Assert.Equal("Shelf", After(KeyCode.Return, panes[1]));
+		Assert.Equal("<Components>", After(KeyCode.RightShift, panes[1]));
+		Tap(KeyCode.Return);
+		Assert.False(shelf.gameObject.activeSelf);
+		Assert.True(crate.gameObject.activeSelf);
+
 		// Ctrl+Alt+D again closes it.
 		EngineHost.SetKey(KeyCode.LeftControl, true);
 		EngineHost.SetKey(KeyCode.LeftAlt, true);

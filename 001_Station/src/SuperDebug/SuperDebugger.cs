@@ -829,12 +829,8 @@ namespace SuperDebug
 
             public override Menu[] GetChildren()
             {
-                // The object is captured on the first call and kept in this field. Invoke toggles
-                // this captured object, not the current selection.
-                if(selection == null)
-                {
-                    selection = singleton.selection;
-                }
+                // The listed object, which Invoke switches.
+                selection = singleton.selection;
 
                 if(singleton.selection == null)
                 {
