@@ -83,7 +83,7 @@ public class PuzzleAssemblyTests : PuzzleTest
 	{
 		Rigs.Player(Vector3.zero);
 		SnappingModel model = null;
-		Pickupable body = null, second = null, arm = null;
+		Pickupable body = null, second = null, arm = null, spare = null;
 		int connects = 0, disconnects = 0;
 		EngineHost.Build(() =>
 		{
@@ -98,8 +98,9 @@ public class PuzzleAssemblyTests : PuzzleTest
 			body = Item("Body", new Vector3(-1f, 0f, 1f));
 			second = Item("Tail", new Vector3(1f, 0f, 1f));
 			arm = Item("Arm", new Vector3(0f, 0f, 1f));
+			spare = Item("SpareArm", new Vector3(2f, 0f, 1f));
 			int number = 3;
-			foreach (Pickupable p in new[] { body, second, arm })
+			foreach (Pickupable p in new[] { body, second, arm, spare })
 			{
 				SnappingModelPiece piece = p.gameObject.AddComponent<SnappingModelPiece>();
 				piece.pieceNumber = number;
@@ -125,7 +126,8 @@ public class PuzzleAssemblyTests : PuzzleTest
 		Assert.False(second.GetComponent<SnappingModelPiece>().isAttachedToBase);
 		Assert.NotEqual(new Vector3(4f, 1f, 4f), second.transform.position);
 
-		// Taken off the base, the piece frees the seat (it may snap again a second later); the next one takes it.
+		// Taken off the base, the piece frees the seat (it may snap again a second later); the next one, thrown in
+		// while the player holds the first, takes it and the first stays in hand.
 		Carry(body, new Vector3(0f, 0f, 2f));
 		model.SendMessage("OnTriggerExit", body.GetComponent<Collider>());
 		LetGo();
@@ -134,7 +136,11 @@ public class PuzzleAssemblyTests : PuzzleTest
 		Assert.Equal(1, disconnects);
 		Seconds(1.1f);
 		Assert.False(body.GetComponent<SnappingModelPiece>().isAttachedToBase);
-		Bring(second, model);
+		Carry(body);
+		second.transform.position = model.transform.position;
+		model.SendMessage("OnTriggerEnter", second.GetComponent<Collider>());
+		Assert.Equal(body, Pickupable.CarriedObject);
+		LetGo();
 		Assert.Equal(new Vector3(4f, 1f, 4f), second.transform.position);
 
 		SnappingModelPiece seat = second.GetComponent<SnappingModelPiece>();
@@ -146,6 +152,11 @@ public class PuzzleAssemblyTests : PuzzleTest
 		Assert.True(seat.armAttached);
 		Assert.Equal("Ignore", second.tag);
 		Assert.Equal(2, connects);
+
+		// Thrown onto the loose first piece with nothing in hand, an arm snaps on there without being taken up.
+		Bring(spare, body.GetComponent<SnappingModelPiece>(), false);
+		Assert.Equal(body.transform, spare.transform.parent);
+		Assert.Equal(CollisionDetectionMode.Discrete, spare.GetComponent<Rigidbody>().collisionDetectionMode);
 		AssertNoErrors();
 	}
 

@@ -62,7 +62,7 @@ public class SnappingModel : MonoBehaviour
 
                 collide.GetComponent<SnappingModelPiece>().isAttachedToBase = true;
 
-                if (Station.Player.CarriedObject != null)
+                if (Station.Player.CarriedObject != null && Station.Player.CarriedObject.gameObject == collide.gameObject)
                 {
                     // Forces the carried piece out of the player's hand; the empty hit is passed
                     // only to satisfy the signature.

@@ -34,7 +34,8 @@ public class SnappingModelPiece : MonoBehaviour
             {
                 if (!collide.GetComponent<SnappingModelPiece>().isArmAndAttached)
                 {
-                    collide.GetComponent<Station.Interaction.Pickupable>().LeftClickDown(empty);
+                    if (Station.Player.CarriedObject == collide.GetComponent<Station.Interaction.Pickupable>())
+                        collide.GetComponent<Station.Interaction.Pickupable>().LeftClickDown(empty);
                     collide.GetComponent<Rigidbody>().useGravity = false;
                     collide.GetComponent<Rigidbody>().isKinematic = true;
                     // The "Ignore" tag is reverted to "Untagged" on detach; other scripts
