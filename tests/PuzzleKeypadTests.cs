@@ -137,6 +137,20 @@ public class PuzzleKeypadTests : PuzzleTest
 		AssertNoErrors();
 	}
 
+	/// <summary>A last line two nodes long (800, over the middle node) checks the pattern once: one complete cue.</summary>
+	[Fact]
+	public void ALongLastLineUnlocksWithOneCue()
+	{
+		Build(false, 3, 5);
+		Engage();
+		Click(0);
+		Click(2, nodeTriggers[1], segments[0], segments[1]);
+		Assert.Equal(800f, keypad.connectors[0].transform.localScale.z);
+		Assert.False(keypad.door.GetComponent<InteractiveDoor>().Locked);
+		Assert.Single(AudioSource.PlayedClips, c => c.name == "sc_CompleteKeypad");
+		AssertNoErrors();
+	}
+
 	[Fact]
 	public void ExamineUndoesTheLastLineHoldingItResetsAndCancelLeaves()
 	{

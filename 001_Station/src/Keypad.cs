@@ -284,7 +284,7 @@ public class Keypad : Interactive
 					CheckSolution ();
 				}
 
-				else if (distance > 5.75f && distance < 6.5f && connectors [currentConnector].transform.localScale.z > 780)
+				else if (distance > 5.75f && distance < 6.5f && connectors [currentConnector].transform.localScale.z > 800)
 				{
 					connectors [currentConnector].transform.localScale = new Vector3 (connectors [currentConnector].transform.localScale.x, connectors[currentConnector].transform.localScale.y, 800);
 					keepStretching = false;
