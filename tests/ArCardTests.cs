@@ -718,7 +718,7 @@ public class ArCardTests : SceneTest
 		Assert.False(cards.hangarMoment.activeSelf);
 		Assert.True(cards.hangarMoment.GetComponent<Station.Audio.Mixer.Moment>().BeenTriggered);
 		Assert.Equal(Color.cyan, cards.dialTwoHangar.color);
-		Assert.False(cards.lockedLowerLab.enabled || cards.lockedMilaRoom.enabled || cards.lockedStairwell1.enabled);
+		Assert.False(cards.lockedLowerLab.enabled || cards.lockedMilaRoom.enabled || cards.lockedStairwell1.enabled || cards.lockedStairwell2.enabled);
 		Assert.Equal(0, opened[0]);
 		Seconds(1.1f);
 		Assert.Equal(1f, cards.bridgeShutters2.speed);

@@ -688,8 +688,8 @@ public class UniqueARCardFunction : MonoBehaviour
 
     public void UpperHallwayStairwell()
     {
-        // Only the first stairwell overlay is hidden here.
         lockedStairwell1.enabled = false;
+        lockedStairwell2.enabled = false;
         stairwellUnlocked = true;
     }
 }
