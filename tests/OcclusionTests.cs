@@ -89,6 +89,8 @@ public class OcclusionTests : SceneTest
 			d.transform.localScale = new Vector3(1f, 4f, 4f);
 			Rigs.Set(d, "volume", Box(Vector3.zero, AudioObstruction.ObstructionWallType.Normal));
 		});
+		// Set to the advanced cast without the advanced effect, a source is skipped; those after it are still worked.
+		Occluded<OcclusionEffect>("Hum", new Vector3(10f, 1f, -0.5f), OcclusionDetectionTypes.AdvancedRaycast);
 		AudioSourceInfluencer behindDoor = Occluded<OcclusionEffect>("Fan", new Vector3(10f, 1f, 0f), OcclusionDetectionTypes.SimpleRaycast);
 		AudioSourceInfluencer behindWall = Occluded<OcclusionEffect>("Pump", new Vector3(0f, 1f, -10f), OcclusionDetectionTypes.SimpleRaycast);
 		AudioSourceInfluencer jittered = Occluded<AdvancedOcclusionEffect>("Vent", new Vector3(10f, 1f, 0.5f), OcclusionDetectionTypes.AdvancedRaycast);

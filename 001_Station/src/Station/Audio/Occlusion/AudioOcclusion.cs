@@ -115,9 +115,8 @@ namespace Station.Audio.Occlusion
 							continue;
 					}
 
-					// Sources marked AdvancedRaycast must carry an AdvancedOcclusionEffect, or
-					// this cast throws.
-					AdvancedOcclusionEffect advEffect = (AdvancedOcclusionEffect)source.OcclusionEffect;
+					// Sources marked AdvancedRaycast without an AdvancedOcclusionEffect are skipped.
+					AdvancedOcclusionEffect advEffect = source.OcclusionEffect as AdvancedOcclusionEffect;
 					if (advEffect == null) {
 						continue;
 					}
