@@ -54,9 +54,12 @@ public class ScareTests : SceneTest
 	[Fact]
 	public void QuakeTriggerShakesFlickersPushesAndSwitchesOff()
 	{
+		// A seed under which the flicker ends with the lights out.
+		Random.InitState(1);
 		AudioSource[] pool = Rigs.OneShotPool(1);
 		AudioClip rumble = AudioRig.Clip("rumble", 1f);
 		GameObject[] group = LightGroup("Hall", Color.white);
+		GameObject probe = new GameObject("HallProbe");
 		Rigidbody crate = Body("Crate"), barrel = Body("Barrel");
 		ShakeTriggerNew quake = Make<ShakeTriggerNew>("Quake", q =>
 		{
@@ -67,6 +70,7 @@ public class ScareTests : SceneTest
 			q.flickerDelay = 0.5f;
 			q.flickerDuration = 3f;
 			q.lightAndEmissionContainers = group;
+			q.lightProbes = new[] { probe };
 			q.moveObjects = true;
 			q.movingObjects = new[] { crate, barrel };
 			q.quakeVector = new Vector3(0f, 40f, 0f);
@@ -88,11 +92,12 @@ public class ScareTests : SceneTest
 		Assert.Same(rumble, pool[0].clip);
 		Assert.True(pool[0].isPlaying);
 
-		// The lights and the panels' glow go out and come back on their random timers; the bodies get the push.
+		// The lights, the panels' glow and the probe go out and come back on their random timers; the bodies get the push.
 		bool wentDark = false, cameBack = false;
 		for (int i = 0; i < 150; i++)
 		{
 			Frames(1);
+			Assert.Equal(LightsOn(group[0]), probe.activeSelf);
 			if (!LightsOn(group[0]) && Glow(group[1]) == Color.black)
 				wentDark = true;
 			else if (wentDark && LightsOn(group[0]) && Glow(group[1]) == Color.white)
@@ -106,7 +111,7 @@ public class ScareTests : SceneTest
 		Assert.False(crate.isKinematic);
 
 		Seconds(10f);
-		Assert.True(LightsOn(group[0]));
+		Assert.True(LightsOn(group[0]) && probe.activeSelf);
 		Assert.Equal(Color.white, Glow(group[1]));
 		Assert.True(crate.isKinematic && barrel.isKinematic);
 		Assert.True(Vector3.Distance(rest, head.localPosition) < 0.001f);

@@ -467,6 +467,10 @@ public class ShakeTriggerNew : MonoBehaviour
             DisableAllEmissionMaps(true, lightAndEmissionContainers[numIndex], i);
             numIndex += 2;
         }
+        for (int i = 0; i < lightProbes.Length; i++)
+        {
+            lightProbes[i].SetActive(true);
+        }
     }
 
     public void ChangeAllLightComponents(bool state, GameObject container)
