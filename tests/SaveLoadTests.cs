@@ -511,7 +511,7 @@ public class SaveLoadTests : SceneTest
 	}
 
 	[Fact]
-	public void LoadButton_WithAWrongMarker_ShowsTheCorruptionWindow()
+	public void LoadButton_WithAWrongMarker_ShowsTheCorruptionWindowAndLaterSavesStillWrite()
 	{
 		AllSavedInfo info = (AllSavedInfo)new BinaryFormatter().Deserialize(new MemoryStream(File.ReadAllBytes(FreeExploreSave)));
 		info.savedSinglePuzzleEvent.saveCorruptionCheck = 1001;
@@ -525,6 +525,11 @@ public class SaveLoadTests : SceneTest
 		Assert.True(master.isMainMenu);
 		Assert.False(SceneManager.GetSceneByBuildIndex(2).isLoaded);
 		Assert.Same(master.corruptionButton, UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject);
+
+		// The title's buttons call IsLoad before their own action.
+		ClickTitleButton(h => { h.newButton = true; h.GetComponent<Button>().onClick.AddListener(h.IsLoad); });
+		Save();
+		Assert.Equal(626, Read(savePath).savedSinglePuzzleEvent.saveCorruptionCheck);
 		AssertNoErrors();
 	}
 

@@ -693,6 +693,7 @@ public class SaveGameMaster : MonoBehaviour
 		else
 		{
 			corruptionWindow.SetActive(true);
+			isRunning = false;
 			isLoading = false;
 			isMainMenu = true;
 			StopCoroutine("LoadingScreen");
@@ -740,8 +741,8 @@ public class SaveGameMaster : MonoBehaviour
 
 		if (!isRunning)
 		{
-			StartCoroutine(PostLoad(fileName));
 			isRunning = true;
+			StartCoroutine(PostLoad(fileName));
 		}
 	}
 
