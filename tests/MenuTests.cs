@@ -338,8 +338,9 @@ public class MenuTests : SceneTest
 		Assert.Equal((2, 1), (QualitySettings.GetQualityLevel(), QualitySettings.vSyncCount));
 		Assert.True(camera.GetComponent<SSAOPro>().enabled && camera.GetComponent<CTAA_PC>().CTAA_Enabled);
 		Assert.False(camera.GetComponent<UnityStandardAssets.CinematicEffects.AntiAliasing>().enabled || camera.GetComponent<ScreenSpaceReflection2>().enabled);
+		// A single video toggle makes the preset custom; the look inversion keeps its own label.
 		settings.ToggleSSR();
-		Assert.Equal("On", settings.ssrText.text);
+		Assert.Equal(("On", "Custom", "On"), (settings.ssrText.text, settings.GraphicsText.text, settings.LookInversionText.text));
 		settings.RevertVideoSettings();
 		Assert.Equal("Off", settings.ssrText.text);
 		Press("EscapeMenu");
@@ -358,9 +359,12 @@ public class MenuTests : SceneTest
 		Assert.Equal(-40f, Db("Master_Main"));
 		Assert.Equal((0.5f, 80f, 1.5f), (settings.MasterAudioSlider.value, Camera.main.fieldOfView, settings.BrightnessSlider.value));
 		Assert.Equal(new[] { 1.4f, -1.4f }, new[] { settings.player.m_MouseLook.XSensitivity, settings.player.m_MouseLook.YSensitivity });
-		Assert.Equal(new[] { "High", "Every Frame", "On", "Off", "Windowed" }, new[] { settings.GraphicsText.text,
+		// The toggle stored IsCustom at once, and the revert leaves it.
+		Assert.Equal(new[] { "Custom", "Every Frame", "On", "Off", "Windowed" }, new[] { settings.GraphicsText.text,
 			settings.VsyncText.text, settings.LookInversionText.text, settings.SubtitleText.text, settings.FullScreenText.text });
 		Assert.Equal((1920, 1200), (Screen.width, Screen.height));
+		settings.languageDropdown.value = 1;
+		Assert.Equal(("Personalizada", "Activado"), (settings.GraphicsText.text, settings.LookInversionText.text));
 		AssertNoErrors();
 	}
 

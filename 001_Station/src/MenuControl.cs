@@ -835,7 +835,7 @@ public class MenuControl : MonoBehaviour
                 isCustom = 0;
                 currentQuality = 4;
             }
-            data = LocalizedTextBox.instance.settingsXML.GetElementsByTagName("TextBox").Item(GraphicsQuality + 5);
+            data = LocalizedTextBox.instance.settingsXML.GetElementsByTagName("TextBox").Item(isCustom == 1 ? 10 : GraphicsQuality + 5);
             nodeList = data.ChildNodes;
             GraphicsText.lineSpacing = float.Parse(nodeList[LocalizedTextBox.instance.languageIndex].InnerText);
             GraphicsText.fontSize = System.Int32.Parse(nodeList[LocalizedTextBox.instance.languageIndex + LocalizedTextBox.instance.numberOfLanguages].InnerText);
