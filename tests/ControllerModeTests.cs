@@ -10,7 +10,7 @@ public class ControllerModeTests : SceneTest
 	[Fact]
 	public void MouseAndPadTakeTurnsWithTheirCursorPromptsAndSelection()
 	{
-		Button hidden = null, resume = null;
+		Button hidden = null, continueButton = null, resume = null, options = null;
 		ControllerUIHandler ui = MenuRig.Controller(h =>
 		{
 			// One prompt in each of the seven sets (PC, Xbox and PS4 left- and right-handed, Xbox and PS4 general).
@@ -18,8 +18,12 @@ public class ControllerModeTests : SceneTest
 				prompts.SetValue(h, new[] { new GameObject(prompts.Name) });
 			hidden = new GameObject("Hidden").AddComponent<Button>();
 			hidden.gameObject.SetActive(false);
+			// Continue without a save file: shown but not interactable.
+			continueButton = new GameObject("Continue").AddComponent<Button>();
+			continueButton.interactable = false;
 			resume = new GameObject("Resume").AddComponent<Button>();
-			h.firstSelection = new[] { hidden, resume };
+			options = new GameObject("Options").AddComponent<Button>();
+			h.firstSelection = new[] { hidden, continueButton, resume, options };
 			h.targetScroll = new GameObject("Scrollbar").AddComponent<Scrollbar>();
 		});
 		MenuControl.isLeftHanded = 1;
@@ -52,6 +56,10 @@ public class ControllerModeTests : SceneTest
 			MenuControl.lookPlayerHorInput, MenuControl.interactInput, MenuControl.examineInput));
 		Seconds(0.1f);
 		Assert.Same(resume.gameObject, EventSystem.current.currentSelectedGameObject);
+		// When the selected one stops being interactable, the next interactable one takes over.
+		resume.interactable = false;
+		Frames(2);
+		Assert.Same(options.gameObject, EventSystem.current.currentSelectedGameObject);
 
 		// The stick held up scrolls the list at scrollStep a second.
 		EngineHost.SetAxis("ControllerMovement", 0f);

@@ -250,7 +250,7 @@ public class ControllerUIHandler : MonoBehaviour
 			{
 				for(int i = 0;i < firstSelection.Length; i++)
 				{
-					if(firstSelection[i] != null && firstSelection[i].enabled == true && firstSelection[i].gameObject.activeInHierarchy == true)
+					if(firstSelection[i] != null && firstSelection[i].enabled == true && firstSelection[i].gameObject.activeInHierarchy == true && firstSelection[i].interactable == true)
 					{
 						Highlight(firstSelection[i].gameObject);					
 						highlightIndex = i;
@@ -288,7 +288,7 @@ public class ControllerUIHandler : MonoBehaviour
 				{
 					if(firstSelection[i] != null)				
 					{						
-						if(firstSelection[i].enabled == true && firstSelection[i].gameObject.activeInHierarchy == true)
+						if(firstSelection[i].enabled == true && firstSelection[i].gameObject.activeInHierarchy == true && firstSelection[i].interactable == true)
 						{
 							Highlight(firstSelection[i].gameObject);					
 							highlightIndex = i;
