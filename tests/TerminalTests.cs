@@ -329,6 +329,9 @@ public class TerminalTests : SceneTest
 		Press(MenuControl.interactInput);
 		rig.homeEmail.onClick.Invoke();
 		rig.gui.emails.conversations[1].tab.GetComponent<TerminalButton>().SwitchPage();
+		// The language is chosen in the pause menu, so the terminal is closed, its screen inactive.
+		Seconds(3.5f);
+		Press("Cancel");
 
 		// As LocalizedTextBox.LoadLanguage does for each terminal.
 		LocalizedTextBox.instance.languageIndex = language;
@@ -340,9 +343,11 @@ public class TerminalTests : SceneTest
 		Assert.Equal(firstEmail, Text(rig.gui.emails.conversations[0].tab, NodeParts.header));
 		Assert.Equal(elias, Text(rig.gui.emails.conversations[1].messages[0], NodeParts.author));
 		Assert.Equal(2 + 2 + 1, rig.gui.GetComponentsInChildren<TerminalButton>(true).Count(b => b.name.EndsWith("Link(Clone)")));
-		Assert.Equal(new[] { rig.silas, rig.mila }, rig.gui.ims.conversations[1].messages.Select(m => m.GetComponentInChildren<CharacterIcon>().GetComponent<Image>().sprite));
+		Assert.Equal(new[] { rig.silas, rig.mila }, rig.gui.ims.conversations[1].messages.Select(m => m.GetComponentInChildren<CharacterIcon>(true).GetComponent<Image>().sprite));
 
-		// The rebuilt tabs count from thread 0 again.
+		// Opened again, the rebuilt tabs count from thread 0.
+		rig.player.transform.position = Vector3.zero;
+		Press(MenuControl.interactInput);
 		rig.gui.emails.conversations[1].tab.GetComponent<TerminalButton>().SwitchPage();
 		Assert.True(rig.gui.emails.conversations[1].messages[0].gameObject.activeSelf);
 		Assert.Equal(1, rig.gui.emails.UnreadCount);

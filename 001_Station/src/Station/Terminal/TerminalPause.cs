@@ -478,7 +478,7 @@ namespace Station.Terminal
                         }
                         if (xml.Name == "im" && messageNode.ChildNodes.Item(h).Name == "author")
                         {
-                            messagePage.gameObject.GetComponentInChildren<CharacterIcon>().SetCharIcon(messageNode.ChildNodes.Item(h).InnerText);
+                            messagePage.gameObject.GetComponentInChildren<CharacterIcon>(true).SetCharIcon(messageNode.ChildNodes.Item(h).InnerText);
                         }
                     }
                     convo.messages.Add(messagePage);
@@ -539,7 +539,7 @@ namespace Station.Terminal
                         {
                             // For ims, every attribute value is passed as a character name. The
                             // last attribute processed decides the icon.
-                            messagePage.gameObject.GetComponentInChildren<CharacterIcon>().SetCharIcon(messageNode.Attributes.Item(j).Value);
+                            messagePage.gameObject.GetComponentInChildren<CharacterIcon>(true).SetCharIcon(messageNode.Attributes.Item(j).Value);
                         }
                     }
 
