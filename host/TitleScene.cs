@@ -280,8 +280,7 @@ public static class TitleScene
 	public static Button FindButton(string name)
 	{
 		string key = Key(name);
-		return Object.FindObjectsOfType<Button>().Reverse().FirstOrDefault(b => Showing(b)
-			&& (Key(b.name) == key || b.GetComponentsInChildren<Text>().Any(t => Key(t.text) == key)));
+		return Object.FindObjectsOfType<Button>().Reverse().FirstOrDefault(b => Showing(b) && Named(b, key));
 	}
 
 	/// <summary>The showing dropdown that has an option named name, and that option's index; null if none.</summary>
@@ -299,8 +298,7 @@ public static class TitleScene
 	public static Slider FindSlider(string name)
 	{
 		string key = Key(name);
-		return Object.FindObjectsOfType<Slider>().FirstOrDefault(s => Showing(s) && (Key(s.transform.parent.name) == key
-			|| s.transform.parent.GetComponentsInChildren<Text>().Any(t => Key(t.text) == key)));
+		return Object.FindObjectsOfType<Slider>().FirstOrDefault(s => Showing(s) && Named(s.transform.parent, key));
 	}
 
 	/// <summary>The texts that are showing: on active objects, enabled, not transparent, not on a closed card. A
@@ -317,6 +315,12 @@ public static class TitleScene
 
 	/// <summary>On an active object, enabled, and not on a closed card.</summary>
 	static bool Showing(Behaviour behaviour) { return behaviour.isActiveAndEnabled && behaviour.transform.lossyScale != Vector3.zero; }
+
+	/// <summary>Whether the object's name or a label below it reads key.</summary>
+	static bool Named(Component component, string key)
+	{
+		return Key(component.name) == key || component.GetComponentsInChildren<Text>().Any(t => Key(t.text) == key);
+	}
 
 	static string Key(string s) { return s.Replace(" ", "").ToLowerInvariant(); }
 

@@ -73,7 +73,9 @@ namespace UnityEngine
 			foreach (GameObject go in LiveGameObjects())
 			{
 				AudioSource source = go.GetComponent<AudioSource>();
-				if (source == null || !source.isPlaying || !go.components.Any(c => c is MonoBehaviour && c.live && FilterRead(c.GetType()) != null))
+				Component[] filters = source != null && source.isPlaying
+					? go.components.Where(c => c is MonoBehaviour && c.live && FilterRead(c.GetType()) != null).ToArray() : new Component[0];
+				if (filters.Length == 0)
 					continue;
 				float[] data = new float[frames * 2];
 				AudioClip clip = source.clip;
@@ -85,16 +87,15 @@ namespace UnityEngine
 					data[i * 2] = clipData[0];
 					data[i * 2 + 1] = clipData[clip.channels - 1];
 				}
-				foreach (Component c in go.components.ToArray())
-					if (c is MonoBehaviour && c.live && FilterRead(c.GetType()) is MethodInfo read)
-						try
-						{
-							read.Invoke(c, new object[] { data, 2 });
-						}
-						catch (TargetInvocationException e)
-						{
-							Debug.LogException(e.InnerException);
-						}
+				foreach (Component c in filters)
+					try
+					{
+						FilterRead(c.GetType()).Invoke(c, new object[] { data, 2 });
+					}
+					catch (TargetInvocationException e)
+					{
+						Debug.LogException(e.InnerException);
+					}
 			}
 		}
 
