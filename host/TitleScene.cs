@@ -45,6 +45,7 @@ public static class TitleScene
 		titleXml = new XmlDocument { XmlResolver = null };
 		titleXml.LoadXml(titleAsset.text);
 		localized = new Text[titleXml.GetElementsByTagName("TextBox").Count];
+		TextAsset settingsAsset = Data("Settings.xml");
 
 		// The title camera: its intro clip runs once TitleMenuButtons.Start enables the Animator, and ends by calling
 		// CheckButtons on this object.
@@ -135,6 +136,8 @@ public static class TitleScene
 		menu.MainMenu = mainMenu;
 		menu.areYouSure = areYouSure;
 		menu.quitButton = quit.gameObject;
+		// The Settings button also opens the options page through MenuControl, which hides the main menu.
+		settings.onClick.AddListener(menu.LoadOption);
 
 		Transform options = (menu.OptionsMenu = Node("Options", settingsCanvas, false)).transform;
 		MakeButton("Graphics", options, 10, menu.LoadVideo);
@@ -154,25 +157,25 @@ public static class TitleScene
 		menu.resolutionDropdown.onValueChanged.AddListener(v => menu.GetScreenResolution());
 		menu.FullScreenText = Row("DisplayMode", video, 20, menu.ScreenFullDown, menu.ScreenFullUp);
 		menu.VsyncText = Row("VSync", video, 21, menu.VsyncDown, menu.VsyncUp);
-		menu.CurrentMonitorText = Row("Monitor", video, -1, menu.MonitorDown, menu.MonitorUp);
+		menu.CurrentMonitorText = Row("Monitor", video, 40, menu.MonitorDown, menu.MonitorUp);
 		menu.restartText = Node("RestartNotice", video, false);
-		MakeButton("Advanced", video, -1, menu.LoadAdvVideo);
+		MakeButton("Advanced", video, 41, menu.LoadAdvVideo);
 		MakeButton("Apply", video, 15, menu.UpdateVideoSettings);
 		MakeButton("Revert", video, 16, menu.RevertVideoSettings);
-		MakeButton("Back", video, 14, menu.LoadOption);
+		MakeButton("Back", video, 42, menu.LoadOption);
 
 		Transform advanced = (menu.AdvVidMenu = Node("AdvancedVideo", settingsCanvas, false)).transform;
 		menu.AntiAText = Row("AntiAliasing", advanced, 22, menu.AntiADown, menu.AntiAUp);
-		menu.SsaoText = Row("SSAO", advanced, -1, menu.SSAODown, menu.SSAOUp);
-		menu.ssrText = Row("SSR", advanced, -1, menu.ToggleSSR, menu.ToggleSSR);
-		menu.BloomText = Row("Bloom", advanced, -1, menu.BloomDown, menu.BloomUp);
-		MakeButton("Back", advanced, 14, menu.LoadVideo);
+		menu.SsaoText = Row("SSAO", advanced, 43, menu.SSAODown, menu.SSAOUp);
+		menu.ssrText = Row("SSR", advanced, 44, menu.ToggleSSR, menu.ToggleSSR);
+		menu.BloomText = Row("Bloom", advanced, 45, menu.BloomDown, menu.BloomUp);
+		MakeButton("Back", advanced, 46, menu.LoadVideo);
 
 		Transform audio = (menu.AudioMenu = Node("Audio", settingsCanvas, false)).transform;
 		menu.MasterAudioText = SliderRow("MasterVolume", audio, 23, 0f, 1f, 1f, out menu.MasterAudioSlider);
 		menu.EffectAudioText = SliderRow("EffectsVolume", audio, 24, 0f, 1f, 1f, out menu.EffectAudioSlider);
 		menu.VoiceAudioText = SliderRow("VoiceVolume", audio, 25, 0f, 1f, 1f, out menu.VoiceAudioSlider);
-		MakeButton("Back", audio, 14, menu.LoadOption);
+		MakeButton("Back", audio, 47, menu.LoadOption);
 
 		Transform gameplay = (menu.GameContMenu = Node("Gameplay", settingsCanvas, false)).transform;
 		menu.SubtitleText = Row("Subtitles", gameplay, 26, menu.SubTitleDown, menu.SubTitleUp);
@@ -180,23 +183,27 @@ public static class TitleScene
 		menu.LookInversionText = Row("InvertLook", gameplay, 28, menu.InvertMouseYDown, menu.InvertMouseYUp);
 		menu.BrightnessText = SliderRow("Brightness", gameplay, 29, 0.5f, 1.5f, 1f, out menu.BrightnessSlider);
 		menu.FieldOfViewText = SliderRow("FieldOfView", gameplay, 30, 50f, 90f, 65f, out menu.FieldOfViewSlider);
-		menu.HeadbobText = Row("HeadBob", gameplay, -1, menu.HeadbobDown, menu.HeadbobUp);
-		menu.MouseSmoothText = Row("MouseSmoothing", gameplay, -1, menu.MouseSmoothDown, menu.MouseSmoothUp);
-		MakeButton("Back", gameplay, 14, menu.LoadOption);
+		menu.HeadbobText = Row("HeadBob", gameplay, 48, menu.HeadbobDown, menu.HeadbobUp);
+		menu.MouseSmoothText = Row("MouseSmoothing", gameplay, 49, menu.MouseSmoothDown, menu.MouseSmoothUp);
+		MakeButton("Back", gameplay, 50, menu.LoadOption);
 
 		Transform controls = (menu.controlLayoutMenu = Node("ControlLayout", settingsCanvas, false)).transform;
-		menu.leftRightHanded = Row("Handedness", controls, -1, menu.LeftRightHand, menu.LeftRightHand);
+		menu.leftRightHanded = Row("Handedness", controls, 51, menu.LeftRightHand, menu.LeftRightHand);
 		menu.keyboardMouse = Row("Layout", controls, -1, menu.ControlPics, menu.ControlPics);
+		// The scene's Text holds what ControlPics writes while the keyboard layout shows: Settings.xml's item 22.
+		XmlDocument settingsXml = new XmlDocument { XmlResolver = null };
+		settingsXml.LoadXml(settingsAsset.text);
+		menu.keyboardMouse.text = English(settingsXml, 22);
 		menu.rightHandedControl = Node("RightHandedControls", controls);
 		menu.leftHandedControl = Node("LeftHandedControls", controls, false);
 		menu.keyboardMouseControl = Node("KeyboardMouseControls", controls);
 		menu.controllerHolder = Node("ControllerControls", controls, false);
-		MakeButton("Back", controls, 14, menu.LoadOption);
+		MakeButton("Back", controls, 52, menu.LoadOption);
 
 		GameObject applyScreen = menu.applyScreen = Node("ApplyScreen", settingsCanvas, false);
 		Label("Question", applyScreen.transform, 39);
-		MakeButton("Apply", applyScreen.transform, 15, () => { menu.UpdateVideoSettings(); applyScreen.SetActive(false); });
-		MakeButton("Revert", applyScreen.transform, 16, () => { menu.RevertVideoSettings(); applyScreen.SetActive(false); });
+		MakeButton("Apply", applyScreen.transform, 53, () => { menu.UpdateVideoSettings(); applyScreen.SetActive(false); });
+		MakeButton("Revert", applyScreen.transform, 54, () => { menu.RevertVideoSettings(); applyScreen.SetActive(false); });
 
 		// The loading screen, kept across loads; SaveGameMaster fades it in and out.
 		GameObject loading = Node("LoadingScreen", null);
@@ -241,7 +248,7 @@ public static class TitleScene
 		localization.notesAsset = Data("Notes.xml");
 		localization.subtitlesAsset = Data("Subtitles.xml");
 		localization.objectivesAsset = Data("Objectives.xml");
-		localization.settingsAsset = Data("Settings.xml");
+		localization.settingsAsset = settingsAsset;
 		localization.textBoxes1 = localized;
 
 		ControllerUIHandler controllerUI = new GameObject("ControllerUI").AddComponent<ControllerUIHandler>();
@@ -347,11 +354,16 @@ public static class TitleScene
 		Text text = Node(name, parent).AddComponent<Text>();
 		if (index >= 0)
 		{
-			XmlNodeList fields = titleXml.GetElementsByTagName("TextBox").Cast<XmlNode>().First(n => n.ChildNodes[0].InnerText == index.ToString()).ChildNodes;
-			text.text = fields[1 + 7 * 2].InnerText;
+			text.text = English(titleXml, index);
 			localized[index] = text;
 		}
 		return text;
+	}
+
+	/// <summary>The English text of a localization XML's TextBox at position item.</summary>
+	static string English(XmlDocument xml, int item)
+	{
+		return xml.GetElementsByTagName("TextBox").Item(item).ChildNodes[1 + 7 * 2].InnerText;
 	}
 
 	static Button MakeButton(string name, Transform parent, int labelIndex, UnityAction click)

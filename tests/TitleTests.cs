@@ -50,12 +50,14 @@ public class TitleTests : SceneTest
 		// The start program chooses a showing dropdown's option and drags a showing row's slider.
 		int option;
 		TitleScene.FindDropdown("Deutsch", out option).value = option;
-		Assert.Contains("Einstellungen", TitleScene.VisibleTexts());
+		Assert.Contains("Grafik", TitleScene.VisibleTexts());
 		Assert.Null(TitleScene.FindSlider("master volume"));
 		Click("Audio");
+		Assert.Contains("Zurück", TitleScene.VisibleTexts());
 		TitleScene.FindSlider("Gesamtlautstärke").value = 0.5f;
 		Frames(1);
 		Assert.Equal("50", Object.FindObjectOfType<MenuControl>().MasterAudioText.text);
+		Turn("Zurück", 2);
 
 		// Application.Quit asks the host's loop to end; the scene itself runs on.
 		Click("Quit");
