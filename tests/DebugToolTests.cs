@@ -157,14 +157,15 @@ public class DebugToolTests : SceneTest
 		}
 		Make<AdvanceScene>("Advancer");
 		Tap(KeyCode.M);
-		Assert.Equal("Scene1", SceneManager.GetSceneAt(1).name);
+		Assert.Equal("Scene1", SceneManager.GetSceneAt(0).name);
 		Seconds(10.1f);
-		Assert.Equal("Scene2", SceneManager.GetSceneAt(2).name);
+		Assert.Equal("Scene2", SceneManager.GetSceneAt(0).name);
 
 		for (int i = 0; i < 6; i++)
 			Tap(KeyCode.M);
 		Assert.Equal(0, AdvanceScene.sceneNumber);
-		Assert.Equal("Scene0", SceneManager.GetSceneAt(SceneManager.sceneCount - 1).name);
+		Assert.Equal("Scene0", SceneManager.GetSceneAt(0).name);
+		Assert.Equal(1, SceneManager.sceneCount);
 	}
 
 	[Fact]

@@ -13,6 +13,11 @@ public class AdvanceScene : MonoBehaviour
 
 	private void Awake()
 	{
+		if (Object.FindObjectsOfType<AdvanceScene>().Length > 1)
+		{
+			Object.Destroy(base.gameObject);
+			return;
+		}
 		Object.DontDestroyOnLoad(base.gameObject);
 		sceneNumber = 0;
 		timer = 0f;
@@ -30,7 +35,7 @@ public class AdvanceScene : MonoBehaviour
 			{
 				sceneNumber = 0;
 			}
-			SceneManager.LoadSceneAsync(sceneNumber, LoadSceneMode.Additive);
+			SceneManager.LoadSceneAsync(sceneNumber, LoadSceneMode.Single);
 		}
 	}
 }
