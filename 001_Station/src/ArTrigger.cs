@@ -49,7 +49,7 @@ public class ArTrigger : MonoBehaviour
         {
             isRunning = false;
             // Entering again cancels a pending close, so walking back in keeps the card open.
-            CancelInvoke();
+            CancelInvoke("CloseCard");
 
             // Unless alwaysActivate is set, the card opens on the first entry only; clicking the
             // icon can still open it again.
