@@ -63,6 +63,7 @@ public class DetectObject : MonoBehaviour {
 	void ActivateBlock()
 	{
 
+         if (listOfItems.Count == 0) return;
          if(isLeftSlot) {puzzler.slotControllerLeft = true;}
          else {puzzler.slotControllerRight = true;}
 
