@@ -343,12 +343,13 @@ public class PuzzleAssemblyTests : PuzzleTest
 	public void FerrousObjectsLetThePlayerThrough()
 	{
 		Player player = Rigs.Player(Vector3.zero);
-		FerrousObject plate = Make<FerrousObject>("Plate", f => f.gameObject.AddComponent<MeshCollider>());
+		Collider plate = Obj("Plate").AddComponent<BoxCollider>();
+		plate.gameObject.AddComponent<FerrousObject>();
 		Collider crate = Obj("Crate").AddComponent<BoxCollider>();
 		plate.SendMessage("OnCollisionEnter", EngineHost.MakeCollision(crate));
 		plate.SendMessage("OnCollisionEnter", EngineHost.MakeCollision(player.GetComponent<CharacterController>()));
-		Assert.True(EngineHost.CollisionIgnored(player.GetComponent<CharacterController>(), plate.GetComponent<MeshCollider>()));
-		Assert.False(EngineHost.CollisionIgnored(crate, plate.GetComponent<MeshCollider>()));
+		Assert.True(EngineHost.CollisionIgnored(player.GetComponent<CharacterController>(), plate));
+		Assert.False(EngineHost.CollisionIgnored(crate, plate));
 		AssertNoErrors();
 	}
 }

@@ -23,9 +23,8 @@ public class FerrousObject : MonoBehaviour
         if (collide.gameObject.CompareTag("Player"))
         {
 
-            // Only the MeshCollider is excluded; if the object's collider is of another type this
-            // gets null.
-            Physics.IgnoreCollision(collide.collider, gameObject.GetComponent<MeshCollider>());
+            // The object's required collider is excluded, whatever its type.
+            Physics.IgnoreCollision(collide.collider, gameObject.GetComponent<Collider>());
         }
     }
 }
