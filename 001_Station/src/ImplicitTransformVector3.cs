@@ -55,6 +55,7 @@ public struct ImplicitTransformVector3
                 if( space == Space.World )
                 {
                     Transform parent = transform.parent;
+                    int siblingIndex = transform.GetSiblingIndex();
                     transform.SetParent( null, true );
 
                     transform.localScale = value;
@@ -62,6 +63,7 @@ public struct ImplicitTransformVector3
                     // Reattaching with worldPositionStays true keeps the world scale just set and
                     // recomputes localScale under the parent.
                     transform.SetParent( parent, true );
+                    transform.SetSiblingIndex( siblingIndex );
                 }
                 else
                     transform.localScale = value;

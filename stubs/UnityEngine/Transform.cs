@@ -151,6 +151,14 @@ namespace UnityEngine
 
 		public int GetSiblingIndex() { return m_Parent == null ? 0 : m_Parent.children.IndexOf(this); }
 
+		public void SetSiblingIndex(int index)
+		{
+			if (m_Parent == null)
+				return;
+			m_Parent.children.Remove(this);
+			m_Parent.children.Insert(Mathf.Clamp(index, 0, m_Parent.children.Count), this);
+		}
+
 		/// <summary>The descendant at a slash-separated path of child names, or null.</summary>
 		public Transform Find(string path)
 		{
