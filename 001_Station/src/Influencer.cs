@@ -102,18 +102,16 @@ public abstract class Influencer<T>{
 					influences.RemoveAt(i);
 
 					if (updateImmiediately){
-						T _endValue;
-						_endValue = CalculateValue(influences);
-						TotalValueReciever(_endValue);
+						endValue = CalculateValue(influences);
+						TotalValueReciever(endValue);
 					}
 					return;
 				}
 			}
 
 			if (updateImmiediately){
-				T _endValue;
-				_endValue = CalculateValue(influences);
-				TotalValueReciever(_endValue);
+				endValue = CalculateValue(influences);
+				TotalValueReciever(endValue);
 			}
 		}
 	}
