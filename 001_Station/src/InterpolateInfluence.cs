@@ -127,11 +127,12 @@ public abstract class InterpolateInfluence<T> {
 		timeElapsed = 0f;
 		// The first step comes one yield after the start, so it measures a real interval.
 		float lastInterpolationTime = Time.time;
+		float lastUnscaledTime = Time.unscaledTime;
 		yield return yieldInstruction;
 		while (!finished && influencer != null && behavior != null){
-			// Time.time already scales with timeScale, so with UseTimeScale on the scale is
-			// applied twice; at timeScale 0.5, one real second adds 0.25.
-			timeElapsed += (Time.time - lastInterpolationTime) * (UseTimeScale ? Time.timeScale : 1f);
+			// Time.time already scales with timeScale; with UseTimeScale off, real time is used,
+			// so at timeScale 0.5 one real second adds 0.5 when on and 1 when off.
+			timeElapsed += UseTimeScale ? (Time.time - lastInterpolationTime) : (Time.unscaledTime - lastUnscaledTime);
 			// For example, with 0.3 seconds elapsed of a 2 second duration this gives 0.15.
 			percentInterpolated = Mathf.Clamp01(timeElapsed / duration);
 
@@ -140,6 +141,7 @@ public abstract class InterpolateInfluence<T> {
 			influencer.SetInfluence(behavior, currentValue);
 
 			lastInterpolationTime = Time.time;
+			lastUnscaledTime = Time.unscaledTime;
 			yield return yieldInstruction;
 		}
 		finished = true;
