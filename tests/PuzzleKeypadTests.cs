@@ -193,6 +193,19 @@ public class PuzzleKeypadTests : PuzzleTest
 		for (int i = 0; i < 9; i++)
 			Assert.Equal(new Vector3(1f + i, 1f + i, 7.3f), keypad.connectors[i].transform.localScale);
 		Assert.True(keypad.door.GetComponent<InteractiveDoor>().Locked);
+
+		// Leaving with lines drawn, visit after visit, leaves no count behind for a later visit's lines.
+		for (int i = 0; i < 18; i++)
+		{
+			Engage();
+			Click(0);
+			Click(1);
+			Press("Cancel");
+		}
+		Engage();
+		Click(0);
+		Click(2, nodeTriggers[1]);
+		Assert.Equal(new[] { 0, 1, 2, -1 }, keypad.clicks[..4]);
 		AssertNoErrors();
 	}
 

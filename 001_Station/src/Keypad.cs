@@ -62,6 +62,8 @@ public class Keypad : Interactive
 
 	float rightClickTimer;
 
+	Coroutine breakRoutine;
+
 	RaycastHit empty;
 
 	public bool keepScalingValue;
@@ -159,7 +161,7 @@ public class Keypad : Interactive
 			{
 				timer = 0;
 				keepStretching = true;
-				StartCoroutine (BreakConnection (clickNumber));
+				breakRoutine = StartCoroutine (BreakConnection (clickNumber));
 			}
 
 			if (unlocked)
@@ -478,6 +480,7 @@ public class Keypad : Interactive
 			ring.GetComponent<Image> ().enabled = false;
 
 			clickNumber = 0;
+			blockingCounter = 0;
 		}
 
 		// keepStretching is cleared below because stopping a stretch coroutine leaves the static
@@ -754,6 +757,12 @@ public class Keypad : Interactive
 		for (int i = 0; i < nothingBlocking.Length; i++)
 		{
 			nothingBlocking [i] = false;
+		}
+
+		if (breakRoutine != null)
+		{
+			StopCoroutine (breakRoutine);
+			breakRoutine = null;
 		}
 
 		clickNumber = 0;
