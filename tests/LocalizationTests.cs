@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using Station;
 using UnityEngine;
@@ -88,7 +89,17 @@ public class LocalizationTests : SceneTest
 
 		blank.OnPickup();
 		Assert.False(text.inspectPrompt.activeSelf);
-		note.OnPickup();
+		// On a system whose culture writes decimals with a comma, the XML's spacing still reads as written.
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = CultureInfo.GetCultureInfo("fr-FR");
+		try
+		{
+			note.OnPickup();
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
 		Assert.True(text.inspectPrompt.activeSelf);
 		Assert.StartsWith("Aiden,\nLes cadrans du hangar", text.realNoteTextBox.text);
 		Assert.Equal((26, 1.1f), (text.realNoteTextBox.fontSize, text.realNoteTextBox.lineSpacing));

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Xml;
+using System.Globalization;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using Station.Terminal;
@@ -114,14 +115,14 @@ using Station.Terminal;
             for (int i = 0; i < nodeType.Count; i++)
             {
                 holderList = nodeType.Item(i).ChildNodes;
-                // Parsing follows the current culture, so decimal spacing values can fail under a
-                // locale that uses a comma separator.
+                // Spacing values are parsed with the invariant culture, so the XML holds
+                // point-separated decimals under any locale.
                 indexValue = int.Parse(holderList.Item(0).InnerText);
                 if (indexValue < textBoxes1.Length)
                 {
                     if (textBoxes1[indexValue] != null)
                     {
-                        textBoxes1[indexValue].lineSpacing = float.Parse(holderList.Item(languageIndex).InnerText);
+                        textBoxes1[indexValue].lineSpacing = float.Parse(holderList.Item(languageIndex).InnerText, CultureInfo.InvariantCulture);
                         textBoxes1[indexValue].fontSize = int.Parse(holderList.Item(languageIndex + numberOfLanguages).InnerText);
                         textBoxes1[indexValue].text = holderList.Item(languageIndex + numberOfLanguages * 2).InnerText;
                     }
@@ -130,7 +131,7 @@ using Station.Terminal;
                 {
                     if (textBoxes2[(indexValue - textBoxes1.Length)] != null)
                     {
-                        textBoxes2[(indexValue - textBoxes1.Length)].lineSpacing = float.Parse(holderList.Item(languageIndex).InnerText);
+                        textBoxes2[(indexValue - textBoxes1.Length)].lineSpacing = float.Parse(holderList.Item(languageIndex).InnerText, CultureInfo.InvariantCulture);
                         textBoxes2[(indexValue - textBoxes1.Length)].fontSize = int.Parse(holderList.Item(languageIndex + numberOfLanguages).InnerText);
                         textBoxes2[(indexValue - textBoxes1.Length)].text = holderList.Item(languageIndex + numberOfLanguages * 2).InnerText;
                     }
@@ -179,7 +180,7 @@ using Station.Terminal;
             XmlNode text = notesXML.GetElementsByTagName("TextBox").Item(noteIndex);
             holderList = text.ChildNodes;
 
-                realNoteTextBox.lineSpacing = float.Parse(holderList.Item(languageIndex).InnerText);
+                realNoteTextBox.lineSpacing = float.Parse(holderList.Item(languageIndex).InnerText, CultureInfo.InvariantCulture);
                 realNoteTextBox.fontSize = int.Parse(holderList.Item(languageIndex + numberOfLanguages).InnerText);
                 realNoteTextBox.text = holderList.Item(languageIndex + numberOfLanguages * 2).InnerText;
         }
@@ -189,7 +190,7 @@ using Station.Terminal;
         XmlNode text = subtitlesXML.GetElementsByTagName("TextBox").Item(subIndex);
         holderList = text.ChildNodes;
 
-        realSubtitlesTextBox.lineSpacing = float.Parse(holderList.Item(languageIndex).InnerText);
+        realSubtitlesTextBox.lineSpacing = float.Parse(holderList.Item(languageIndex).InnerText, CultureInfo.InvariantCulture);
         realSubtitlesTextBox.fontSize = int.Parse(holderList.Item(languageIndex + numberOfLanguages).InnerText);
         realSubtitlesTextBox.text = holderList.Item(languageIndex + numberOfLanguages * 2).InnerText;
     }
