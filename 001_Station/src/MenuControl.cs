@@ -1168,6 +1168,7 @@ public class MenuControl : MonoBehaviour
     {
         SSR = oldSSR;
         GraphicsQuality = oldQuality;
+        currentQuality = oldQuality;
         Ssaoactive = oldSSAO;
         Bloom = oldBloom;
         Vsync = oldVsync;
