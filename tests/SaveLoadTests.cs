@@ -128,6 +128,8 @@ public class SaveLoadTests : SceneTest
 			hub.combination = Part<EngineeringCombination>("Combination");
 			hub.milaDeath = new GameObject("MilaDeath").AddComponent<MilaDeathSequence>();
 			hub.milaDeath.isSender = true;
+			hub.milaDeath.secretDoor = hub.milaDeath.gameObject.AddComponent<Animation>();
+			hub.milaDeath.gameObject.AddComponent<BoxCollider>().enabled = false;
 			hub.astronautLounge = Part<AstronautAppear>("Astronaut");
 			UniqueARCardFunction cards = hub.uniqueARCards = Part<UniqueARCardFunction>("ARCards");
 			cards.bridgeTrigger = new GameObject("BridgeCard").AddComponent<ArTrigger>();
@@ -598,6 +600,7 @@ public class SaveLoadTests : SceneTest
 
 		MilaDeathSequence death = station.hub.milaDeath;
 		Assert.True(death.scene1Enabled && death.scene2Enabled);
+		Assert.True(death.GetComponent<BoxCollider>().enabled);
 		Assert.True(station.doors[0].Locked);
 		Assert.False(station.doors[1].Locked);
 		Assert.Equal(new Vector3(-5f, 1f, 8f), station.player.transform.position);

@@ -190,6 +190,10 @@ public class MilaDeathSequence : MonoBehaviour {
     public void EnableDeathScene()
     {
         DeathScene1();
+        if (scene2Enabled)
+        {
+            DeathScene2();
+        }
     }
 
     public void OpenPod()
