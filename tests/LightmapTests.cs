@@ -146,7 +146,7 @@ public class LightmapTests : SceneTest
 		Assert.Equal(Color.red, patched.GetPixel(2, 2));
 		Assert.Equal(Color.red, dayMap.GetPixel(1, 1));
 
-		// A renderer the configuration doesn't know stops the patch with a warning.
+		// A renderer the configuration doesn't know is skipped with a warning.
 		room.magic.PatchRendererWithConfig(room.dayWindow, "Night");
 		Assert.Contains("[Warning] Renderer Day window not found in configuration Night", EngineHost.Log);
 

@@ -234,7 +234,7 @@ namespace Quarivio {
 
 						srcLightmap = configurations[idx2].farLightmaps[jj];
 						if (configurations[idx2].nearLightmaps.Length>jj) srcLightmapDir = configurations[idx2].nearLightmaps[jj];
-						// Scale (z,w) and offset (x,y) are clamped to be non-negative before being
+						// Offset (z,w) and scale (x,y) are clamped to be non-negative before being
 						// turned into pixels.
 						if (configurations[idx2].lightmapCoords[i].UVs.z<0) offs_x_src = 0; else offs_x_src = configurations[idx2].lightmapCoords[i].UVs.z;
 						if (configurations[idx2].lightmapCoords[i].UVs.w<0) offs_y_src = 0; else offs_y_src = configurations[idx2].lightmapCoords[i].UVs.w;
@@ -255,9 +255,9 @@ namespace Quarivio {
 				// early exit in case renderer is not found
 				if (srcLightmap==null) {
 					Debug.LogWarning("Renderer "+r.gameObject.name+" not found in configuration "+configName);
-					// The first renderer missing from the configuration stops the whole patch;
-					// renderers after it are not processed, earlier ones are already written.
-					return;	
+					// A renderer missing from the configuration is skipped; the remaining
+					// renderers are still processed.
+					continue;	
 				}
 				
 				// get pixel lightmap destination coords
