@@ -19,7 +19,7 @@ public class RootMotion : MonoBehaviour {
 		if(anim) {
 			timer += Time.deltaTime;
 			Vector3 newPosition = transform.position;
-			newPosition += anim.GetFloat ("WalkBob") * Time.deltaTime * direction;
+			newPosition += anim.GetFloat ("WalkBob") * Time.deltaTime * transform.TransformVector(direction);
 			newPosition += anim.GetFloat ("WlkUpDown") * Time.deltaTime * direction2;
 			transform.position = newPosition;
 
