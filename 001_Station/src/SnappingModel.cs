@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -11,6 +12,7 @@ public class SnappingModel : MonoBehaviour
     private int arrayIndexer;
     private RaycastHit empty;
     private GameObject occupyingPiece;
+    private readonly Queue<GameObject> releasedPieces = new Queue<GameObject>();
 
     [SerializeField]
     private UnityEngine.Events.UnityEvent playConnectSound;
@@ -91,6 +93,7 @@ public class SnappingModel : MonoBehaviour
         {
             // The piece keeps isAttachedToBase for 1 more second so it cannot re-snap instantly as
             // it leaves the trigger.
+            releasedPieces.Enqueue(occupyingPiece);
             Invoke("NotOccupied", 1f);
             isOccupied = false;
 
@@ -115,9 +118,11 @@ public class SnappingModel : MonoBehaviour
 
     void NotOccupied ()
     {
-        if (occupyingPiece)
-            occupyingPiece.GetComponent<SnappingModelPiece>().isAttachedToBase = false;
+        GameObject releasedPiece = releasedPieces.Count > 0 ? releasedPieces.Dequeue() : null;
+        if (releasedPiece)
+            releasedPiece.GetComponent<SnappingModelPiece>().isAttachedToBase = false;
 
-        occupyingPiece = null;
+        if (!isOccupied)
+            occupyingPiece = null;
     }
 }
