@@ -258,9 +258,10 @@ namespace Station.Audio
                 result = gameObject.AddComponent<AudioSourceInfluencer>();
 
 
-            // Set after AddComponent, so Awake on the new component has already run; the
-            // RequireComponent source on the host object is what it finds there.
+            // Set after AddComponent, so Awake on the new component has already run against the
+            // source found on the host object; the influencers are rebuilt for the given source.
             result.audioSource = audioSource;
+            result.SetupInfluencers();
 
             return result;
         }
