@@ -177,9 +177,9 @@ namespace Station.Audio
                     completedEvent.Invoke();
                 }
             }
-            // Runs on any frame the volume reaches zero, so a fade-out to 0 removes the source,
+            // Runs when a fade to 0 reaches zero, so a fade-out to 0 removes the source,
             // this component and, if set, the whole object.
-            if (destroyWhenVolumeIsZero && source.volume == 0)
+            if (destroyWhenVolumeIsZero && targetVolume == 0 && source.volume == 0)
             {
                 Destroy(source);
                 Destroy(this);
