@@ -34,6 +34,7 @@ namespace Station.Audio.Filters
         public void Fade(float volume, float time)
         {
 
+            if (running) this.volume = percent;
             targetVolume = volume;
 
             // Work out how many samples to fade over
