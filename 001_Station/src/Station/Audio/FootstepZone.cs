@@ -20,7 +20,7 @@ namespace Station.Audio
         protected float size = 1;
 
         /// <summary>
-        /// Static list shared by all zones and cleared only by exits, so it must stay valid across
+        /// Static list shared by all zones and cleared by exits and by disabling, so it must stay valid across
         /// scenes.
         /// </summary>
         protected static List<FootstepZone> currentZones = new List<FootstepZone>(32);
@@ -33,15 +33,15 @@ namespace Station.Audio
             boxColliderFound = collider is BoxCollider;
             if (boxColliderFound)
                 boxCollider = (BoxCollider)collider;
-            if (boxColliderFound)
+            if (boxColliderFound && !customSize)
             {
                 var scale = transform.lossyScale;
                 var boxsize = boxCollider.size;
 
                 Vector3 v3Size = new Vector3(scale.x * boxsize.x, scale.y * boxsize.y, scale.z * boxsize.z);
 
-                // Box zones use squared world diagonal, e.g. 2x1x2 gives 9; other colliders keep
-                // the inspector size, and the two scales differ.
+                // Box zones use squared world diagonal, e.g. 2x1x2 gives 9; other colliders and
+                // custom sizes keep the inspector size, and the two scales differ.
                 size = v3Size.sqrMagnitude;
             }
         }
@@ -95,6 +95,11 @@ namespace Station.Audio
                 // cleared to null.
                 SetPlayerMaterial(FindSmallestZone());
             }
+        }
+        private void OnDisable()
+        {
+            if (currentZones.Remove(this))
+                SetPlayerMaterial(FindSmallestZone());
         }
         private void OnTriggerExit(Collider other)
         {
