@@ -85,11 +85,11 @@ namespace Station.Audio.Occlusion
 			StaticBoxes = new AudioOcclusionBox[boxes.Length - 1];
 			bool reduced = false;
 			for (int i = 0; i < boxes.Length; i++) {
-				if (boxes[i] == box) {
+				if (!reduced && boxes[i] == box) {
 					reduced = true;
 				}
-				else if (i + 1 < boxes.Length) {
-					StaticBoxes[i] = boxes[reduced ? i + 1 : i];
+				else if (reduced || i + 1 < boxes.Length) {
+					StaticBoxes[reduced ? i - 1 : i] = boxes[i];
 				}
 			}
 			// If the box was not found, the original array is kept.
