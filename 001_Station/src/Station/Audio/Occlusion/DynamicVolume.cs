@@ -35,7 +35,7 @@ namespace Station.Audio.Occlusion
 		{
 			if (Volume == null) {
 				//Create a new volume.
-				Volume = new AudioOcclusionBox(transform.position, transform.rotation.eulerAngles, Vector3.one, new OcclusionVolume(AudioObstruction.ObstructionWallType.Normal));
+				volume = new AudioOcclusionBox(transform.position, transform.rotation.eulerAngles, Vector3.one, new OcclusionVolume(AudioObstruction.ObstructionWallType.Normal));
 			}
 			AudioOcclusionVolumes.Master.DynamicBoxes.Add(this.Volume);
 		}
