@@ -317,7 +317,7 @@ namespace Station.Audio {
                     rollingAudio.Fade(0f, Mathf.Lerp(v.min, v.max, Mathf.Clamp01(velocityPercent)));
                 }
                 return;
-            } else if(trigger == PhysicalSoundType.Leave) {
+            } else if(trigger == PhysicalSoundType.Leave || trigger == PhysicalSoundType.LeaveWhileHeld) {
                 if(rollingAudio) {
                     rollingAudio.Fade(0.025f, 0);
                 }
