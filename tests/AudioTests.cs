@@ -267,7 +267,7 @@ public class SoundCueTests : SceneTest
 		Assert.Equal(2, AudioSource.PlayedClips.Count);
 		pipes.StopSounds();
 		Seconds(3f);
-		Assert.Equal(3, AudioSource.PlayedClips.Count);
+		Assert.Equal(2, AudioSource.PlayedClips.Count);
 	}
 
 	[Fact]

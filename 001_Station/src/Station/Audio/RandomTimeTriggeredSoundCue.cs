@@ -23,6 +23,7 @@ namespace Station.Audio
         public SoundCue sounds;
 
         bool running;
+        Coroutine loop;
 
         void Awake()
         {
@@ -35,8 +36,13 @@ namespace Station.Audio
         }
         public void StopSounds()
         {
-            // Only ends the loop after its current wait, so one more clip may still play.
+            // Ends the loop at once; a clip that is already playing runs out.
             running = false;
+            if (loop != null)
+            {
+                StopCoroutine(loop);
+                loop = null;
+            }
         }
         public void StartSounds()
         {
@@ -44,7 +50,7 @@ namespace Station.Audio
             if (!running)
             {
                 running = true;
-                StartCoroutine(checkForUpdate());
+                loop = StartCoroutine(checkForUpdate());
             }
         }
 
