@@ -44,7 +44,7 @@ namespace Station.Audio {
         }
 
         public OneShotAudioSource PlayOneShot(Vector3 position = new Vector3(), float volume = 1f, float pitch = 1f, Vector2 distances = new Vector2()) {
-            return OneShotAudioSource.CreateAudioSource(audioClip, position, volume, pitch, distances);
+            return OneShotAudioSource.CreateAudioSource(audioClip, position, this.volume * volume, pitch, distances);
         }
 
         public static float TotalFrequency(CueClip[] clips) {
