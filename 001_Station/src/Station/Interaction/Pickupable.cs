@@ -180,6 +180,7 @@ namespace Station.Interaction
 				if(holdObjectRoutine != null)
 				{
 					StopCoroutine(holdObjectRoutine);
+					carriedObject.StopCoroutine(holdObjectRoutine);
 				}
 
 				// if magnetic, then... zoom back closer.
@@ -468,6 +469,12 @@ namespace Station.Interaction
                 PhysicalObject po = p.GetComponent<Station.Audio.PhysicalObject> ();
                 po.mute = false;
                 p.playedMagnetSoundOnce = false;
+            }
+            if (carriedObject != null)
+            {
+                if (holdObjectRoutine != null)
+                    carriedObject.StopCoroutine(holdObjectRoutine);
+                carriedObject.GetComponent<Rigidbody>().useGravity = objectsOriginalGravity;
             }
             carriedObject = p;
             if (XBoxManager.instance != null && XBoxManager.recentPickup != p)
