@@ -630,12 +630,15 @@ namespace Station.Interaction
         /// </summary>
         private void AddRigidbody()
         {
-            if (!this.trashBin && !this.focalObject.GetComponent<Rigidbody>())
+            base.StopCoroutine("WaitToRemove");
+            if (!this.trashBin)
             {
-                this.focalObject.AddComponent<Rigidbody>();
-                this.focalObject.GetComponent<Rigidbody>().useGravity = false;
-                this.focalObject.GetComponent<Rigidbody>().isKinematic = true;
-                base.StopCoroutine("WaitToRemove");
+                if (!this.focalObject.GetComponent<Rigidbody>())
+                {
+                    this.focalObject.AddComponent<Rigidbody>();
+                    this.focalObject.GetComponent<Rigidbody>().useGravity = false;
+                    this.focalObject.GetComponent<Rigidbody>().isKinematic = true;
+                }
             }
             else if (!base.gameObject.GetComponent<Rigidbody>())
             {
@@ -1120,15 +1123,25 @@ namespace Station.Interaction
                     else
                     {
                         this.isMoving = false;
-                        if (this.switchOn && this.pulled + this.frictionChange * this.frictionMultiplier <= this.pullDistance && this.canSwitchOn)
+                        if (this.pulled + this.frictionChange * this.frictionMultiplier <= this.pullDistance)
                         {
-                            this.onAction.Invoke();
-                            this.canSwitchOn = false;
+                            this.focalObject.transform.Rotate(this.focalAxis * (this.pullDistance - this.pulled), Space.World);
+                            this.pulled = this.pullDistance;
+                            if (this.switchOn && this.canSwitchOn)
+                            {
+                                this.onAction.Invoke();
+                                this.canSwitchOn = false;
+                            }
                         }
-                        if (this.switchOff && this.pulled + this.frictionChange * this.frictionMultiplier > this.pushDistance && this.canSwitchOff)
+                        if (this.pulled + this.frictionChange * this.frictionMultiplier > this.pushDistance)
                         {
-                            this.offAction.Invoke();
-                            this.canSwitchOff = false;
+                            this.focalObject.transform.Rotate(this.focalAxis * (this.pushDistance - this.pulled), Space.World);
+                            this.pulled = this.pushDistance;
+                            if (this.switchOff && this.canSwitchOff)
+                            {
+                                this.offAction.Invoke();
+                                this.canSwitchOff = false;
+                            }
                         }
                         this.isStartingPull = true;
                     }
