@@ -618,7 +618,7 @@ namespace Station.Level.Intro
             // priority returns to Normal only on that path.
             if (SceneCulling.masterScriptInstance == null)                      //If the master script instance is null
             {
-                yield return new WaitUntil(() => levelStream.isDone);           //Wait until the assetbundle load is done
+                yield return new WaitUntil(() => levelStream == null || levelStream.isDone);           //Wait until the assetbundle load is done
                 Application.backgroundLoadingPriority = ThreadPriority.Normal;  //And set the loading priority to normal
             }
             yield return waitEnd;
