@@ -144,9 +144,8 @@ namespace Station
 
                 float percent = 0.0f;
 
-                // InverseLerp clamps, so a zero or negative time finishes on the first check and
-                // snaps straight to the end.
-                while ((percent = Mathf.InverseLerp(startTime, endTime, Time.time)) < 1.0f)
+                // A zero or negative time skips the loop and snaps straight to the end.
+                while (time > 0.0f && (percent = Mathf.InverseLerp(startTime, endTime, Time.time)) < 1.0f)
                 {
                     transform.position = Vector3.Lerp(startPos, endPos, percent);
                     transform.rotation = Quaternion.Lerp(startRot, endRot, percent);
