@@ -55,6 +55,7 @@ namespace Station {
                 return StoryCharacter.MILA;
             case "SILAS":
                 return StoryCharacter.SILAS;
+            case "ELIAS":
             case "ALEXA":
                 return StoryCharacter.ELIAS;
             default:
