@@ -448,7 +448,7 @@ namespace Station.Terminal
             // are read on every pass and must be present and numeric.
             for (int i = 0; i < xml.ChildNodes.Count; i++)
             {
-                convo.tab.SetTextLocalized(xml.ChildNodes.Item(i).InnerText, xml.ChildNodes.Item(i).Name, float.Parse(xml["Spacing"].InnerText), int.Parse(xml["Font"].InnerText));
+                convo.tab.SetTextLocalized(xml.ChildNodes.Item(i).InnerText, xml.ChildNodes.Item(i).Name, float.Parse(xml["Spacing"].InnerText, System.Globalization.CultureInfo.InvariantCulture), int.Parse(xml["Font"].InnerText));
             }
 
             System.Xml.XmlNode messageNode;
@@ -470,11 +470,11 @@ namespace Station.Terminal
                             // Content gets a leading newline so it sits one line below the title
                             // fields. It is always written to the innerText part, whatever the
                             // element is called.
-                            messagePage.SetTextLocalized(messageNode.ChildNodes.Item(h).InnerText.Insert(0, "\n"), "innerText", float.Parse(messageNode["ContentSpacing"].InnerText), int.Parse(messageNode["ContentFont"].InnerText));
+                            messagePage.SetTextLocalized(messageNode.ChildNodes.Item(h).InnerText.Insert(0, "\n"), "innerText", float.Parse(messageNode["ContentSpacing"].InnerText, System.Globalization.CultureInfo.InvariantCulture), int.Parse(messageNode["ContentFont"].InnerText));
                         }
                         else
                         {
-                            messagePage.SetTextLocalized(messageNode.ChildNodes.Item(h).InnerText, messageNode.ChildNodes.Item(h).Name, float.Parse(messageNode["TitleSpacing"].InnerText), int.Parse(messageNode["TitleFont"].InnerText));
+                            messagePage.SetTextLocalized(messageNode.ChildNodes.Item(h).InnerText, messageNode.ChildNodes.Item(h).Name, float.Parse(messageNode["TitleSpacing"].InnerText, System.Globalization.CultureInfo.InvariantCulture), int.Parse(messageNode["TitleFont"].InnerText));
                         }
                         if (xml.Name == "im" && messageNode.ChildNodes.Item(h).Name == "author")
                         {
@@ -494,11 +494,11 @@ namespace Station.Terminal
                 {
                     if (messageNode.ChildNodes.Item(h).Name == "content")
                     {
-                        messagePage.SetTextLocalized(messageNode.ChildNodes.Item(h).InnerText.Insert(0, "\n"), "innerText", float.Parse(messageNode["ContentSpacing"].InnerText), int.Parse(messageNode["ContentFont"].InnerText));
+                        messagePage.SetTextLocalized(messageNode.ChildNodes.Item(h).InnerText.Insert(0, "\n"), "innerText", float.Parse(messageNode["ContentSpacing"].InnerText, System.Globalization.CultureInfo.InvariantCulture), int.Parse(messageNode["ContentFont"].InnerText));
                     }
                     else
                     {
-                        messagePage.SetTextLocalized(messageNode.ChildNodes.Item(h).InnerText, messageNode.ChildNodes.Item(h).Name, float.Parse(messageNode["TitleSpacing"].InnerText), int.Parse(messageNode["TitleFont"].InnerText));
+                        messagePage.SetTextLocalized(messageNode.ChildNodes.Item(h).InnerText, messageNode.ChildNodes.Item(h).Name, float.Parse(messageNode["TitleSpacing"].InnerText, System.Globalization.CultureInfo.InvariantCulture), int.Parse(messageNode["TitleFont"].InnerText));
                     }
                 }
                 convo.messages.Add(messagePage);
