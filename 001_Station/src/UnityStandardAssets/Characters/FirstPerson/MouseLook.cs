@@ -57,14 +57,10 @@ namespace UnityStandardAssets.Characters.FirstPerson
             }
 
 			m_CharacterTargetRot *= Quaternion.Euler (0, yRot, 0);
+            // In VR the camera pitch is not driven from input; it keeps its current value.
             if (!isVR)
             {
                 m_CameraTargetRot *= Quaternion.Euler(-xRot, 0, 0);
-            }
-            else {
-                // In VR the camera pitch is driven from the quaternion's own x component rather
-                // than from input.
-                m_CameraTargetRot *= Quaternion.Euler(m_CameraTargetRot.x, 0, 0);
             }
 
             if (clampVerticalRotation)
