@@ -83,12 +83,13 @@ public class uTimeTriggerControl : MonoBehaviour
         if (lerpToPause == u)
             Time.timeScale = Mathf.Lerp(Time.timeScale, 0, Time.fixedDeltaTime * 5);
 
-        // Decrements by fixedDeltaTime on each Update call.
+        // Decrements by unscaledDeltaTime on each Update call.
         if (startCount == u && curentTimeInCounter > 0)
-            curentTimeInCounter -= 1 * Time.fixedDeltaTime;
+            curentTimeInCounter -= 1 * Time.unscaledDeltaTime;
 
         if (startCount == u && curentTimeInCounter <= 0)
         {
+            startCount = false;
             lerpToPause = false;
             Time.timeScale = 1;
 
