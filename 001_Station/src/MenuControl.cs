@@ -1,6 +1,7 @@
 using System.IO;
 using System;
 using System.Xml;
+using System.Globalization;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UnityEngine;
@@ -402,7 +403,7 @@ public class MenuControl : MonoBehaviour
                 // languageIndex 1, the children read are 1, 4 and 7.
                 data = LocalizedTextBox.instance.settingsXML.GetElementsByTagName("TextBox").Item(11);
                 nodeList = data.ChildNodes;
-                LookInversionText.lineSpacing = float.Parse(nodeList[LocalizedTextBox.instance.languageIndex].InnerText);
+                LookInversionText.lineSpacing = float.Parse(nodeList[LocalizedTextBox.instance.languageIndex].InnerText, CultureInfo.InvariantCulture);
                 LookInversionText.fontSize = Int32.Parse(nodeList[LocalizedTextBox.instance.languageIndex + LocalizedTextBox.instance.numberOfLanguages].InnerText);
                 LookInversionText.text = nodeList[LocalizedTextBox.instance.languageIndex + (LocalizedTextBox.instance.numberOfLanguages * 2)].InnerText;
             }
@@ -454,7 +455,7 @@ public class MenuControl : MonoBehaviour
             // Quality labels are TextBox items 6..9, one for each level 1..4.
             data = LocalizedTextBox.instance.settingsXML.GetElementsByTagName("TextBox").Item(GraphicsQuality + 5);
             nodeList = data.ChildNodes;
-            GraphicsText.lineSpacing = float.Parse(nodeList[LocalizedTextBox.instance.languageIndex].InnerText);
+            GraphicsText.lineSpacing = float.Parse(nodeList[LocalizedTextBox.instance.languageIndex].InnerText, CultureInfo.InvariantCulture);
             GraphicsText.fontSize = System.Int32.Parse(nodeList[LocalizedTextBox.instance.languageIndex + LocalizedTextBox.instance.numberOfLanguages].InnerText);
             GraphicsText.text = nodeList[LocalizedTextBox.instance.languageIndex + (LocalizedTextBox.instance.numberOfLanguages * 2)].InnerText;
 
@@ -555,7 +556,7 @@ public class MenuControl : MonoBehaviour
             {
                 data = LocalizedTextBox.instance.settingsXML.GetElementsByTagName("TextBox").Item(10);
                 nodeList = data.ChildNodes;
-                GraphicsText.lineSpacing = float.Parse(nodeList[LocalizedTextBox.instance.languageIndex].InnerText);
+                GraphicsText.lineSpacing = float.Parse(nodeList[LocalizedTextBox.instance.languageIndex].InnerText, CultureInfo.InvariantCulture);
                 GraphicsText.fontSize = Int32.Parse(nodeList[LocalizedTextBox.instance.languageIndex + LocalizedTextBox.instance.numberOfLanguages].InnerText);
                 GraphicsText.text = nodeList[LocalizedTextBox.instance.languageIndex + (LocalizedTextBox.instance.numberOfLanguages * 2)].InnerText;
             }
@@ -789,7 +790,7 @@ public class MenuControl : MonoBehaviour
 
             data = LocalizedTextBox.instance.settingsXML.GetElementsByTagName("TextBox").Item(18 + CurrentMonitor);
             nodeList = data.ChildNodes;
-            CurrentMonitorText.lineSpacing = float.Parse(nodeList[LocalizedTextBox.instance.languageIndex].InnerText);
+            CurrentMonitorText.lineSpacing = float.Parse(nodeList[LocalizedTextBox.instance.languageIndex].InnerText, CultureInfo.InvariantCulture);
             CurrentMonitorText.fontSize = System.Int32.Parse(nodeList[LocalizedTextBox.instance.languageIndex + LocalizedTextBox.instance.numberOfLanguages].InnerText);
             CurrentMonitorText.text = nodeList[LocalizedTextBox.instance.languageIndex + (LocalizedTextBox.instance.numberOfLanguages * 2)].InnerText;
 
@@ -837,7 +838,7 @@ public class MenuControl : MonoBehaviour
             }
             data = LocalizedTextBox.instance.settingsXML.GetElementsByTagName("TextBox").Item(isCustom == 1 ? 10 : GraphicsQuality + 5);
             nodeList = data.ChildNodes;
-            GraphicsText.lineSpacing = float.Parse(nodeList[LocalizedTextBox.instance.languageIndex].InnerText);
+            GraphicsText.lineSpacing = float.Parse(nodeList[LocalizedTextBox.instance.languageIndex].InnerText, CultureInfo.InvariantCulture);
             GraphicsText.fontSize = System.Int32.Parse(nodeList[LocalizedTextBox.instance.languageIndex + LocalizedTextBox.instance.numberOfLanguages].InnerText);
             GraphicsText.text = nodeList[LocalizedTextBox.instance.languageIndex + (LocalizedTextBox.instance.numberOfLanguages * 2)].InnerText;
 
@@ -857,7 +858,7 @@ public class MenuControl : MonoBehaviour
             }
 
             nodeList = data.ChildNodes;
-            VsyncText.lineSpacing = float.Parse(nodeList[LocalizedTextBox.instance.languageIndex].InnerText);
+            VsyncText.lineSpacing = float.Parse(nodeList[LocalizedTextBox.instance.languageIndex].InnerText, CultureInfo.InvariantCulture);
             VsyncText.fontSize = System.Int32.Parse(nodeList[LocalizedTextBox.instance.languageIndex + LocalizedTextBox.instance.numberOfLanguages].InnerText);
             VsyncText.text = nodeList[LocalizedTextBox.instance.languageIndex + (LocalizedTextBox.instance.numberOfLanguages * 2)].InnerText;
 
@@ -874,7 +875,7 @@ public class MenuControl : MonoBehaviour
             }
 
             nodeList = data.ChildNodes;
-            FullScreenText.lineSpacing = float.Parse(nodeList[LocalizedTextBox.instance.languageIndex].InnerText);
+            FullScreenText.lineSpacing = float.Parse(nodeList[LocalizedTextBox.instance.languageIndex].InnerText, CultureInfo.InvariantCulture);
             FullScreenText.fontSize = System.Int32.Parse(nodeList[LocalizedTextBox.instance.languageIndex + LocalizedTextBox.instance.numberOfLanguages].InnerText);
             FullScreenText.text = nodeList[LocalizedTextBox.instance.languageIndex + (LocalizedTextBox.instance.numberOfLanguages * 2)].InnerText;
 
@@ -910,7 +911,7 @@ public class MenuControl : MonoBehaviour
             }
 
             nodeList = data.ChildNodes;
-            MouseSmoothText.lineSpacing = float.Parse(nodeList[LocalizedTextBox.instance.languageIndex].InnerText);
+            MouseSmoothText.lineSpacing = float.Parse(nodeList[LocalizedTextBox.instance.languageIndex].InnerText, CultureInfo.InvariantCulture);
             MouseSmoothText.fontSize = System.Int32.Parse(nodeList[LocalizedTextBox.instance.languageIndex + LocalizedTextBox.instance.numberOfLanguages].InnerText);
             MouseSmoothText.text = nodeList[LocalizedTextBox.instance.languageIndex + (LocalizedTextBox.instance.numberOfLanguages * 2)].InnerText;
 
@@ -919,19 +920,19 @@ public class MenuControl : MonoBehaviour
             // where 1 means on.
             data = LocalizedTextBox.instance.settingsXML.GetElementsByTagName("TextBox").Item(11 + Ssaoactive);
             nodeList = data.ChildNodes;
-            SsaoText.lineSpacing = float.Parse(nodeList[LocalizedTextBox.instance.languageIndex].InnerText);
+            SsaoText.lineSpacing = float.Parse(nodeList[LocalizedTextBox.instance.languageIndex].InnerText, CultureInfo.InvariantCulture);
             SsaoText.fontSize = System.Int32.Parse(nodeList[LocalizedTextBox.instance.languageIndex + LocalizedTextBox.instance.numberOfLanguages].InnerText);
             SsaoText.text = nodeList[LocalizedTextBox.instance.languageIndex + (LocalizedTextBox.instance.numberOfLanguages * 2)].InnerText;
 
             data = LocalizedTextBox.instance.settingsXML.GetElementsByTagName("TextBox").Item(12 - SSR);
             nodeList = data.ChildNodes;
-            ssrText.lineSpacing = float.Parse(nodeList[LocalizedTextBox.instance.languageIndex].InnerText);
+            ssrText.lineSpacing = float.Parse(nodeList[LocalizedTextBox.instance.languageIndex].InnerText, CultureInfo.InvariantCulture);
             ssrText.fontSize = System.Int32.Parse(nodeList[LocalizedTextBox.instance.languageIndex + LocalizedTextBox.instance.numberOfLanguages].InnerText);
             ssrText.text = nodeList[LocalizedTextBox.instance.languageIndex + (LocalizedTextBox.instance.numberOfLanguages * 2)].InnerText;
 
             data = LocalizedTextBox.instance.settingsXML.GetElementsByTagName("TextBox").Item(11 + AntiA);
             nodeList = data.ChildNodes;
-            AntiAText.lineSpacing = float.Parse(nodeList[LocalizedTextBox.instance.languageIndex].InnerText);
+            AntiAText.lineSpacing = float.Parse(nodeList[LocalizedTextBox.instance.languageIndex].InnerText, CultureInfo.InvariantCulture);
             AntiAText.fontSize = System.Int32.Parse(nodeList[LocalizedTextBox.instance.languageIndex + LocalizedTextBox.instance.numberOfLanguages].InnerText);
             AntiAText.text = nodeList[LocalizedTextBox.instance.languageIndex + (LocalizedTextBox.instance.numberOfLanguages * 2)].InnerText;
         }
@@ -975,13 +976,13 @@ public class MenuControl : MonoBehaviour
 
         data = LocalizedTextBox.instance.settingsXML.GetElementsByTagName("TextBox").Item(11+Subtitle);
         nodeList = data.ChildNodes;
-        SubtitleText.lineSpacing = float.Parse(nodeList[LocalizedTextBox.instance.languageIndex].InnerText);
+        SubtitleText.lineSpacing = float.Parse(nodeList[LocalizedTextBox.instance.languageIndex].InnerText, CultureInfo.InvariantCulture);
         SubtitleText.fontSize = System.Int32.Parse(nodeList[LocalizedTextBox.instance.languageIndex + LocalizedTextBox.instance.numberOfLanguages].InnerText);
         SubtitleText.text = nodeList[LocalizedTextBox.instance.languageIndex + (LocalizedTextBox.instance.numberOfLanguages * 2)].InnerText;
 
         data = LocalizedTextBox.instance.settingsXML.GetElementsByTagName("TextBox").Item(11 + Bloom);
         nodeList = data.ChildNodes;
-        BloomText.lineSpacing = float.Parse(nodeList[LocalizedTextBox.instance.languageIndex].InnerText);
+        BloomText.lineSpacing = float.Parse(nodeList[LocalizedTextBox.instance.languageIndex].InnerText, CultureInfo.InvariantCulture);
         BloomText.fontSize = System.Int32.Parse(nodeList[LocalizedTextBox.instance.languageIndex + LocalizedTextBox.instance.numberOfLanguages].InnerText);
         BloomText.text = nodeList[LocalizedTextBox.instance.languageIndex + (LocalizedTextBox.instance.numberOfLanguages * 2)].InnerText;
 
@@ -997,7 +998,7 @@ public class MenuControl : MonoBehaviour
 
         data = LocalizedTextBox.instance.settingsXML.GetElementsByTagName("TextBox").Item(11 + Headbob);
         nodeList = data.ChildNodes;
-        HeadbobText.lineSpacing = float.Parse(nodeList[LocalizedTextBox.instance.languageIndex].InnerText);
+        HeadbobText.lineSpacing = float.Parse(nodeList[LocalizedTextBox.instance.languageIndex].InnerText, CultureInfo.InvariantCulture);
         HeadbobText.fontSize = System.Int32.Parse(nodeList[LocalizedTextBox.instance.languageIndex + LocalizedTextBox.instance.numberOfLanguages].InnerText);
         HeadbobText.text = nodeList[LocalizedTextBox.instance.languageIndex + (LocalizedTextBox.instance.numberOfLanguages * 2)].InnerText;
 
@@ -1034,7 +1035,7 @@ public class MenuControl : MonoBehaviour
         // The handedness labels are items 24 and 25.
         data = LocalizedTextBox.instance.settingsXML.GetElementsByTagName("TextBox").Item(24 + isLeftHanded);
         nodeList = data.ChildNodes;
-        leftRightHanded.lineSpacing = float.Parse(nodeList[LocalizedTextBox.instance.languageIndex].InnerText);
+        leftRightHanded.lineSpacing = float.Parse(nodeList[LocalizedTextBox.instance.languageIndex].InnerText, CultureInfo.InvariantCulture);
         leftRightHanded.fontSize = System.Int32.Parse(nodeList[LocalizedTextBox.instance.languageIndex + LocalizedTextBox.instance.numberOfLanguages].InnerText);
         leftRightHanded.text = nodeList[LocalizedTextBox.instance.languageIndex + (LocalizedTextBox.instance.numberOfLanguages * 2)].InnerText;
 
@@ -1049,7 +1050,7 @@ public class MenuControl : MonoBehaviour
 
         data = LocalizedTextBox.instance.settingsXML.GetElementsByTagName("TextBox").Item(12 - InvertMouse);
         nodeList = data.ChildNodes;
-        LookInversionText.lineSpacing = float.Parse(nodeList[LocalizedTextBox.instance.languageIndex].InnerText);
+        LookInversionText.lineSpacing = float.Parse(nodeList[LocalizedTextBox.instance.languageIndex].InnerText, CultureInfo.InvariantCulture);
         LookInversionText.fontSize = Int32.Parse(nodeList[LocalizedTextBox.instance.languageIndex + LocalizedTextBox.instance.numberOfLanguages].InnerText);
         LookInversionText.text = nodeList[LocalizedTextBox.instance.languageIndex + (LocalizedTextBox.instance.numberOfLanguages * 2)].InnerText;
 
@@ -1277,7 +1278,7 @@ public class MenuControl : MonoBehaviour
         }
 
         nodeList = data.ChildNodes;
-        keyboardMouse.lineSpacing = float.Parse(nodeList[LocalizedTextBox.instance.languageIndex].InnerText);
+        keyboardMouse.lineSpacing = float.Parse(nodeList[LocalizedTextBox.instance.languageIndex].InnerText, CultureInfo.InvariantCulture);
         keyboardMouse.fontSize = System.Int32.Parse(nodeList[LocalizedTextBox.instance.languageIndex + LocalizedTextBox.instance.numberOfLanguages].InnerText);
         keyboardMouse.text = nodeList[LocalizedTextBox.instance.languageIndex + (LocalizedTextBox.instance.numberOfLanguages * 2)].InnerText;
     }
@@ -1326,7 +1327,7 @@ public class MenuControl : MonoBehaviour
         }
         data = LocalizedTextBox.instance.settingsXML.GetElementsByTagName("TextBox").Item(10);
         nodeList = data.ChildNodes;
-        LookInversionText.lineSpacing = float.Parse(nodeList[LocalizedTextBox.instance.languageIndex].InnerText);
+        LookInversionText.lineSpacing = float.Parse(nodeList[LocalizedTextBox.instance.languageIndex].InnerText, CultureInfo.InvariantCulture);
         LookInversionText.fontSize = Int32.Parse(nodeList[LocalizedTextBox.instance.languageIndex + LocalizedTextBox.instance.numberOfLanguages].InnerText);
         LookInversionText.text = nodeList[LocalizedTextBox.instance.languageIndex + (LocalizedTextBox.instance.numberOfLanguages * 2)].InnerText;
         PlayerPrefs.SetInt("IsCustom", 1);
@@ -1395,7 +1396,7 @@ public class MenuControl : MonoBehaviour
         {
             data = LocalizedTextBox.instance.settingsXML.GetElementsByTagName("TextBox").Item(10);
             nodeList = data.ChildNodes;
-            LookInversionText.lineSpacing = float.Parse(nodeList[LocalizedTextBox.instance.languageIndex].InnerText);
+            LookInversionText.lineSpacing = float.Parse(nodeList[LocalizedTextBox.instance.languageIndex].InnerText, CultureInfo.InvariantCulture);
             LookInversionText.fontSize = Int32.Parse(nodeList[LocalizedTextBox.instance.languageIndex + LocalizedTextBox.instance.numberOfLanguages].InnerText);
             LookInversionText.text = nodeList[LocalizedTextBox.instance.languageIndex + (LocalizedTextBox.instance.numberOfLanguages * 2)].InnerText;
             PlayerPrefs.SetInt("IsCustom", 1);
@@ -1415,7 +1416,7 @@ public class MenuControl : MonoBehaviour
         {
             data = LocalizedTextBox.instance.settingsXML.GetElementsByTagName("TextBox").Item(10);
             nodeList = data.ChildNodes;
-            LookInversionText.lineSpacing = float.Parse(nodeList[LocalizedTextBox.instance.languageIndex].InnerText);
+            LookInversionText.lineSpacing = float.Parse(nodeList[LocalizedTextBox.instance.languageIndex].InnerText, CultureInfo.InvariantCulture);
             LookInversionText.fontSize = Int32.Parse(nodeList[LocalizedTextBox.instance.languageIndex + LocalizedTextBox.instance.numberOfLanguages].InnerText);
             LookInversionText.text = nodeList[LocalizedTextBox.instance.languageIndex + (LocalizedTextBox.instance.numberOfLanguages * 2)].InnerText;
             PlayerPrefs.SetInt("IsCustom", 1);
@@ -1435,7 +1436,7 @@ public class MenuControl : MonoBehaviour
         {
             data = LocalizedTextBox.instance.settingsXML.GetElementsByTagName("TextBox").Item(10);
             nodeList = data.ChildNodes;
-            LookInversionText.lineSpacing = float.Parse(nodeList[LocalizedTextBox.instance.languageIndex].InnerText);
+            LookInversionText.lineSpacing = float.Parse(nodeList[LocalizedTextBox.instance.languageIndex].InnerText, CultureInfo.InvariantCulture);
             LookInversionText.fontSize = Int32.Parse(nodeList[LocalizedTextBox.instance.languageIndex + LocalizedTextBox.instance.numberOfLanguages].InnerText);
             LookInversionText.text = nodeList[LocalizedTextBox.instance.languageIndex + (LocalizedTextBox.instance.numberOfLanguages * 2)].InnerText;
             PlayerPrefs.SetInt("IsCustom", 1);
@@ -1455,7 +1456,7 @@ public class MenuControl : MonoBehaviour
         {
             data = LocalizedTextBox.instance.settingsXML.GetElementsByTagName("TextBox").Item(10);
             nodeList = data.ChildNodes;
-            LookInversionText.lineSpacing = float.Parse(nodeList[LocalizedTextBox.instance.languageIndex].InnerText);
+            LookInversionText.lineSpacing = float.Parse(nodeList[LocalizedTextBox.instance.languageIndex].InnerText, CultureInfo.InvariantCulture);
             LookInversionText.fontSize = Int32.Parse(nodeList[LocalizedTextBox.instance.languageIndex + LocalizedTextBox.instance.numberOfLanguages].InnerText);
             LookInversionText.text = nodeList[LocalizedTextBox.instance.languageIndex + (LocalizedTextBox.instance.numberOfLanguages * 2)].InnerText;
             PlayerPrefs.SetInt("IsCustom", 1);
@@ -1515,7 +1516,7 @@ public class MenuControl : MonoBehaviour
 
         data = LocalizedTextBox.instance.settingsXML.GetElementsByTagName("TextBox").Item(10);
         nodeList = data.ChildNodes;
-        LookInversionText.lineSpacing = float.Parse(nodeList[LocalizedTextBox.instance.languageIndex].InnerText);
+        LookInversionText.lineSpacing = float.Parse(nodeList[LocalizedTextBox.instance.languageIndex].InnerText, CultureInfo.InvariantCulture);
         LookInversionText.fontSize = Int32.Parse(nodeList[LocalizedTextBox.instance.languageIndex + LocalizedTextBox.instance.numberOfLanguages].InnerText);
         LookInversionText.text = nodeList[LocalizedTextBox.instance.languageIndex + (LocalizedTextBox.instance.numberOfLanguages * 2)].InnerText;
         PlayerPrefs.SetInt("IsCustom", 1);
@@ -1531,7 +1532,7 @@ public class MenuControl : MonoBehaviour
 
         data = LocalizedTextBox.instance.settingsXML.GetElementsByTagName("TextBox").Item(10);
         nodeList = data.ChildNodes;
-        LookInversionText.lineSpacing = float.Parse(nodeList[LocalizedTextBox.instance.languageIndex].InnerText);
+        LookInversionText.lineSpacing = float.Parse(nodeList[LocalizedTextBox.instance.languageIndex].InnerText, CultureInfo.InvariantCulture);
         LookInversionText.fontSize = Int32.Parse(nodeList[LocalizedTextBox.instance.languageIndex + LocalizedTextBox.instance.numberOfLanguages].InnerText);
         LookInversionText.text = nodeList[LocalizedTextBox.instance.languageIndex + (LocalizedTextBox.instance.numberOfLanguages * 2)].InnerText;
         PlayerPrefs.SetInt("IsCustom", 1);
@@ -1653,7 +1654,7 @@ public class MenuControl : MonoBehaviour
                 data = LocalizedTextBox.instance.settingsXML.GetElementsByTagName("TextBox").Item(10);
             }
             nodeList = data.ChildNodes;
-            GraphicsText.lineSpacing = float.Parse(nodeList[LocalizedTextBox.instance.languageIndex].InnerText);
+            GraphicsText.lineSpacing = float.Parse(nodeList[LocalizedTextBox.instance.languageIndex].InnerText, CultureInfo.InvariantCulture);
             GraphicsText.fontSize = System.Int32.Parse(nodeList[LocalizedTextBox.instance.languageIndex + LocalizedTextBox.instance.numberOfLanguages].InnerText);
             GraphicsText.text = nodeList[LocalizedTextBox.instance.languageIndex + (LocalizedTextBox.instance.numberOfLanguages * 2)].InnerText;
 
@@ -1666,7 +1667,7 @@ public class MenuControl : MonoBehaviour
                 data = LocalizedTextBox.instance.settingsXML.GetElementsByTagName("TextBox").Item(23);
             }
             nodeList = data.ChildNodes;
-            keyboardMouse.lineSpacing = float.Parse(nodeList[LocalizedTextBox.instance.languageIndex].InnerText);
+            keyboardMouse.lineSpacing = float.Parse(nodeList[LocalizedTextBox.instance.languageIndex].InnerText, CultureInfo.InvariantCulture);
             keyboardMouse.fontSize = System.Int32.Parse(nodeList[LocalizedTextBox.instance.languageIndex + LocalizedTextBox.instance.numberOfLanguages].InnerText);
             keyboardMouse.text = nodeList[LocalizedTextBox.instance.languageIndex + (LocalizedTextBox.instance.numberOfLanguages * 2)].InnerText;
 

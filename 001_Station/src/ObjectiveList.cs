@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Xml;
+using System.Globalization;
 using Station.Audio;
 using UnityEngine;
 using UnityEngine.UI;
@@ -214,7 +215,7 @@ public class ObjectiveList : MonoBehaviour
 						// Each TextBox row holds numberOfLanguages line spacings, then as many
 						// font sizes, then as many texts; with 3 languages and index 2, these read
 						// children 2, 5 and 8.
-						NewObjectiveText.lineSpacing = float.Parse(nodeList.Item(LocalizedTextBox.instance.languageIndex).InnerText);
+						NewObjectiveText.lineSpacing = float.Parse(nodeList.Item(LocalizedTextBox.instance.languageIndex).InnerText, CultureInfo.InvariantCulture);
 						NewObjectiveText.fontSize = int.Parse(nodeList.Item(LocalizedTextBox.instance.languageIndex + LocalizedTextBox.instance.numberOfLanguages).InnerText);
 						NewObjectiveText.text = nodeList.Item(LocalizedTextBox.instance.languageIndex + LocalizedTextBox.instance.numberOfLanguages * 2).InnerText;
 					}

@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using Station.Audio;
 using UnityEngine.UI;
@@ -246,42 +247,42 @@ public class PlayerMenu : MonoBehaviour {
                 case 0:
                     currentTextBox = LocalizedTextBox.instance.settingsXML.GetElementsByTagName("TextBox").Item(0);
                     currentTextLine = currentTextBox.ChildNodes;
-                    DescriptionText.lineSpacing = float.Parse(currentTextLine.Item(LocalizedTextBox.instance.languageIndex).InnerText);
+                    DescriptionText.lineSpacing = float.Parse(currentTextLine.Item(LocalizedTextBox.instance.languageIndex).InnerText, CultureInfo.InvariantCulture);
                     DescriptionText.fontSize = int.Parse(currentTextLine.Item(LocalizedTextBox.instance.languageIndex + LocalizedTextBox.instance.numberOfLanguages).InnerText);
                     DescriptionText.text = currentTextLine.Item(LocalizedTextBox.instance.languageIndex + LocalizedTextBox.instance.numberOfLanguages * 2).InnerText;
                     break;
                 case 1:
                     currentTextBox = LocalizedTextBox.instance.settingsXML.GetElementsByTagName("TextBox").Item(1);
                     currentTextLine = currentTextBox.ChildNodes;
-                    DescriptionText.lineSpacing = float.Parse(currentTextLine.Item(LocalizedTextBox.instance.languageIndex).InnerText);
+                    DescriptionText.lineSpacing = float.Parse(currentTextLine.Item(LocalizedTextBox.instance.languageIndex).InnerText, CultureInfo.InvariantCulture);
                     DescriptionText.fontSize = int.Parse(currentTextLine.Item(LocalizedTextBox.instance.languageIndex + LocalizedTextBox.instance.numberOfLanguages).InnerText);
                     DescriptionText.text = currentTextLine.Item(LocalizedTextBox.instance.languageIndex + LocalizedTextBox.instance.numberOfLanguages * 2).InnerText;
                     break;
                 case 2:
                     currentTextBox = LocalizedTextBox.instance.settingsXML.GetElementsByTagName("TextBox").Item(2);
                     currentTextLine = currentTextBox.ChildNodes;
-                    DescriptionText.lineSpacing = float.Parse(currentTextLine.Item(LocalizedTextBox.instance.languageIndex).InnerText);
+                    DescriptionText.lineSpacing = float.Parse(currentTextLine.Item(LocalizedTextBox.instance.languageIndex).InnerText, CultureInfo.InvariantCulture);
                     DescriptionText.fontSize = int.Parse(currentTextLine.Item(LocalizedTextBox.instance.languageIndex + LocalizedTextBox.instance.numberOfLanguages).InnerText);
                     DescriptionText.text = currentTextLine.Item(LocalizedTextBox.instance.languageIndex + LocalizedTextBox.instance.numberOfLanguages * 2).InnerText;
                     break;
                 case 3:
                     currentTextBox = LocalizedTextBox.instance.settingsXML.GetElementsByTagName("TextBox").Item(3);
                     currentTextLine = currentTextBox.ChildNodes;
-                    DescriptionText.lineSpacing = float.Parse(currentTextLine.Item(LocalizedTextBox.instance.languageIndex).InnerText);
+                    DescriptionText.lineSpacing = float.Parse(currentTextLine.Item(LocalizedTextBox.instance.languageIndex).InnerText, CultureInfo.InvariantCulture);
                     DescriptionText.fontSize = int.Parse(currentTextLine.Item(LocalizedTextBox.instance.languageIndex + LocalizedTextBox.instance.numberOfLanguages).InnerText);
                     DescriptionText.text = currentTextLine.Item(LocalizedTextBox.instance.languageIndex + LocalizedTextBox.instance.numberOfLanguages * 2).InnerText;
                     break;
                 case 4:
                     currentTextBox = LocalizedTextBox.instance.settingsXML.GetElementsByTagName("TextBox").Item(4);
                     currentTextLine = currentTextBox.ChildNodes;
-                    DescriptionText.lineSpacing = float.Parse(currentTextLine.Item(LocalizedTextBox.instance.languageIndex).InnerText);
+                    DescriptionText.lineSpacing = float.Parse(currentTextLine.Item(LocalizedTextBox.instance.languageIndex).InnerText, CultureInfo.InvariantCulture);
                     DescriptionText.fontSize = int.Parse(currentTextLine.Item(LocalizedTextBox.instance.languageIndex + LocalizedTextBox.instance.numberOfLanguages).InnerText);
                     DescriptionText.text = currentTextLine.Item(LocalizedTextBox.instance.languageIndex + LocalizedTextBox.instance.numberOfLanguages * 2).InnerText;
                     break;
                 case 5:
                     currentTextBox = LocalizedTextBox.instance.settingsXML.GetElementsByTagName("TextBox").Item(5);
                     currentTextLine = currentTextBox.ChildNodes;
-                    DescriptionText.lineSpacing = float.Parse(currentTextLine.Item(LocalizedTextBox.instance.languageIndex).InnerText);
+                    DescriptionText.lineSpacing = float.Parse(currentTextLine.Item(LocalizedTextBox.instance.languageIndex).InnerText, CultureInfo.InvariantCulture);
                     DescriptionText.fontSize = int.Parse(currentTextLine.Item(LocalizedTextBox.instance.languageIndex + LocalizedTextBox.instance.numberOfLanguages).InnerText);
                     DescriptionText.text = currentTextLine.Item(LocalizedTextBox.instance.languageIndex + LocalizedTextBox.instance.numberOfLanguages * 2).InnerText;
                     break;

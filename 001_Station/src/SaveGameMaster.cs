@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
+using System.Globalization;
 using Station.Audio.Mixer;
 using Station.Interaction;
 using Station.Level.Lounge;
@@ -300,7 +301,7 @@ public class SaveGameMaster : MonoBehaviour
 
 		data = LocalizedTextBox.instance.mainLevelXML.GetElementsByTagName("TextBox").Item(85);
 		nodeList = data.ChildNodes;
-		savingText.lineSpacing = float.Parse(nodeList.Item(LocalizedTextBox.instance.languageIndex).InnerText);
+		savingText.lineSpacing = float.Parse(nodeList.Item(LocalizedTextBox.instance.languageIndex).InnerText, CultureInfo.InvariantCulture);
 		savingText.fontSize = int.Parse(nodeList.Item(LocalizedTextBox.instance.languageIndex + LocalizedTextBox.instance.numberOfLanguages).InnerText);
 		savingText.text = nodeList.Item(LocalizedTextBox.instance.languageIndex + (LocalizedTextBox.instance.numberOfLanguages*2)).InnerText;
 
@@ -341,7 +342,7 @@ public class SaveGameMaster : MonoBehaviour
 
 		data = LocalizedTextBox.instance.settingsXML.GetElementsByTagName("TextBox").Item(70);
 		nodeList = data.ChildNodes;
-		savingText.lineSpacing = float.Parse(nodeList.Item(LocalizedTextBox.instance.languageIndex).InnerText);
+		savingText.lineSpacing = float.Parse(nodeList.Item(LocalizedTextBox.instance.languageIndex).InnerText, CultureInfo.InvariantCulture);
 		savingText.fontSize = int.Parse(nodeList.Item(LocalizedTextBox.instance.languageIndex + LocalizedTextBox.instance.numberOfLanguages).InnerText);
 		savingText.text = nodeList.Item(LocalizedTextBox.instance.languageIndex + (LocalizedTextBox.instance.numberOfLanguages*2)).InnerText;
 

@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
 using System.Xml;
+using System.Globalization;
 using System.Xml.Serialization;
 
 /// <summary>
@@ -96,7 +97,7 @@ public class TextTyper : MonoBehaviour
 
 				for (int x = 0; x < nodeList.Count; x++) {
                     if (message.Equals(nodeList[x].InnerText)) {
-						textComponent.lineSpacing = float.Parse (nodeList [LocalizedTextBox.instance.languageIndex].InnerText);
+						textComponent.lineSpacing = float.Parse (nodeList [LocalizedTextBox.instance.languageIndex].InnerText, CultureInfo.InvariantCulture);
 						textComponent.fontSize = int.Parse (nodeList [LocalizedTextBox.instance.languageIndex + LocalizedTextBox.instance.numberOfLanguages].InnerText);
 						message = nodeList [LocalizedTextBox.instance.languageIndex + (LocalizedTextBox.instance.numberOfLanguages * 2)].InnerText;
 					}

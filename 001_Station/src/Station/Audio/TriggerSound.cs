@@ -5,6 +5,7 @@ using UnityEngine;
 namespace Station.Audio
 {
     using System.Xml;
+    using System.Globalization;
     using UnityEngine.UI;
 
     /// <summary>
@@ -111,7 +112,7 @@ namespace Station.Audio
             nodeList = data.ChildNodes;
             // Each TextBox holds numberOfLanguages line spacings, then as many font sizes, then as
             // many texts; with 3 languages and index 1, items 1, 4 and 7 are used.
-            subtitlesBox.lineSpacing = float.Parse(nodeList.Item(LocalizedTextBox.instance.languageIndex).InnerText);
+            subtitlesBox.lineSpacing = float.Parse(nodeList.Item(LocalizedTextBox.instance.languageIndex).InnerText, CultureInfo.InvariantCulture);
             subtitlesBox.fontSize = int.Parse(nodeList.Item(LocalizedTextBox.instance.languageIndex + LocalizedTextBox.instance.numberOfLanguages).InnerText);
             subtitlesBox.text = nodeList.Item(LocalizedTextBox.instance.languageIndex + (LocalizedTextBox.instance.numberOfLanguages*2) ).InnerText;
 

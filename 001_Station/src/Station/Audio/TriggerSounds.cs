@@ -5,6 +5,7 @@ namespace Station.Audio
     using UnityEngine;
     using UnityEngine.UI;
     using System.Xml;
+    using System.Globalization;
 
     /// <summary>
     /// Plays lists of sounds on player enter and exit, optionally waiting for another TriggerSounds
@@ -146,7 +147,7 @@ namespace Station.Audio
             nodeList = data.ChildNodes;
             // The same layout as in TriggerSound: spacing, then font size, then text blocks, one
             // entry per language.
-            subtitlesBox.lineSpacing = float.Parse(nodeList.Item(LocalizedTextBox.instance.languageIndex).InnerText);
+            subtitlesBox.lineSpacing = float.Parse(nodeList.Item(LocalizedTextBox.instance.languageIndex).InnerText, CultureInfo.InvariantCulture);
             subtitlesBox.fontSize = int.Parse(nodeList.Item(LocalizedTextBox.instance.languageIndex + LocalizedTextBox.instance.numberOfLanguages).InnerText);
             subtitlesBox.text = nodeList.Item(LocalizedTextBox.instance.languageIndex + (LocalizedTextBox.instance.numberOfLanguages * 2)).InnerText;
 

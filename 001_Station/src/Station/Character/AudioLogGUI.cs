@@ -5,6 +5,7 @@ using UnityEngine.Audio;
 using UnityEngine.UI;
 using System;
 using System.Xml;
+using System.Globalization;
 
 namespace Station.Character {
 
@@ -99,7 +100,7 @@ namespace Station.Character {
 
                             for (int j = 0; j < nodeList.Count; j++) {
                                 if (title.Equals(nodeList.Item(j).InnerText)) {
-                                    titleObject.lineSpacing = float.Parse(nodeList.Item(LocalizedTextBox.instance.languageIndex).InnerText);
+                                    titleObject.lineSpacing = float.Parse(nodeList.Item(LocalizedTextBox.instance.languageIndex).InnerText, CultureInfo.InvariantCulture);
 
                                     titleObject.fontSize = int.Parse(nodeList.Item(LocalizedTextBox.instance.languageIndex + LocalizedTextBox.instance.numberOfLanguages).InnerText);
 

@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
 using System.Xml;
+using System.Globalization;
 
 namespace Station.Audio.Waveform
 {
@@ -237,10 +238,8 @@ namespace Station.Audio.Waveform
                         // one per language. With 3 languages and index 1, these are children 1, 4
                         // and 7.
                         subtitlesBox.text = texData.Item(LocalizedTextBox.instance.languageIndex + LocalizedTextBox.instance.numberOfLanguages * 2).InnerText;
-                        // int.Parse and float.Parse use the current culture, so the XML numbers
-                        // must match its format.
                         subtitlesBox.fontSize = int.Parse(texData.Item(LocalizedTextBox.instance.languageIndex + LocalizedTextBox.instance.numberOfLanguages).InnerText);
-                        subtitlesBox.lineSpacing = float.Parse(texData.Item(LocalizedTextBox.instance.languageIndex).InnerText);
+                        subtitlesBox.lineSpacing = float.Parse(texData.Item(LocalizedTextBox.instance.languageIndex).InnerText, CultureInfo.InvariantCulture);
 
 
                         yield return new WaitForSeconds(subtitlePauses[index + 1]);

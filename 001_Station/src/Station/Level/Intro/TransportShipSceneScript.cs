@@ -8,6 +8,7 @@ using UnityStandardAssets.Characters.FirstPerson;
 using UnityEngine.PostProcessing;
 using UnityEngine.UI;
 using System.Xml;
+using System.Globalization;
 using UnityEngine.Video;
 using Station.Interaction;
 using UnityEngine.UI.Extensions;
@@ -295,9 +296,8 @@ namespace Station.Level.Intro
                         // Each TextBox stores three blocks of numberOfLanguages children: line
                         // spacing first, then font size, then text. With 3 languages and
                         // languageIndex 1, this reads items 1, 4 and 7. float.Parse and int.Parse
-                        // throw on text that does not parse, and float.Parse follows the current
-                        // culture.
-                        subtitlesBox.lineSpacing = float.Parse(childNodes.Item(LocalizedTextBox.instance.languageIndex).InnerText);
+                        // throw on text that does not parse.
+                        subtitlesBox.lineSpacing = float.Parse(childNodes.Item(LocalizedTextBox.instance.languageIndex).InnerText, CultureInfo.InvariantCulture);
                         subtitlesBox.fontSize = int.Parse(childNodes.Item(LocalizedTextBox.instance.languageIndex + LocalizedTextBox.instance.numberOfLanguages).InnerText);
                         subtitlesBox.text = childNodes.Item(LocalizedTextBox.instance.languageIndex + (LocalizedTextBox.instance.numberOfLanguages * 2)).InnerText;
                         break;
@@ -307,7 +307,7 @@ namespace Station.Level.Intro
                         childNodes = node.ChildNodes;
 
 
-                        subtitlesBox.lineSpacing = float.Parse(childNodes.Item(LocalizedTextBox.instance.languageIndex).InnerText);
+                        subtitlesBox.lineSpacing = float.Parse(childNodes.Item(LocalizedTextBox.instance.languageIndex).InnerText, CultureInfo.InvariantCulture);
                         subtitlesBox.fontSize = int.Parse(childNodes.Item(LocalizedTextBox.instance.languageIndex + LocalizedTextBox.instance.numberOfLanguages).InnerText);
                         subtitlesBox.text = childNodes.Item(LocalizedTextBox.instance.languageIndex + (LocalizedTextBox.instance.numberOfLanguages * 2)).InnerText;
                         break;
@@ -317,7 +317,7 @@ namespace Station.Level.Intro
                         childNodes = node.ChildNodes;
 
 
-                        subtitlesBox.lineSpacing = float.Parse(childNodes.Item(LocalizedTextBox.instance.languageIndex).InnerText);
+                        subtitlesBox.lineSpacing = float.Parse(childNodes.Item(LocalizedTextBox.instance.languageIndex).InnerText, CultureInfo.InvariantCulture);
                         subtitlesBox.fontSize = int.Parse(childNodes.Item(LocalizedTextBox.instance.languageIndex + LocalizedTextBox.instance.numberOfLanguages).InnerText);
                         subtitlesBox.text = childNodes.Item(LocalizedTextBox.instance.languageIndex + (LocalizedTextBox.instance.numberOfLanguages * 2)).InnerText;
                         break;
@@ -327,7 +327,7 @@ namespace Station.Level.Intro
                         childNodes = node.ChildNodes;
 
 
-                        subtitlesBox.lineSpacing = float.Parse(childNodes.Item(LocalizedTextBox.instance.languageIndex).InnerText);
+                        subtitlesBox.lineSpacing = float.Parse(childNodes.Item(LocalizedTextBox.instance.languageIndex).InnerText, CultureInfo.InvariantCulture);
                         subtitlesBox.fontSize = int.Parse(childNodes.Item(LocalizedTextBox.instance.languageIndex + LocalizedTextBox.instance.numberOfLanguages).InnerText);
                         subtitlesBox.text = childNodes.Item(LocalizedTextBox.instance.languageIndex + (LocalizedTextBox.instance.numberOfLanguages * 2)).InnerText;
                         break;
@@ -337,7 +337,7 @@ namespace Station.Level.Intro
                         childNodes = node.ChildNodes;
 
 
-                        subtitlesBox.lineSpacing = float.Parse(childNodes.Item(LocalizedTextBox.instance.languageIndex).InnerText);
+                        subtitlesBox.lineSpacing = float.Parse(childNodes.Item(LocalizedTextBox.instance.languageIndex).InnerText, CultureInfo.InvariantCulture);
                         subtitlesBox.fontSize = int.Parse(childNodes.Item(LocalizedTextBox.instance.languageIndex + LocalizedTextBox.instance.numberOfLanguages).InnerText);
                         subtitlesBox.text = childNodes.Item(LocalizedTextBox.instance.languageIndex + (LocalizedTextBox.instance.numberOfLanguages * 2)).InnerText;
                         break;
@@ -347,7 +347,7 @@ namespace Station.Level.Intro
                         childNodes = node.ChildNodes;
 
 
-                        subtitlesBox.lineSpacing = float.Parse(childNodes.Item(LocalizedTextBox.instance.languageIndex).InnerText);
+                        subtitlesBox.lineSpacing = float.Parse(childNodes.Item(LocalizedTextBox.instance.languageIndex).InnerText, CultureInfo.InvariantCulture);
                         subtitlesBox.fontSize = int.Parse(childNodes.Item(LocalizedTextBox.instance.languageIndex + LocalizedTextBox.instance.numberOfLanguages).InnerText);
                         subtitlesBox.text = childNodes.Item(LocalizedTextBox.instance.languageIndex + (LocalizedTextBox.instance.numberOfLanguages * 2)).InnerText;
                         break;
@@ -357,7 +357,7 @@ namespace Station.Level.Intro
                         childNodes = node.ChildNodes;
 
 
-                        subtitlesBox.lineSpacing = float.Parse(childNodes.Item(LocalizedTextBox.instance.languageIndex).InnerText);
+                        subtitlesBox.lineSpacing = float.Parse(childNodes.Item(LocalizedTextBox.instance.languageIndex).InnerText, CultureInfo.InvariantCulture);
                         subtitlesBox.fontSize = int.Parse(childNodes.Item(LocalizedTextBox.instance.languageIndex + LocalizedTextBox.instance.numberOfLanguages).InnerText);
                         subtitlesBox.text = childNodes.Item(LocalizedTextBox.instance.languageIndex + (LocalizedTextBox.instance.numberOfLanguages * 2)).InnerText;
                         break;
@@ -367,7 +367,7 @@ namespace Station.Level.Intro
                         childNodes = node.ChildNodes;
 
 
-                        subtitlesBox.lineSpacing = float.Parse(childNodes.Item(LocalizedTextBox.instance.languageIndex).InnerText);
+                        subtitlesBox.lineSpacing = float.Parse(childNodes.Item(LocalizedTextBox.instance.languageIndex).InnerText, CultureInfo.InvariantCulture);
                         subtitlesBox.fontSize = int.Parse(childNodes.Item(LocalizedTextBox.instance.languageIndex + LocalizedTextBox.instance.numberOfLanguages).InnerText);
                         subtitlesBox.text = childNodes.Item(LocalizedTextBox.instance.languageIndex + (LocalizedTextBox.instance.numberOfLanguages * 2)).InnerText;
                         break;
@@ -377,7 +377,7 @@ namespace Station.Level.Intro
                         childNodes = node.ChildNodes;
 
 
-                        subtitlesBox.lineSpacing = float.Parse(childNodes.Item(LocalizedTextBox.instance.languageIndex).InnerText);
+                        subtitlesBox.lineSpacing = float.Parse(childNodes.Item(LocalizedTextBox.instance.languageIndex).InnerText, CultureInfo.InvariantCulture);
                         subtitlesBox.fontSize = int.Parse(childNodes.Item(LocalizedTextBox.instance.languageIndex + LocalizedTextBox.instance.numberOfLanguages).InnerText);
                         subtitlesBox.text = childNodes.Item(LocalizedTextBox.instance.languageIndex + (LocalizedTextBox.instance.numberOfLanguages * 2)).InnerText;
                         break;
@@ -387,7 +387,7 @@ namespace Station.Level.Intro
                         childNodes = node.ChildNodes;
 
 
-                        subtitlesBox.lineSpacing = float.Parse(childNodes.Item(LocalizedTextBox.instance.languageIndex).InnerText);
+                        subtitlesBox.lineSpacing = float.Parse(childNodes.Item(LocalizedTextBox.instance.languageIndex).InnerText, CultureInfo.InvariantCulture);
                         subtitlesBox.fontSize = int.Parse(childNodes.Item(LocalizedTextBox.instance.languageIndex + LocalizedTextBox.instance.numberOfLanguages).InnerText);
                         subtitlesBox.text = childNodes.Item(LocalizedTextBox.instance.languageIndex + (LocalizedTextBox.instance.numberOfLanguages * 2)).InnerText;
                         break;
