@@ -146,8 +146,9 @@ public class SecondPartTests : SceneTest
 		Assert.Equal(2f, Switch(KeyCode.None, KeyCode.F, 1));
 		Assert.Equal(0.5f, Switch(KeyCode.F, KeyCode.G, 1));
 
-		// The count runs 1 s of fixed steps, then normal speed is back; a later pause holds.
-		Assert.Equal(1f, Switch(KeyCode.None, KeyCode.G, 55));
+		// The count runs 1 s of real time, then normal speed is back; a later pause holds.
+		Assert.Equal(0.5f, Switch(KeyCode.None, KeyCode.G, 55));
+		Assert.Equal(1f, Switch(KeyCode.None, KeyCode.G, 6));
 		Assert.Equal(0f, Switch(KeyCode.G, KeyCode.P, 3));
 		AssertNoErrors();
 	}

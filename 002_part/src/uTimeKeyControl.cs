@@ -112,9 +112,9 @@ public class uTimeKeyControl : MonoBehaviour
             Time.timeScale = Mathf.Lerp(Time.timeScale, 1, Time.fixedDeltaTime * 5);
         }
 
-        // Counts down by fixedDeltaTime per rendered frame, not by real elapsed time.
+        // Counts down by unscaledDeltaTime on each Update call.
         if (startCount == u && curentTimeInCounter > 0)
-            curentTimeInCounter -= 1 * Time.fixedDeltaTime;
+            curentTimeInCounter -= 1 * Time.unscaledDeltaTime;
 
         // Once the counter reaches zero, normal speed is set once and the count ends.
         if (startCount == u && curentTimeInCounter <= 0)
