@@ -325,7 +325,7 @@ public class ArCardTests : SceneTest
 		Assert.Equal("Run with Shift.", message.text);
 	}
 
-	// J21: the AR card switchboard, as the scene holds it (every door locked, every icon and lock overlay shown).
+	// The AR card switchboard, as the scene holds it (every door locked, every icon and lock overlay shown).
 
 	static GameObject[] Objects(string name, int count)
 	{

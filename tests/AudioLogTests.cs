@@ -12,7 +12,7 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>The audio logs and their waveforms (J24): Silas's "Life Support Fault" log before the player, the audio-log
+/// <summary>The audio logs and their waveforms: Silas's "Life Support Fault" log before the player, the audio-log
 /// panel, and the Tab menu's list of logs.</summary>
 public class AudioLogTests : SceneTest
 {

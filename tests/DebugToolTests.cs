@@ -9,7 +9,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J36: the debug and developer tools.</summary>
+/// <summary>The debug and developer tools.</summary>
 public class DebugToolTests : SceneTest
 {
 	static void Tap(KeyCode key)

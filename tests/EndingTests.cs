@@ -12,7 +12,7 @@ using UnityEngine.UI;
 using UnityStandardAssets.Characters.FirstPerson;
 using Xunit;
 
-/// <summary>Mila's death, the escape pod, the ending and the planet (J33).</summary>
+/// <summary>Mila's death, the escape pod, the ending and the planet.</summary>
 public class EndingTests : SceneTest
 {
 	readonly Player player;

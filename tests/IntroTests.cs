@@ -11,7 +11,7 @@ using UnityEngine.UI;
 using UnityStandardAssets.Characters.FirstPerson;
 using Xunit;
 
-/// <summary>The arrival cutscene (J30): the intro images scene with its warp screen, and the station's intro rig with the
+/// <summary>The arrival cutscene: the intro images scene with its warp screen, and the station's intro rig with the
 /// player seated in the cockpit.</summary>
 public class IntroTests : SceneTest
 {
@@ -345,7 +345,7 @@ public class IntroTests : SceneTest
 	}
 }
 
-/// <summary>The entrance scan and the tutorial prompts (J31).</summary>
+/// <summary>The entrance scan and the tutorial prompts.</summary>
 public class EntranceTests : SceneTest
 {
 	readonly Player player;

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.Rendering;
 using Xunit;
 
-/// <summary>J39: Lightmap Magic switching, blending, fading and patching lighting configurations.</summary>
+/// <summary>Lightmap Magic switching, blending, fading and patching lighting configurations.</summary>
 public class LightmapTests : SceneTest
 {
 	/// <summary>A lit room with a day and a night configuration: each has its lightmap, probe coefficients, reflection

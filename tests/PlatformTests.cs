@@ -16,7 +16,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J37: the benchmark run and the FPS lock; J38: the Steam, Xbox and PS4 layers.</summary>
+/// <summary>The benchmark run and the FPS lock; the Steam, Xbox and PS4 layers.</summary>
 public class PlatformTests : SceneTest
 {
 	/// <summary>The settings menu as the scenes hold it, with the localized settings texts. Its own Start (the

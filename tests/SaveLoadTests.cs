@@ -16,7 +16,7 @@ using UnityStandardAssets.Characters.FirstPerson;
 using Xunit;
 
 /// <summary>
-/// Saving and loading (J9) and the records each object keeps (J10), through the save master's buttons, on the build
+/// Saving and loading and the records each object keeps, through the save master's buttons, on the build
 /// list the game ships: 0 title, 1, 2 station, "IntroImages", 3, "EndingImages".
 /// </summary>
 public class SaveLoadTests : SceneTest

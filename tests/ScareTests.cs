@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityStandardAssets.Characters.FirstPerson;
 using Xunit;
 
-/// <summary>The scares, quakes and scripted one-shots (J32), with the player's camera carrying its EZ shaker as in the
+/// <summary>The scares, quakes and scripted one-shots, with the player's camera carrying its EZ shaker as in the
 /// player prefab.</summary>
 public class ScareTests : SceneTest
 {

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J40: the second part's scripts (002_part/src), converted from UnityScript.</summary>
+/// <summary>The second part's scripts (002_part/src), converted from UnityScript.</summary>
 public class SecondPartTests : SceneTest
 {
 	static BoxCollider Body(string name, string tag = "Untagged")

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>Room culling and level streaming (J34): room volumes, the code disabler a load waits for, additive sections
+/// <summary>Room culling and level streaming: room volumes, the code disabler a load waits for, additive sections
 /// and objects kept across loads.</summary>
 public class StreamingTests : SceneTest
 {

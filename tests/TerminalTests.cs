@@ -14,7 +14,7 @@ using UnityEngine.UI;
 using UnityStandardAssets.Characters.FirstPerson;
 using Xunit;
 
-/// <summary>The computer terminals (J23): Mila's terminal, its orb, its stand and its pages, as the station scene holds them.</summary>
+/// <summary>The computer terminals: Mila's terminal, its orb, its stand and its pages, as the station scene holds them.</summary>
 public class TerminalTests : SceneTest
 {
 	sealed class Rig

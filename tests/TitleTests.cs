@@ -7,7 +7,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>The title screen (J1), loaded as the start program loads it: build index 0 from the host's build list.</summary>
+/// <summary>The title screen, loaded as the start program loads it: build index 0 from the host's build list.</summary>
 public class TitleTests : SceneTest
 {
 	/// <summary>Loads the title and runs until the title camera's intro has called CheckButtons.</summary>

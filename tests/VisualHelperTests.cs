@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J35: the small visual helpers, each animating what it names frame by frame.</summary>
+/// <summary>The small visual helpers, each animating what it names frame by frame.</summary>
 public class VisualHelperTests : SceneTest
 {
 	static T Child<T>(Component parent, string name) where T : Component
