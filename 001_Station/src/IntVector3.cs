@@ -41,10 +41,10 @@ public struct IntVector3
 
     public static implicit operator Vector2( IntVector3 vector )
     {
-        return new Vector2( (int)vector.x, (int)vector.y );
+        return new Vector2( vector.x, vector.y );
     }
     public static implicit operator Vector3( IntVector3 vector )
     {
-        return new Vector3( (int)vector.x, (int)vector.y, (int)vector.z );
+        return new Vector3( vector.x, vector.y, vector.z );
     }
 }

@@ -41,7 +41,7 @@ public class WarpImageSequence: MonoBehaviour
 
 		// skipNumber counts down to zero below, so 100 images with 10 skipped gives 90 slots.
 		warpImages = new Texture2D[arraySize - skipNumber];
-		IEnumerable<Texture2D> images = Resources.LoadAll (folderName, typeof(Texture2D)).Cast<Texture2D> () as IEnumerable<Texture2D>;
+		IEnumerable<Texture2D> images = Resources.LoadAll (folderName, typeof(Texture2D)).Cast<Texture2D> ();
 
 
 		foreach (Texture2D text in images) 

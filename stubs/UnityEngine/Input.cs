@@ -30,9 +30,9 @@ namespace UnityEngine
 		internal static string KeyName(KeyCode key)
 		{
 			if (key >= KeyCode.Alpha0 && key <= KeyCode.Alpha9)
-				return ((int)(key - KeyCode.Alpha0)).ToString();
+				return (key - KeyCode.Alpha0).ToString();
 			if (key >= KeyCode.Keypad0 && key <= KeyCode.Keypad9)
-				return "[" + (int)(key - KeyCode.Keypad0) + "]";
+				return "[" + (key - KeyCode.Keypad0) + "]";
 			switch (key)
 			{
 				case KeyCode.UpArrow: return "up";

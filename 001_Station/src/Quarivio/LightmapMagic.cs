@@ -678,7 +678,7 @@ namespace Quarivio {
 			} else {
 				// With no destination the whole source is duplicated and the rectangles are
 				// ignored.
-				if (sourceTex!=null) dst = (Texture2D)Instantiate(sourceTex);
+				if (sourceTex!=null) dst = Instantiate(sourceTex);
 			}
 			return dst;
 		}

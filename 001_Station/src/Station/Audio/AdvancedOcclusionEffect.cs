@@ -35,7 +35,7 @@ public class AdvancedOcclusionEffect : OcclusionEffect
         }
         average -= hitArray[hitArrayPoint];
         average += (hitArray[hitArrayPoint] = value);
-        SetTarget(Mathf.Clamp01(((float)average) / OCCLUSION_ARRAY_SIZE) );
+        SetTarget(Mathf.Clamp01(average / OCCLUSION_ARRAY_SIZE) );
     }
 }
 }

@@ -59,7 +59,7 @@ namespace Station.Benchmark
                 // fade-out at least as long as the state gives 0, so the fade starts on the first
                 // frame.
                 float normalizedFadeOut = Mathf.InverseLerp(0f, length, length - fadeOutTime);
-                results = new List<BenchResult>((int)Mathf.CeilToInt(length * (1f)));
+                results = new List<BenchResult>(Mathf.CeilToInt(length * (1f)));
 
                 bool startedFadeOut = false;
                 float lastRecordTime = Time.time;

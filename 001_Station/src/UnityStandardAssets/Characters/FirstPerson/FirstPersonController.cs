@@ -105,7 +105,7 @@ namespace UnityStandardAssets.Characters.FirstPerson
             for (int i = 0; i < culDist.Length; i++) {
                 // Don't change interior render distance to infinity
                 if (i != 15) {
-                    culDist [i] = (float)93;
+                    culDist [i] = 93;
                 }
             }
 
