@@ -215,14 +215,14 @@ namespace Quarivio {
 		    	Texture2D srcLightmap = null;
 		        Texture2D srcLightmapDir = null;
 				
-				float off_x_src = 0;
-				float off_y_src = 0;
-				float offs_x_src = 1;
-				float offs_y_src = 1;
-				float off_x_dst = 0;
-				float off_y_dst = 0;
-				float offs_x_dst = 1;
-				float offs_y_dst = 1;
+				float scale_x_src = 0;
+				float scale_y_src = 0;
+				float offset_x_src = 1;
+				float offset_y_src = 1;
+				float scale_x_dst = 0;
+				float scale_y_dst = 0;
+				float offset_x_dst = 1;
+				float offset_y_dst = 1;
 
 				// get current source lightmap: could be optimized by caching
 				
@@ -236,18 +236,18 @@ namespace Quarivio {
 						if (configurations[idx2].nearLightmaps.Length>jj) srcLightmapDir = configurations[idx2].nearLightmaps[jj];
 						// Offset (z,w) and scale (x,y) are clamped to be non-negative before being
 						// turned into pixels.
-						if (configurations[idx2].lightmapCoords[i].UVs.z<0) offs_x_src = 0; else offs_x_src = configurations[idx2].lightmapCoords[i].UVs.z;
-						if (configurations[idx2].lightmapCoords[i].UVs.w<0) offs_y_src = 0; else offs_y_src = configurations[idx2].lightmapCoords[i].UVs.w;
-						if (configurations[idx2].lightmapCoords[i].UVs.x<0) off_x_src = 0; else off_x_src = configurations[idx2].lightmapCoords[i].UVs.x;
-						if (configurations[idx2].lightmapCoords[i].UVs.y<0) off_y_src = 0; else off_y_src = configurations[idx2].lightmapCoords[i].UVs.y;
+						if (configurations[idx2].lightmapCoords[i].UVs.z<0) offset_x_src = 0; else offset_x_src = configurations[idx2].lightmapCoords[i].UVs.z;
+						if (configurations[idx2].lightmapCoords[i].UVs.w<0) offset_y_src = 0; else offset_y_src = configurations[idx2].lightmapCoords[i].UVs.w;
+						if (configurations[idx2].lightmapCoords[i].UVs.x<0) scale_x_src = 0; else scale_x_src = configurations[idx2].lightmapCoords[i].UVs.x;
+						if (configurations[idx2].lightmapCoords[i].UVs.y<0) scale_y_src = 0; else scale_y_src = configurations[idx2].lightmapCoords[i].UVs.y;
 						
 						// pixeling
-						offs_x_src = Mathf.Floor(offs_x_src * srcLightmap.width);
+						offset_x_src = Mathf.Floor(offset_x_src * srcLightmap.width);
 						// Example: scale 0.25 on a 1024 wide map gives 256 pixels; offset 0.5
 						// gives pixel 512.
-						offs_y_src = Mathf.Floor(offs_y_src * srcLightmap.height);
-						off_x_src = Mathf.Floor(off_x_src * srcLightmap.width);
-						off_y_src = Mathf.Floor(off_y_src * srcLightmap.height);
+						offset_y_src = Mathf.Floor(offset_y_src * srcLightmap.height);
+						scale_x_src = Mathf.Floor(scale_x_src * srcLightmap.width);
+						scale_y_src = Mathf.Floor(scale_y_src * srcLightmap.height);
 						
 					}
 				}
@@ -262,20 +262,20 @@ namespace Quarivio {
 				
 				// get pixel lightmap destination coords
 				
-				if (r.lightmapScaleOffset.z<0) offs_x_dst = 0; else offs_x_dst = r.lightmapScaleOffset.z;
-				if (r.lightmapScaleOffset.w<0) offs_y_dst = 0; else offs_y_dst = r.lightmapScaleOffset.w;
-				if (r.lightmapScaleOffset.x<0) off_x_dst = 0; else off_x_dst = r.lightmapScaleOffset.x;
-				if (r.lightmapScaleOffset.y<0) off_y_dst = 0; else off_y_dst = r.lightmapScaleOffset.y;
+				if (r.lightmapScaleOffset.z<0) offset_x_dst = 0; else offset_x_dst = r.lightmapScaleOffset.z;
+				if (r.lightmapScaleOffset.w<0) offset_y_dst = 0; else offset_y_dst = r.lightmapScaleOffset.w;
+				if (r.lightmapScaleOffset.x<0) scale_x_dst = 0; else scale_x_dst = r.lightmapScaleOffset.x;
+				if (r.lightmapScaleOffset.y<0) scale_y_dst = 0; else scale_y_dst = r.lightmapScaleOffset.y;
 				// Destination pixels use the buffer's size, so source and destination maps may
 				// differ in resolution, but both rectangles are cast to int and copied as given.
-				offs_x_dst = Mathf.Floor(offs_x_dst * _ld[lightmapIndex].lightmapColor.width);
-				offs_y_dst = Mathf.Floor(offs_y_dst * _ld[lightmapIndex].lightmapColor.height);
-				off_x_dst = Mathf.Floor(off_x_dst * _ld[lightmapIndex].lightmapColor.width);
-				off_y_dst = Mathf.FloorToInt(off_y_dst * _ld[lightmapIndex].lightmapColor.height);
+				offset_x_dst = Mathf.Floor(offset_x_dst * _ld[lightmapIndex].lightmapColor.width);
+				offset_y_dst = Mathf.Floor(offset_y_dst * _ld[lightmapIndex].lightmapColor.height);
+				scale_x_dst = Mathf.Floor(scale_x_dst * _ld[lightmapIndex].lightmapColor.width);
+				scale_y_dst = Mathf.FloorToInt(scale_y_dst * _ld[lightmapIndex].lightmapColor.height);
 	
 		        // copy lightmapcolor and lightmapdir textures to existing ones
-		        _ld[lightmapIndex].lightmapColor = CopyTexture(srcLightmap, (int)offs_x_src, (int)offs_y_src, (int)off_x_src, (int)off_y_src, _ld[lightmapIndex].lightmapColor, (int)offs_x_dst, (int)offs_y_dst, (int)off_x_dst, (int)off_y_dst);
-		        if (srcLightmapDir!=null) _ld[lightmapIndex].lightmapDir = CopyTexture(srcLightmapDir, (int)offs_x_src, (int)offs_y_src, (int)off_x_src, (int)off_y_src, _ld[lightmapIndex].lightmapDir, (int)offs_x_dst, (int)offs_y_dst, (int)off_x_dst, (int)off_y_dst);
+		        _ld[lightmapIndex].lightmapColor = CopyTexture(srcLightmap, (int)offset_x_src, (int)offset_y_src, (int)scale_x_src, (int)scale_y_src, _ld[lightmapIndex].lightmapColor, (int)offset_x_dst, (int)offset_y_dst, (int)scale_x_dst, (int)scale_y_dst);
+		        if (srcLightmapDir!=null) _ld[lightmapIndex].lightmapDir = CopyTexture(srcLightmapDir, (int)offset_x_src, (int)offset_y_src, (int)scale_x_src, (int)scale_y_src, _ld[lightmapIndex].lightmapDir, (int)offset_x_dst, (int)offset_y_dst, (int)scale_x_dst, (int)scale_y_dst);
 		        // now actually update the lightmaps
 		        LightmapSettings.lightmaps = _ld;
 			}
