@@ -86,9 +86,9 @@ public class TextTyper : MonoBehaviour
 			AudioSourcePlayOneShotImprovedExtension.instance.PlayOneShotImproved (introSource, textSounds [1]);
 		}
 
-		// Each TextBox element's children are laid out as: language texts, then line spacings,
-		// then font sizes, then translated texts, each block numberOfLanguages long. A match on
-		// any child replaces the message with the entry at languageIndex + 2*numberOfLanguages.
+		// Each TextBox element's children are laid out as: the index, then line spacings, then
+		// font sizes, then texts, each block numberOfLanguages long. A match on any child replaces
+		// the message with the entry at languageIndex + 2*numberOfLanguages.
 		if (LocalizedTextBox.instance.languageIndex != 1) {
 			allItems = LocalizedTextBox.instance.settingsXML.GetElementsByTagName ("TextBox");
 
