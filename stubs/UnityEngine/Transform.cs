@@ -133,21 +133,9 @@ namespace UnityEngine
 
 		public Transform GetChild(int index) { return children[index]; }
 
-		public void SetAsFirstSibling()
-		{
-			if (m_Parent == null)
-				return;
-			m_Parent.children.Remove(this);
-			m_Parent.children.Insert(0, this);
-		}
+		public void SetAsFirstSibling() { SetSiblingIndex(0); }
 
-		public void SetAsLastSibling()
-		{
-			if (m_Parent == null)
-				return;
-			m_Parent.children.Remove(this);
-			m_Parent.children.Add(this);
-		}
+		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 
 		public int GetSiblingIndex() { return m_Parent == null ? 0 : m_Parent.children.IndexOf(this); }
 
