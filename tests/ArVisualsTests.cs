@@ -218,6 +218,12 @@ public class ArVisualsTests : SceneTest
 		panel.SendMessage("OnTriggerEnter", player);
 		Frames(1);
 		Assert.True(panel.PressEActivated);
+		// Looking up at nothing takes E away until the prompt is looked at again.
+		LookAt(new Vector3(0f, 50f, 0f));
+		Frames(1);
+		Assert.False(panel.PressEActivated);
+		LookAt(new Vector3(0f, 0.8f, 1f));
+		Frames(1);
 		PressE();
 		Assert.True(ui.GetBool("UIActive"));
 		Assert.False(panel.PressEActivated);

@@ -94,11 +94,16 @@ public class InteractionTests : SceneTest
 		// Out of reach (grab range 1.7) the ring stays off and a click does nothing.
 		calls.Clear();
 		Object.Destroy(cube);
-		Ahead<InteractiveActivate>(2.5f, b => b.triggerEvent = Events(calls, 1)[0]);
+		InteractiveActivate far = Ahead<InteractiveActivate>(2.5f, b => b.triggerEvent = Events(calls, 1)[0]);
 		Frames(2);
 		Assert.False(Player.ret1.activeSelf);
 		Press("LeftClick");
 		Assert.Empty(calls);
+
+		// With nothing ahead the crosshair has no target.
+		Object.Destroy(far.gameObject);
+		Frames(2);
+		Assert.False(Player.spottedPickupable);
 		AssertNoErrors();
 	}
 

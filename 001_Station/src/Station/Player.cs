@@ -338,7 +338,10 @@ namespace Station
 						}
 					}
 				}
-				this.inter = this.hit.transform.GetComponent<Interactive>();
+			}
+				// A ray that hits nothing, toward open sky for example, ends the look as a hit without an
+				// interactive does.
+				this.inter = hitBool ? this.hit.transform.GetComponent<Interactive>() : null;
 				if (this.inter && !this.inter.gameObject.CompareTag("Ignore")){
 					Player.spottedPickupable = true;
 					// Camera pitch between 45 and 100 degrees means looking down, which adds 0.95
@@ -485,8 +488,12 @@ namespace Station
 								
 							}
 					}
+					if (this.detectedAR)
+					{
+						this.detectedAR.PressEActivated = false;
+						this.detectedAR = null;
+					}
 				}
-			}
 			#endregion
 		}
 
