@@ -87,6 +87,17 @@ public class StreamingTests : SceneTest
 
 		Assert.True(rooms[0].activeSelf && rooms[1].activeSelf);
 		Assert.False(SceneCulling.cullLounge);
+
+		// Left and re-entered while its pass is still switching the rooms on, it brings them all on.
+		volume.SendMessage("OnTriggerExit", player);
+		Seconds(2f);
+		volume.SendMessage("OnTriggerEnter", player);
+		volume.SendMessage("OnTriggerExit", player);
+		Frames(1);
+		volume.SendMessage("OnTriggerEnter", player);
+		Seconds(2f);
+		Assert.True(rooms[0].activeSelf && rooms[1].activeSelf);
+		Assert.False(SceneCulling.cullBridge);
 	}
 
 	[Fact]

@@ -267,17 +267,16 @@ public class SceneCulling : MonoBehaviour
             if (IsInvoking())
                 CancelInvoke();
 
-            // While a pass is running, entering does not start a second one. turnOn is still left
-            // true for the pass in progress.
-            if (isRunning == false)
-            {
+            // A pass still running, left and re-entered before it finished, starts over rather
+            // than running beside a second one, so the rooms it turned off since come back on.
+            if (isRunning == true)
+                StopCoroutine("ActivateRooms");
 
-                turnOn = true;
-                // Marks these rooms as not cullable before turning them on, so other volumes skip
-                // them.
-                DoubleRoomCull(false);
-                StartCoroutine("ActivateRooms");
-            }
+            turnOn = true;
+            // Marks these rooms as not cullable before turning them on, so other volumes skip
+            // them.
+            DoubleRoomCull(false);
+            StartCoroutine("ActivateRooms");
         }
     }
     private void OnTriggerExit(Collider collide)
