@@ -210,6 +210,7 @@ public class PowerTests : SceneTest
 			t.isIncremental = true;
 			t.lightsStartOff = true;
 			t.isTriggerVolume = true;
+			AddChild<Light>(t.lightAndEmissionContainers[1], "Lamp");
 			Rigs.Set(t, "audioSourceToCopy", new GameObject("Source").AddComponent<AudioSource>());
 			Rigs.Set(t, "sc_lightOnSound", new SoundCue(new[] { click }));
 		});
@@ -223,7 +224,7 @@ public class PowerTests : SceneTest
 		Assert.False(Lamp(room, 0).enabled);
 		room.SendMessage("OnTriggerEnter", player);
 		Frames(1);
-		Assert.True(Lamp(room, 0).enabled);
+		Assert.True(Lamp(room, 0).enabled && Lamp(room, 1).enabled);
 		Assert.Equal(Glow, Emission(room, 1));
 		Assert.False(Lamp(room, 2).enabled);
 		Assert.Equal(Color.black, Emission(room, 3));

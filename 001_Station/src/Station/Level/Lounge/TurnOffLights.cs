@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Linq;
 using UnityEngine;
 using Station.Audio;
 
@@ -496,10 +497,12 @@ namespace Station.Level.Lounge
 
             while (true)
             {
-                // Starts at lIndexer, which is 0 after each full pass, so a pass lights containers
-                // 0, 2, 4 and so on; odd-indexed containers are never lit here.
+                // Starts at lIndexer, which is 0 after each full pass. A step covers two containers,
+                // as the emission loop's does, so the lights of the one after it are switched too.
                 GameObject container = lightAndEmissionContainers[lIndexer];
                 Light[] ls = container.GetComponentsInChildren<Light>();
+                if (lIndexer + 1 < lightAndEmissionContainers.Length)
+                    ls = ls.Concat(lightAndEmissionContainers[lIndexer + 1].GetComponentsInChildren<Light>()).ToArray();
                 foreach (Light light in ls)
                 {
                     //if the game object isnt tagged with ignore, do light job
@@ -518,7 +521,7 @@ namespace Station.Level.Lounge
                     }
                 }
 
-                // The step's sound plays at the first light of its container.
+                // The step's sound plays at the first light of its containers.
                 if (audioSourceToCopy != null && ls != null && ls.Length > 0)
                 {
                     ParticleSoundEmitter emitter = null;
