@@ -128,6 +128,10 @@ public class DebugToolTests : SceneTest
 		EngineHost.RegisterScene(1, "Lab", () => new GameObject("Bench"));
 		SceneManager.LoadSceneAsync(1, LoadSceneMode.Additive);
 		var (debugger, panes, crate) = OpenDebugger();
+		// Opened with nothing selected, it lists the scenes and Up and Down move through them.
+		Assert.Equal("Untitled", Highlighted(panes[1]));
+		Assert.Equal("Lab", After(KeyCode.DownArrow, panes[1]));
+		Assert.Equal("Untitled", After(KeyCode.UpArrow, panes[1]));
 		Assert.Equal("Untitled", After(KeyCode.Return, panes[0]));
 		Tap(KeyCode.RightShift);
 		Tap(KeyCode.RightShift);
@@ -141,6 +145,8 @@ public class DebugToolTests : SceneTest
 		// With nothing selected the component view says so.
 		Tap(KeyCode.RightShift);
 		Assert.Contains("No object selected", panes[2].GetComponentInChildren<Text>().text);
+		// Return on <Components> then has nothing to switch.
+		Tap(KeyCode.Return);
 
 		Tap(KeyCode.RightShift);
 		Assert.Equal("Bench", After(KeyCode.RightArrow, panes[1]));

@@ -658,6 +658,12 @@ namespace SuperDebug
         {
             this.canvas.enabled = true;
             this.debuggerOpen = true;
+            // The hierarchy panes are drawn on opening, so with nothing selected yet the scenes
+            // list shows and takes the arrow keys.
+            if (currentView != HierarchyType.components)
+            {
+                SetHierarchyView();
+            }
         }
 
         public void CloseDebugger()
@@ -909,7 +915,12 @@ namespace SuperDebug
 
             public override void Invoke()
             {
-                this.selection.SetActive(!this.selection.activeInHierarchy);
+                // With nothing selected the listing is only its placeholder, and there is nothing
+                // to switch.
+                if (this.selection != null)
+                {
+                    this.selection.SetActive(!this.selection.activeInHierarchy);
+                }
             }
 
             public override string MenuItemTitle()
