@@ -274,27 +274,35 @@ public class SoundCueTests : SceneTest
 	public void AnimationTimedSoundsAddsEventsThatPlayTheCueAtTheirTimes()
 	{
 		Rigs.OneShotPool(2);
-		AudioClip clunk = AudioRig.Clip("clunk", 0.3f);
-		AnimationClip open = new AnimationClip("Open", 2f);
-		AudioSource late = null;
-		AnimationTimedSounds sounds = Make<AnimationTimedSounds>("Hatch", s =>
+		AudioClip clunk = AudioRig.Clip("clunk", 0.3f), hum = AudioRig.Clip("hum", 0.3f);
+		AnimationClip idle = new AnimationClip("Idle", 1f), open = new AnimationClip("Open", 2f);
+		System.Type entryType = typeof(AnimationTimedSounds).GetNestedType("SoundCueWithTime", BindingFlags.NonPublic);
+		object Entry(AudioSource source, AnimationClip clip, float[] times, AudioClip sound)
 		{
-			s.gameObject.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController("Hatch", new AnimationClip("Idle", 1f), open);
-			late = AudioRig.Source(s.gameObject);
-			System.Type entryType = typeof(AnimationTimedSounds).GetNestedType("SoundCueWithTime", BindingFlags.NonPublic);
 			object entry = System.Activator.CreateInstance(entryType);
-			entryType.GetField("source").SetValue(entry, late);
-			entryType.GetField("animationClip").SetValue(entry, open);
-			entryType.GetField("triggerTimes").SetValue(entry, new[] { 0.5f, 2.5f });
-			entryType.GetField("soundCue").SetValue(entry, AudioRig.Cue(clunk));
-			System.Array cues = System.Array.CreateInstance(entryType, 1);
-			cues.SetValue(entry, 0);
+			entryType.GetField("source").SetValue(entry, source);
+			entryType.GetField("animationClip").SetValue(entry, clip);
+			entryType.GetField("triggerTimes").SetValue(entry, times);
+			entryType.GetField("soundCue").SetValue(entry, AudioRig.Cue(sound));
+			return entry;
+		}
+		AnimationTimedSounds Hatch() => Make<AnimationTimedSounds>("Hatch", s =>
+		{
+			s.gameObject.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController("Hatch", idle, open);
+			System.Array cues = System.Array.CreateInstance(entryType, 2);
+			cues.SetValue(Entry(AudioRig.Source(s.gameObject), open, new[] { 0.5f, 2.5f }, clunk), 0);
+			cues.SetValue(Entry(AudioRig.Source(s.gameObject), idle, new[] { 1.5f }, hum), 1);
 			Rigs.Set(s, "cues", cues);
 		});
+		AnimationTimedSounds sounds = Hatch();
+		AudioSource late = sounds.GetComponents<AudioSource>()[0];
+		// A second hatch playing the same clips adds nothing more to them.
+		Hatch();
 
 		Assert.Equal(new[] { "PlayDelayedAnimationSounds", "PlayAnimationSound" }, open.events.Select(e => e.functionName));
-		// The clip's events fire as the animation reaches them; an index past the cues is ignored.
-		sounds.SendMessage("PlayDelayedAnimationSounds");
+		// The clip's events fire as the animation reaches them; its start plays only its own cue's late sound, and an
+		// index past the cues is ignored.
+		sounds.SendMessage("PlayDelayedAnimationSounds", open.events[0].intParameter);
 		sounds.SendMessage("PlayAnimationSound", open.events[1].intParameter);
 		sounds.SendMessage("PlayAnimationSound", 5);
 		Assert.Equal(new[] { clunk, clunk }, AudioSource.PlayedClips);

@@ -49,12 +49,34 @@ namespace Station.Audio
 			}
 		}
 
-		public void PlayDelayedAnimationSounds()
+		/// <summary>
+		/// Plays the queued sounds of cue i, whose clip has just started.
+		/// </summary>
+		public void PlayDelayedAnimationSounds(int i)
 		{
 			foreach (DelayedSound outsideSound in outsideSounds)
 			{
-				cues[outsideSound.i].soundCue.PlayRandomClip(cues[outsideSound.i].source, 1f, 1f, outsideSound.delay);
+				if (outsideSound.i == i)
+				{
+					cues[outsideSound.i].soundCue.PlayRandomClip(cues[outsideSound.i].source, 1f, 1f, outsideSound.delay);
+				}
 			}
+		}
+
+		/// <summary>
+		/// A clip is an asset shared by every object that plays it, so an event that another copy
+		/// of this component has already added to it is not added again.
+		/// </summary>
+		private static void AddEventOnce(AnimationClip clip, AnimationEvent animationEvent)
+		{
+			foreach (AnimationEvent added in clip.events)
+			{
+				if (added.functionName == animationEvent.functionName && added.intParameter == animationEvent.intParameter && added.time == animationEvent.time)
+				{
+					return;
+				}
+			}
+			clip.AddEvent(animationEvent);
 		}
 
 		private void Awake()
@@ -89,11 +111,12 @@ namespace Station.Audio
 					{
 						continue;
 					}
-					// A time-0 event on the clip plays the queued sounds that lie past its end.
+					// A time-0 event on the clip plays this cue's queued sounds that lie past its end.
 					AnimationEvent animationEvent = new AnimationEvent();
 					animationEvent.functionName = "PlayDelayedAnimationSounds";
+					animationEvent.intParameter = j;
 					animationEvent.time = 0f;
-					animationClip.AddEvent(animationEvent);
+					AddEventOnce(animationClip, animationEvent);
 					float[] triggerTimes = cues[j].triggerTimes;
 					foreach (float num in triggerTimes)
 					{
@@ -116,7 +139,7 @@ namespace Station.Audio
 						animationEvent.intParameter = j;
 						animationEvent.functionName = "PlayAnimationSound";
 						animationEvent.time = num;
-						animationClip.AddEvent(animationEvent);
+						AddEventOnce(animationClip, animationEvent);
 					}
 					// Only the first matching clip is patched for each cue.
 					break;
