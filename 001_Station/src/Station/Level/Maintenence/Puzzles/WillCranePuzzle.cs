@@ -519,8 +519,8 @@ namespace Station.Level.Maintenence.Puzzles {
         }
 
         /// <summary>
-        /// This sets the busy flag and locks the panel. It must run before SetCrateNum in the same
-        /// press, or SetCrateNum would still see the crane as idle.
+        /// This sets the busy flag and locks the panel. It must run after SetRowNumber and
+        /// SetCrateNum in the same press, since both ignore a press once the flag is set.
         /// </summary>
         public void SetButton(GameObject button)
         {
